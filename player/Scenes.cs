@@ -1,0 +1,88 @@
+// One builder per scene that the code loads: each makes only what its scene's scripts use.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    public static void RegisterAll()
+    {
+        Engine.RegisterScene("PantallaInicialScene", PantallaInicial);
+        Engine.RegisterScene("nameFormScene", NameForm);
+        Engine.RegisterScene("UploadVersionScene", UploadVersionScene);
+        Engine.RegisterScene("LobbyNewScene", LobbyNew);
+        RegisterGameScenes();
+    }
+
+    static partial void RegisterGameScenes();
+
+    private static void PantallaInicial()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        PantallaInicialManager manager = Build.Manager<PantallaInicialManager>("GameManager");
+        manager.PantallaInfo = Build.Obj("PantallaInfo", canvas);
+        manager.textInfo = Build.Label("TextInfo", manager.PantallaInfo);
+    }
+
+    private static void NameForm()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        nameFormSceneManager manager = Build.Manager<nameFormSceneManager>("GameManager");
+        manager.PantallaInfo = Build.Obj("PantallaInfo", canvas);
+        manager.textInfo = Build.Label("TextInfo", manager.PantallaInfo);
+        manager.PantallaFormularioLogin = Build.Obj("PantallaFormularioLogin", canvas, false);
+        GameObject form = manager.PantallaFormularioLogin;
+        Build.Label("Titulo", form, "Elige tu nombre");
+        manager.inputText = Build.Label("Text", Build.Obj("InputName", form));
+        manager.textErrorVacio = Build.Label("TextErrorVacio", form, "Escribe un nombre").gameObject;
+        manager.textErrorLargo = Build.Label("TextErrorLargo", form, "El nombre no puede tener mas de 9 letras").gameObject;
+        manager.textErrorVacio.SetActive(false);
+        manager.textErrorLargo.SetActive(false);
+        manager.buttonEnter = Build.Button("ButtonEnter", form, manager, "onClickEnterButton").gameObject;
+        manager.buttonTextEnter = Build.Label("TextEnter", manager.buttonEnter, "Entrar").gameObject;
+        manager.buttonCargando = Build.Label("TextCargando", manager.buttonEnter, "Cargando...").gameObject;
+        manager.buttonCargando.SetActive(false);
+    }
+
+    private static void UploadVersionScene()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        UploadVersion manager = Build.Manager<UploadVersion>("GameManager");
+        Build.Label("TextActualizar", canvas, "Hay una nueva version disponible");
+        Build.Button("ButtonActualizar", canvas, manager, "irAGooglePlay", "Actualizar");
+    }
+
+    /// <summary>The lost-connection panel: its message first, then the reconnect button.</summary>
+    public static GameObject ConnectionLostPanel(GameObject parent, SceneManager manager)
+    {
+        GameObject panel = Build.Obj("panelConectionLost", parent, false);
+        Build.Label("TextConectionLost", panel);
+        Build.Button("ButtonReconectar", panel, manager, "reconectar", "Reconectar");
+        return panel;
+    }
+
+    private static void LobbyNew()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        LobbyNewSceneManager manager = Build.Manager<LobbyNewSceneManager>("lobbySceneManager");
+        ScriptCommonLobbyFunctions common = manager.gameObject.AddComponent<ScriptCommonLobbyFunctions>();
+        canvas.AddComponent<ScrollLobbyNew>().sceneManager = manager;
+
+        manager.background = Build.Obj("background", canvas);
+        manager.gamesList = Build.Obj("gamesList", manager.background);
+        GameObject list = manager.gamesList;
+        Build.Fields(manager, list, "searchingRival", "myTurnGames", "hisTurnGames", "conectedUsersGames", "endedGames");
+        Build.Fields(manager, manager.searchingRival, "searchingRivalTitle", "searchingRivalList");
+        Build.Fields(manager, manager.myTurnGames, "myTurnGamesTitle", "myTurnGamesList");
+        Build.Fields(manager, manager.hisTurnGames, "hisTurnGamesTitle", "hisTurnGamesList");
+        Build.Fields(manager, manager.conectedUsersGames, "conectedUsersGamesTitle", "conectedUsersGamesList");
+        Build.Fields(manager, manager.endedGames, "endedGamesTitle", "endedGamesList");
+        manager.btnVerTodas = Build.Button("btnVerTodas", manager.endedGames, manager, "clickVerTodas", "Ver todas").gameObject;
+        manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
+        LobbyRows(common);
+        LobbyNewDetails(manager, canvas);
+    }
+
+    static partial void LobbyRows(ScriptCommonLobbyFunctions common);
+
+    static partial void LobbyNewDetails(LobbyNewSceneManager manager, GameObject canvas);
+}

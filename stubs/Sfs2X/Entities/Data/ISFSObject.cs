@@ -1,0 +1,28 @@
+// Stand-in for the Sfs2X client API (SmartFoxServer 2X): the typed key/value container interface.
+
+namespace Sfs2X.Entities.Data
+{
+    public interface ISFSObject
+    {
+        void PutUtfString(string key, string value);
+        void PutInt(string key, int value);
+        void PutLong(string key, long value);
+        void PutBool(string key, bool value);
+        void PutDouble(string key, double value);
+        void PutSFSObject(string key, ISFSObject value);
+        void PutSFSArray(string key, ISFSArray value);
+
+        string GetUtfString(string key);
+        int GetInt(string key);
+        long GetLong(string key);
+        bool GetBool(string key);
+        double GetDouble(string key);
+        ISFSObject GetSFSObject(string key);
+        ISFSArray GetSFSArray(string key);
+
+        bool ContainsKey(string key);
+        string[] GetKeys();
+        int Size();
+        string ToJson();
+    }
+}

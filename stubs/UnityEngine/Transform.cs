@@ -1,0 +1,171 @@
+// Stand-in for Unity's Transform and RectTransform: a tree of plain positions and scales, no rotation maths.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentRef;
+        internal readonly List<Transform> children = new List<Transform>();
+        private Vector3 localPos;
+        private Vector3 scale = new Vector3(1f, 1f, 1f);
+        private Quaternion rot = Quaternion.identity;
+
+        public Transform parent
+        {
+            get { return parentRef; }
+            set { SetParent(value); }
+        }
+
+        public Transform root
+        {
+            get { return parentRef == null ? this : parentRef.root; }
+        }
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public Vector3 localPosition
+        {
+            get { return localPos; }
+            set { localPos = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return scale; }
+            set { scale = value; }
+        }
+
+        public Vector3 lossyScale
+        {
+            get
+            {
+                if (parentRef == null) return scale;
+                Vector3 p = parentRef.lossyScale;
+                return new Vector3(p.x * scale.x, p.y * scale.y, p.z * scale.z);
+            }
+        }
+
+        public Vector3 position
+        {
+            get
+            {
+                if (parentRef == null) return localPos;
+                Vector3 p = parentRef.position;
+                Vector3 s = parentRef.lossyScale;
+                return new Vector3(p.x + s.x * localPos.x, p.y + s.y * localPos.y, p.z + s.z * localPos.z);
+            }
+            set
+            {
+                if (parentRef == null) { localPos = value; return; }
+                Vector3 p = parentRef.position;
+                Vector3 s = parentRef.lossyScale;
+                localPos = new Vector3(Div(value.x - p.x, s.x), Div(value.y - p.y, s.y), Div(value.z - p.z, s.z));
+            }
+        }
+
+        public Quaternion rotation
+        {
+            get { return rot; }
+            set { rot = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return rot; }
+            set { rot = value; }
+        }
+
+        private static float Div(float a, float b)
+        {
+            return b == 0f ? 0f : a / b;
+        }
+
+        public void SetParent(Transform newParent)
+        {
+            SetParent(newParent, true);
+        }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            Vector3 worldScale = lossyScale;
+            if (parentRef != null) parentRef.children.Remove(this);
+            parentRef = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            Engine.Reparented(this);
+            if (worldPositionStays)
+            {
+                position = world;
+                if (newParent != null)
+                {
+                    Vector3 s = newParent.lossyScale;
+                    scale = new Vector3(Div(worldScale.x, s.x), Div(worldScale.y, s.y), Div(worldScale.z, s.z));
+                }
+                else scale = worldScale;
+            }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
+
+        // Direct children only, inactive ones included; a name with '/' is a path.
+        public Transform Find(string name)
+        {
+            Transform t = this;
+            foreach (string part in name.Split('/'))
+            {
+                Transform next = null;
+                foreach (Transform child in t.children)
+                    if (child.name == part) { next = child; break; }
+                if (next == null) return null;
+                t = next;
+            }
+            return t;
+        }
+
+        public Transform FindChild(string name)
+        {
+            return Find(name);
+        }
+
+        public int GetSiblingIndex()
+        {
+            return parentRef == null ? 0 : parentRef.children.IndexOf(this);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return children.ToArray().GetEnumerator();
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        private Vector2 size = new Vector2(100f, 100f);
+
+        public Vector2 sizeDelta
+        {
+            get { return size; }
+            set { size = value; }
+        }
+
+        public Rect rect
+        {
+            get { return new Rect(-size.x / 2f, -size.y / 2f, size.x, size.y); }
+        }
+
+        // A copy, as in Unity: changing the returned value changes nothing.
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+    }
+}
