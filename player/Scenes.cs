@@ -10,10 +10,23 @@ public static partial class Scenes
         Engine.RegisterScene("nameFormScene", NameForm);
         Engine.RegisterScene("UploadVersionScene", UploadVersionScene);
         Engine.RegisterScene("LobbyNewScene", LobbyNew);
-        RegisterGameScenes();
+        RegisterLobbies();
+        RegisterAhorcado();
+        RegisterC4();
+        RegisterPPT();
+        RegisterDomino();
+        RegisterParchis();
+        RegisterAjedrez();
     }
 
-    static partial void RegisterGameScenes();
+    // Each scene's builder file registers its scenes here.
+    static partial void RegisterLobbies();
+    static partial void RegisterAhorcado();
+    static partial void RegisterC4();
+    static partial void RegisterPPT();
+    static partial void RegisterDomino();
+    static partial void RegisterParchis();
+    static partial void RegisterAjedrez();
 
     private static void PantallaInicial()
     {
