@@ -87,6 +87,7 @@ namespace UnityEngine
             Errors.Clear();
             Input.EndFrame();
             ResetAnimations();
+            touching.Clear();
         }
 
         /// <summary>Loads the first registered scene at once.</summary>
@@ -360,7 +361,7 @@ namespace UnityEngine
             Transform st = src.transform, t = go.transform;
             t.localPosition = st.localPosition;
             t.localScale = st.localScale;
-            t.rotation = st.rotation;
+            t.localRotation = st.localRotation;
             ((RectTransform)t).sizeDelta = ((RectTransform)st).sizeDelta;
             map[src] = go;
             map[st] = t;

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Transform and RectTransform: a tree of plain positions and scales, no rotation maths.
+// Stand-in for Unity's Transform and RectTransform: a tree of plain positions, scales and turns about z.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,7 +11,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         private Vector3 localPos;
         private Vector3 scale = new Vector3(1f, 1f, 1f);
-        private Quaternion rot = Quaternion.identity;
+        private float angle;
 
         public Transform parent
         {
@@ -57,27 +58,47 @@ namespace UnityEngine
                 if (parentRef == null) return localPos;
                 Vector3 p = parentRef.position;
                 Vector3 s = parentRef.lossyScale;
-                return new Vector3(p.x + s.x * localPos.x, p.y + s.y * localPos.y, p.z + s.z * localPos.z);
+                Vector2 r = Turn(parentRef.worldAngle, s.x * localPos.x, s.y * localPos.y);
+                return new Vector3(p.x + r.x, p.y + r.y, p.z + s.z * localPos.z);
             }
             set
             {
                 if (parentRef == null) { localPos = value; return; }
                 Vector3 p = parentRef.position;
                 Vector3 s = parentRef.lossyScale;
-                localPos = new Vector3(Div(value.x - p.x, s.x), Div(value.y - p.y, s.y), Div(value.z - p.z, s.z));
+                Vector2 r = Turn(-parentRef.worldAngle, value.x - p.x, value.y - p.y);
+                localPos = new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(value.z - p.z, s.z));
             }
+        }
+
+        internal float worldAngle
+        {
+            get { return parentRef == null ? angle : parentRef.worldAngle + angle; }
         }
 
         public Quaternion rotation
         {
-            get { return rot; }
-            set { rot = value; }
+            get { return Quaternion.Euler(0f, 0f, worldAngle); }
+            set { angle = value.eulerAngles.z - (parentRef == null ? 0f : parentRef.worldAngle); }
         }
 
         public Quaternion localRotation
         {
-            get { return rot; }
-            set { rot = value; }
+            get { return Quaternion.Euler(0f, 0f, angle); }
+            set { angle = value.eulerAngles.z; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return new Vector3(0f, 0f, Quaternion.Euler(0f, 0f, worldAngle).eulerAngles.z); }
+            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
+        }
+
+        // (x, y) turned by degrees about z.
+        internal static Vector2 Turn(float degrees, float x, float y)
+        {
+            double a = degrees * Math.PI / 180.0, c = Math.Cos(a), s = Math.Sin(a);
+            return new Vector2((float)(x * c - y * s), (float)(x * s + y * c));
         }
 
         private static float Div(float a, float b)
@@ -94,12 +115,14 @@ namespace UnityEngine
         {
             Vector3 world = position;
             Vector3 worldScale = lossyScale;
+            float turn = worldAngle;
             if (parentRef != null) parentRef.children.Remove(this);
             parentRef = newParent;
             if (newParent != null) newParent.children.Add(this);
             Engine.Reparented(this);
             if (worldPositionStays)
             {
+                angle = turn - (newParent == null ? 0f : newParent.worldAngle);
                 position = world;
                 if (newParent != null)
                 {

@@ -75,6 +75,7 @@ namespace UnityEngine
         }
     }
 
+    // Only turns about z are composed by the stand-in.
     public struct Quaternion
     {
         public float x, y, z, w;
@@ -82,6 +83,22 @@ namespace UnityEngine
         public static Quaternion identity
         {
             get { return new Quaternion { w = 1f }; }
+        }
+
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double half = z * Math.PI / 360.0;
+            return new Quaternion { z = (float)Math.Sin(half), w = (float)Math.Cos(half) };
+        }
+
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double degrees = 2.0 * Math.Atan2(z, w) * 180.0 / Math.PI;
+                degrees = ((degrees % 360.0) + 360.0) % 360.0;
+                return new Vector3(0f, 0f, (float)Math.Round(degrees, 4));
+            }
         }
     }
 
