@@ -753,6 +753,10 @@ public class PPTGameManager : GameManager {
 		sfm.smartFox.Send (new Sfs2X.Requests.JoinRoomRequest("game"));	
 	}
 
+	public void pushBackRealTime() {
+		this.panelSalirRealTime.SetActive (true);
+	}
+
 	/// <summary>
 	/// Unblocking works only when idTurno is the local user; blocking always works.
 	/// </summary>
