@@ -1,0 +1,144 @@
+// The rock-paper-scissors scene: what PPTGameManager, its button, animation and info scripts and ConfigPPT use.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void RegisterPPT()
+    {
+        Engine.RegisterScene("PPTScene", PPT);
+    }
+
+    /// <summary>Balls per side: the round wins that take the match (best of five).</summary>
+    public const int PPTBolas = 3;
+
+    /// <summary>Seconds of the hands clip; its end raises rondaTerminada.</summary>
+    public const float PPTManosLength = 1.5f;
+
+    /// <summary>Seconds of the notice clip; its end raises finNotificacionFooter.</summary>
+    public const float PPTNotificacionLength = 3f;
+
+    private static void PPT()
+    {
+        // The canvas comes before the controller, so the info panel's Start hides its boxes before
+        // the controller's Start hides the panel itself.
+        GameObject canvas = Build.Obj("Canvas");
+        GameObject cabecera = Build.Obj("Cabecera", canvas);
+        Build.Label("NombreUser", cabecera);
+        Build.Label("NombreRival", cabecera);
+        for (int i = 1; i <= PPTBolas; i++) Build.Picture("UserBola" + i, cabecera, "bolaGris");
+        for (int i = 1; i <= PPTBolas; i++) Build.Picture("RivalBola" + i, cabecera, "bolaGris");
+
+        GameObject infoRival = Build.Obj("InfoRival", canvas);
+        Build.Label("NameRival", infoRival);
+        ConfigPPT cfg = Build.Obj("Config", canvas).AddComponent<ConfigPPT>();
+        cfg.statusRival = Build.Picture("StatusRival", infoRival);
+        cfg.infoRival = Build.Label("TextInfoRival", infoRival);
+        cfg.botonSonido = Build.Button("ButtonSonido", canvas, cfg, "clickBotonSonido").gameObject;
+        cfg.botonAyuda = Build.Button("ButtonAyuda", canvas, cfg, "clickBotonAyuda").gameObject;
+        cfg.panelNormas = Build.Obj("PanelNormas", canvas, false);
+        Build.Label("TextNormas", cfg.panelNormas, "Piedra gana a tijera, tijera gana a papel y papel gana a piedra. Gana la partida quien gane " + PPTBolas + " rondas.");
+        Build.Button("ButtonCerrarNormas", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+
+        // The hands play their clip on the object that carries the event receiver.
+        GameObject manos = Build.Obj("Manos", canvas);
+        manos.AddComponent<PPTScriptAnimation>();
+        Animation animManos = manos.AddComponent<Animation>();
+        animManos.playAutomatically = false;
+        animManos.length = PPTManosLength;
+        animManos.AddEvent(PPTManosLength, "rondaTerminada");
+        GameObject manoUser = Build.Picture("ManoUser", manos, "mano_cerrada_izq").gameObject;
+        GameObject manoRival = Build.Picture("ManoRival", manos, "mano_cerrada_der").gameObject;
+
+        // Footer: the three hands stay reachable while the boxes above them change.
+        GameObject footer = Build.Obj("Footer", canvas);
+        GameObject boxElegir = Build.Obj("BoxElegir", footer);
+        Build.Label("TextElegir", boxElegir, "ELIGE PIEDRA, PAPEL O TIJERA");
+        GameObject boxEspera = Build.Obj("BoxEspera", footer);
+        Build.Label("TextEspera", boxEspera, "ESPERANDO A TU RIVAL...");
+        GameObject boxCuentaAtras = Build.Obj("BoxCuentaAtras", footer);
+        Build.Label("TextCuentaAtras", boxCuentaAtras, "¡PIEDRA, PAPEL O TIJERA!");
+        string[] botones = { "Piedra", "Papel", "Tijera" };
+        for (int i = 0; i < botones.Length; i++)
+        {
+            GameObject go = Build.Obj("Button" + botones[i], footer);
+            go.AddComponent<Image>().sprite = Build.Art("btn_" + botones[i].ToLower());
+            PPTScriptBotones boton = go.AddComponent<PPTScriptBotones>();
+            boton.valorMano = i;
+            go.AddComponent<Button>().onClick.AddPersistentListener(boton, "clickBoton");
+        }
+
+        PPTGameManager manager = Build.Manager<PPTGameManager>("GameManager");
+        manager.manoUser = manoUser;
+        manager.manoRival = manoRival;
+        manager.animacionManos = animManos;
+        Build.Button("ButtonVolver", canvas, manager, "clickVolver", "Volver");
+        Build.Button("ButtonAbandonar", canvas, manager, "clickAbandonarPartida", "Abandonar");
+
+        // Round and match results.
+        GameObject info = Build.Obj("InformacionPartida", canvas);
+        PPTScriptInformacionPartida panels = info.AddComponent<PPTScriptInformacionPartida>();
+        manager.scriptInfoPartida = panels;
+        panels.BoxElegir = boxElegir;
+        panels.BoxEspera = boxEspera;
+        panels.BoxCuentaAtras = boxCuentaAtras;
+        panels.panelEmpateRonda = Build.Obj("PanelEmpateRonda", info);
+        Build.Label("TextEmpate", panels.panelEmpateRonda, "¡EMPATE!");
+        Build.Button("ButtonSiguienteRondaEmpate", panels.panelEmpateRonda, manager, "clickSiguienteRonda", "Siguiente ronda");
+        panels.panelFinRonda = Build.Obj("PanelFinRonda", info);
+        panels.BoxHasGanadoRonda = Build.Label("BoxHasGanadoRonda", panels.panelFinRonda, "¡HAS GANADO LA RONDA!").gameObject;
+        panels.BoxHasPerdidoRonda = Build.Label("BoxHasPerdidoRonda", panels.panelFinRonda, "¡HAS PERDIDO LA RONDA!").gameObject;
+        Build.Button("ButtonSiguienteRonda", panels.panelFinRonda, manager, "clickSiguienteRonda", "Siguiente ronda");
+        GameObject fin = panels.panelFinJuego = Build.Obj("PanelFinJuego", info);
+        panels.textoHasGanado = Build.Label("TextoHasGanado", fin, "¡HAS GANADO\nLA PARTIDA!").gameObject;
+        panels.textoHasPerdido = Build.Label("TextoHasPerdido", fin, "¡HAS PERDIDO\nLA PARTIDA!").gameObject;
+        foreach (string name in new[] { "ResultadoNombreUser", "ResultadoUser", "ResultadoNombreRival", "ResultadoRival" })
+            Build.Label(name, fin);
+        Build.Button("ButtonRevancha", fin, manager, "clickRevancha", "Revancha");
+
+        // Rematch: asked (with its countdown), not accepted, or asked by the rival.
+        manager.panelRevancha = Build.Obj("PanelRevancha", canvas, false);
+        manager.esperandoRevancha = Build.Obj("EsperandoRevancha", manager.panelRevancha);
+        Build.Label("TextEsperandoRevancha", manager.esperandoRevancha, "Esperando respuesta de tu rival");
+        Build.Label("CountDownText", manager.esperandoRevancha);
+        manager.panelEsperandoNoAcepto = Build.Obj("PanelEsperandoNoAcepto", manager.panelRevancha, false);
+        Build.Label("TextNoAcepto", manager.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
+        manager.panelRespuestaRevancha = Build.Obj("PanelRespuestaRevancha", manager.panelRevancha, false);
+        Build.Label("TextRespuestaRevancha", manager.panelRespuestaRevancha, "Tu rival quiere la revancha");
+        Build.Button("ButtonAceptarRevancha", manager.panelRespuestaRevancha, manager, "acceptRivalRematch", "Aceptar");
+        Build.Button("ButtonRechazarRevancha", manager.panelRespuestaRevancha, manager, "refuseRivalRematch", "Rechazar");
+
+        // Waiting for a rival who is not connected.
+        manager.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
+        manager.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", manager.PanelInfoRIG);
+        manager.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", manager.PanelInfoRIG).gameObject;
+
+        manager.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
+        Build.Label("TextAbandonar", manager.PanelAbandonarPartida, "¿Seguro que quieres abandonar la partida?");
+        Build.Button("ButtonAceptarAbandonar", manager.PanelAbandonarPartida, manager, "aceptarAbandonarPartida", "Aceptar");
+        Build.Button("ButtonCancelarAbandonar", manager.PanelAbandonarPartida, manager, "cancelarAbandonarPartida", "Cancelar");
+
+        // Real-time leave: Salir leaves, Cancelar only closes the panel (wired to the panel itself).
+        manager.panelSalirRealTime = Build.Obj("PanelSalirRealTime", canvas, false);
+        Build.Label("TextSalirRealTime", manager.panelSalirRealTime, "¿Quieres salir de la partida?");
+        Build.Button("ButtonSalir", manager.panelSalirRealTime, manager, "clickSalir", "Salir");
+        Build.Button("ButtonCancelar", manager.panelSalirRealTime, null, null, "Cancelar").onClick.AddPersistentListener(manager.panelSalirRealTime, "SetActive", false);
+
+        // The rival's join and leave notices play their clip on the panel, which hides itself at the end.
+        manager.panelNotificaciones = Build.Obj("PanelNotificaciones", canvas, false);
+        manager.panelNotificaciones.AddComponent<Image>();
+        manager.panelNotificaciones.AddComponent<PPTScriptAnimation>();
+        Build.Label("TextNotificacion", manager.panelNotificaciones);
+        Animation animNotificacion = manager.panelNotificaciones.AddComponent<Animation>();
+        animNotificacion.length = PPTNotificacionLength;
+        animNotificacion.AddEvent(PPTNotificacionLength, "finNotificacionFooter");
+        manager.animacionNotification = animNotificacion;
+
+        manager.panelCargando = Build.Obj("PanelCargando", canvas, false);
+        Build.Label("TextCargando", manager.panelCargando, "Cargando...");
+        manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
+    }
+}
