@@ -403,6 +403,8 @@ public class AhorcadoGameManager : GameManager {
 		param.PutUtfString ("idGame", sfsGame.idGame);
 		param.PutUtfString ("letter", letra);
 		sfm.sendSFSMessage ("moveAhorcadoRequest", param, null);
+		// Locked until moveResponse, so a second tap sends no second letter.
+		bloqueado = true;
 		// Resets the inherited timer each time a move is sent.
 		timerGame = 0f;
 	}
