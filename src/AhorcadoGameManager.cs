@@ -661,6 +661,7 @@ public class AhorcadoGameManager : GameManager {
 
 					idUserWin = sfsGame.idActualUser;
 					rivalOut = true;
+					bloqueado = partidaTerminada = true;
 					setTimer (1f, "mostrarFinPartida");
 				}
 				cfg.refreshInfoRival (false, false);
@@ -728,6 +729,7 @@ public class AhorcadoGameManager : GameManager {
 
 				idUserWin = sfsGame.idActualUser;
 				rivalOut = true;
+				bloqueado = partidaTerminada = true;
 				setTimer (1f, "mostrarFinPartida");
 				cfg.refreshInfoRival (false, false);
 			}
