@@ -511,8 +511,8 @@ public class AhorcadoGameManager : GameManager {
 			panelFrase.transform.localPosition = new Vector3 (17f, 0f, 0f);
 			panelFrase.transform.localScale = new Vector3 (1f, 1f, 1f);
 
-			// Guess lists from the old round are dropped, so printFrase shows the new phrase fully
-			// hidden.
+			// Guess lists from the old round are dropped, so printFrase shows only the letters that
+			// newRoundLetters gives below.
 			letrasFrase = new ArrayList ();
 			letrasOk = new ArrayList ();
 			letrasError = new ArrayList ();
@@ -522,6 +522,12 @@ public class AhorcadoGameManager : GameManager {
 			letters = movimiento.GetSFSArray ("newRoundLetters");
 			Debug.Log (movimiento.GetUtfString("newRoundPhrase"));
 			resetTeclado ();
+			for (int i = 0; i < letters.Size (); i++) {
+				if (letters.GetSFSObject (i).GetBool ("success")) {
+					letrasOk.Add (letters.GetSFSObject (i).GetUtfString ("letter"));
+				}
+				refreshTeclado ((SFSObject) letters.GetSFSObject (i));
+			}
 
 			frase = movimiento.GetUtfString ("newRoundPhrase");
 			fraseNormalizada = movimiento.GetUtfString ("newRoundPhraseNormalized");
