@@ -168,6 +168,11 @@ public class AhorcadoGameManager : GameManager {
 		partidaTerminada = false;
 		ganas = false;
 		bloqueado = false;
+		// A reload draws the phrase afresh: the tiles and guesses of an earlier load go first.
+		letrasOk = new ArrayList ();
+		for (int i = panelFrase.transform.childCount - 1; i >= 0; i--) {
+			DestroyImmediate (panelFrase.transform.GetChild (i).gameObject);
+		}
 		// letters holds every guess made so far, oldest first. moveResponse and gameEND treat its
 		// last entry as the move that just happened.
 		letters = datosPartida.GetSFSArray ("letters");
