@@ -168,6 +168,11 @@ public class AhorcadoGameManager : GameManager {
 		partidaTerminada = false;
 		ganas = false;
 		bloqueado = false;
+		// A reload draws the phrase afresh: the tiles and guesses of an earlier load go first.
+		letrasOk = new ArrayList ();
+		for (int i = panelFrase.transform.childCount - 1; i >= 0; i--) {
+			DestroyImmediate (panelFrase.transform.GetChild (i).gameObject);
+		}
 		// letters holds every guess made so far, oldest first. moveResponse and gameEND treat its
 		// last entry as the move that just happened.
 		letters = datosPartida.GetSFSArray ("letters");
@@ -403,6 +408,8 @@ public class AhorcadoGameManager : GameManager {
 		param.PutUtfString ("idGame", sfsGame.idGame);
 		param.PutUtfString ("letter", letra);
 		sfm.sendSFSMessage ("moveAhorcadoRequest", param, null);
+		// Locked until moveResponse, so a second tap sends no second letter.
+		bloqueado = true;
 		// Resets the inherited timer each time a move is sent.
 		timerGame = 0f;
 	}
@@ -509,8 +516,8 @@ public class AhorcadoGameManager : GameManager {
 			panelFrase.transform.localPosition = new Vector3 (17f, 0f, 0f);
 			panelFrase.transform.localScale = new Vector3 (1f, 1f, 1f);
 
-			// Guess lists from the old round are dropped, so printFrase shows the new phrase fully
-			// hidden.
+			// Guess lists from the old round are dropped, so printFrase shows only the letters that
+			// newRoundLetters gives below.
 			letrasFrase = new ArrayList ();
 			letrasOk = new ArrayList ();
 			letrasError = new ArrayList ();
@@ -520,6 +527,12 @@ public class AhorcadoGameManager : GameManager {
 			letters = movimiento.GetSFSArray ("newRoundLetters");
 			Debug.Log (movimiento.GetUtfString("newRoundPhrase"));
 			resetTeclado ();
+			for (int i = 0; i < letters.Size (); i++) {
+				if (letters.GetSFSObject (i).GetBool ("success")) {
+					letrasOk.Add (letters.GetSFSObject (i).GetUtfString ("letter"));
+				}
+				refreshTeclado ((SFSObject) letters.GetSFSObject (i));
+			}
 
 			frase = movimiento.GetUtfString ("newRoundPhrase");
 			fraseNormalizada = movimiento.GetUtfString ("newRoundPhraseNormalized");
@@ -659,6 +672,7 @@ public class AhorcadoGameManager : GameManager {
 
 					idUserWin = sfsGame.idActualUser;
 					rivalOut = true;
+					bloqueado = partidaTerminada = true;
 					setTimer (1f, "mostrarFinPartida");
 				}
 				cfg.refreshInfoRival (false, false);
@@ -726,6 +740,7 @@ public class AhorcadoGameManager : GameManager {
 
 				idUserWin = sfsGame.idActualUser;
 				rivalOut = true;
+				bloqueado = partidaTerminada = true;
 				setTimer (1f, "mostrarFinPartida");
 				cfg.refreshInfoRival (false, false);
 			}
