@@ -176,6 +176,9 @@ public class GameLobbyManager : SceneManager {
 			searchingRival.SetActive (false);
 		}
 
+		if (listadoPartidasJuego != null) {
+			cargarPartidas (listadoPartidasJuego);
+		}
 
         // The request is sent before the connection check here. connectedToSmartfox then sends a
         // second request when already connected.
@@ -775,6 +778,7 @@ public class GameLobbyManager : SceneManager {
 		Debug.Log ("-------------------------------------------------------newGameRealTime");
 		if (!bloqueado) {
             sfsGame.gameMode = "realTime";
+            sfsGame.gameType = sfsGame.gameTypeListPartidas;
             switch(sfsGame.gameTypeListPartidas){
                 case "0": panelAhorcado.SetActive(true); break; 
                 case "1": panelC4.SetActive(true); break; 
@@ -792,6 +796,7 @@ public class GameLobbyManager : SceneManager {
 		// A deferred game cannot be started while this game is already searching for a rival.
 		if (!isSearchingRival && !bloqueado) {
             sfsGame.gameMode = "deferred";
+            sfsGame.gameType = sfsGame.gameTypeListPartidas;
             switch(sfsGame.gameTypeListPartidas){
                 case "0": logAnalyticsEventUSERACTION("NEW_AHORCADO"); panelAhorcado.SetActive(true); break; 
                 case "1": logAnalyticsEventUSERACTION("NEW_CONECTA4"); panelC4.SetActive(true); break; 

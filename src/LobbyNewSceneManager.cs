@@ -140,6 +140,8 @@ public class LobbyNewSceneManager : SceneManager
         commonLobbyFunctions.myTurnGamesList = this.myTurnGamesList;
         commonLobbyFunctions.hisTurnGamesTitle = this.hisTurnGamesTitle;
         commonLobbyFunctions.hisTurnGamesList = this.hisTurnGamesList;
+        commonLobbyFunctions.conectedUsersGamesTitle = this.conectedUsersGamesTitle;
+        commonLobbyFunctions.conectedUsersGamesList = this.conectedUsersGamesList;
         commonLobbyFunctions.endedGamesTitle = this.endedGamesTitle;
         commonLobbyFunctions.endedGamesList = this.endedGamesList;
         // The helper gets its own copy of the user id and the list containers before any list is

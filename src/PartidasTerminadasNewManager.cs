@@ -371,6 +371,7 @@ public class PartidasTerminadasNewManager : SceneManager
 			Debug.Log("No ended");
 			sfsGame.isRivalConnected = p.rivalConnected;
 	        sfsGame.idGame = p.idGame.ToString();
+	        sfsGame.idGame2 = p.idGame.ToString();
 	        sfsGame.gameType = p.gameType;
 	        sfsGame.gameMode = p.gameMode;
 			sfsGame.nameRivalUser = p.nameRival;

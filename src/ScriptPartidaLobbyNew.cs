@@ -65,6 +65,7 @@ public class ScriptPartidaLobbyNew : MonoBehaviour {
 	public void initInfoPartida(SFSObject datosPartida, string idActualUser, string typePartida){
 		idGame = datosPartida.GetInt("idGame");
 		gameType = datosPartida.GetUtfString("gameType");
+		gameMode = datosPartida.GetUtfString("gameMode");
 		idUser = datosPartida.GetUtfString("idUser");
 		idRival = datosPartida.GetUtfString("idRival");
 		nameRival = datosPartida.GetUtfString("nameRival");
