@@ -52,7 +52,7 @@ public static partial class Scenes
         p.jugar = Build.Obj("jugar", row);
         Build.Button(button, row, p, method, label);
         p.panelInfo = Build.Obj("panelInfo", row, false);
-        Build.Button("ButtonInfo", row, null, null, "i").onClick.AddPersistentListener(p.panelInfo, "SetActive", true);
+        Build.Button("ButtonInfo", row, null, null).onClick.AddPersistentListener(p.panelInfo, "SetActive", true);
         Build.Button("ButtonCerrarInfo", p.panelInfo, p, "closeInfo", "Cerrar");
         return Engine.MakeAsset(row).transform;
     }
@@ -63,6 +63,8 @@ public static partial class Scenes
         manager.endedGamesList.name = "EndedGamesList";
         Titles(manager, "searchingRivalTitle", "Buscando rival", "myTurnGamesTitle", "Tu turno", "hisTurnGamesTitle", "Turno del rival",
             "conectedUsersGamesTitle", "Esperan rival", "endedGamesTitle", "Terminadas");
+        // The sections show once a list is drawn.
+        foreach (Transform seccion in manager.gamesList.transform) seccion.gameObject.SetActive(false);
         Build.Button("ButtonBorrarTodas", manager.endedGames, manager, "clickBorrarTodasTerminadas", "Borrar todas");
 
         GameObject juegos = Build.Obj("Juegos", canvas);
@@ -137,6 +139,7 @@ public static partial class Scenes
         manager.endedGamesList.name = "EndedGamesList";
         Titles(manager, "searchingRivalTitle", "Buscando rival", "myTurnGamesTitle", "Tu turno", "hisTurnGamesTitle", "Turno del rival",
             "endedGamesTitle", "Terminadas");
+        foreach (Transform seccion in manager.gamesList.transform) seccion.gameObject.SetActive(false);
         manager.btnVerTodas = Build.Button("btnVerTodas", manager.endedGames, manager, "clickVerTodas", "Ver todas").gameObject;
         Build.Button("ButtonBorrarTodas", manager.endedGames, manager, "clickBorrarTodasTerminadas", "Borrar todas");
 
