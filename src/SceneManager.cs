@@ -302,14 +302,12 @@ public abstract class SceneManager : MonoBehaviour
     {
         Debug.Log("|||||||||||||||||||||| onPushBack |||||||||||||||||||||");
         Debug.Log("Application.loadedLevelName " + Application.loadedLevelName);
-        // This reads LastJoinedRoom before the null check on sfm below, so a null sfm or no joined
-        // room throws here.
-        Debug.Log("this.sfm.smartFox.LastJoinedRoom.Name " + sfm.smartFox.LastJoinedRoom.Name);
 
         if (sfm != null)
         {
             if (sfm.smartFox.IsConnected)
             {
+                Debug.Log("this.sfm.smartFox.LastJoinedRoom.Name " + sfm.smartFox.LastJoinedRoom.Name);
 
                 // From the main lobby or start screen, back exits the app; Kill also stops
                 // anything after Quit.

@@ -329,6 +329,9 @@ public class LobbyTests
         Assert.True(Active("panelCargandoPartidas"));
         p.Run("wait 13");
         Assert.StartsWith("Lo sentimos, no podemos reconectar", Text("TextConectionLost"));
+        // Offline, the back key quits.
+        p.Run("back");
+        Assert.True(Engine.QuitRequested);
     }
 
     [Fact]
