@@ -172,12 +172,17 @@ public class LobbyTests
         p.Run("click ButtonBorrarTodas");
         p.Run("click ButtonAceptar");
         Assert.Equal(new[] { Leave("40", "-1", "deleteGame"), Leave("-1", "-1", "deteleAllFinishedGames") }, p.Sent());
+        p.Run("swipe background 0 -200");
+        Assert.True(Active("panelCargandoPartidas"));
+        p.Run("wait 1");
+        Assert.Equal(new[] { "gamesUserListRequest {\"idUser\":\"1\"}" }, p.Sent());
+        p.Run("server gamesUserListResponse " + List(cmNot: Row(40, "1", "olga", false, "abandonada") + "," + drawn));
 
         // The match opened is this row's, not the one opened before.
         Game.idGame2 = "5";
         GameScene("AjedrezScene");
-        Assert.Equal("Tablas", Text("endedGamesList/p-8/textoTiempo"));
-        p.Run("click endedGamesList/p-8");
+        Assert.Equal("Tablas", Text("endedGamesList/p-1/textoTiempo"));
+        p.Run("click endedGamesList/p-1");
         Assert.Equal("ajedrezGame", Room);
         Assert.Equal("AjedrezScene", Scene);
         Assert.Equal("41", Game.idGame2);
@@ -203,12 +208,16 @@ public class LobbyTests
         p.Run("click ButtonBorrarTodas");
         p.Run("click ButtonAceptar");
         Assert.Equal(new[] { Leave("11", "1", "leaveGameLobbyGame"), Leave("-1", "1", "deteleAllFinishedGamesByType") }, p.Sent());
+        p.Run("wait 10");
+        Assert.Single(p.Sent(), l => l.StartsWith("gamesUserListRequest"));
 
         // Back in the main lobby and again here: the last list shows before the server answers.
         p.Run("click ButtonVolver");
         Assert.Equal("LobbyNewScene", Scene);
         p.Run("click ButtonConecta4");
         Assert.Equal("pepe", Text("myTurnGamesList/p-0/rivalName"));
+        p.Run("click myTurnGamesList/p-0");
+        Assert.Equal("conecta4Game", Room);
         Assert.Empty(Engine.Errors);
     }
 
