@@ -347,7 +347,7 @@ public class DominoManager : GameManager
 			           + "  take: [ " + movimiento.GetBool("take") 						+ "]"
 			           + "  idUserMove: [ " + movimiento.GetUtfString("idUserMove") 		+ "]"
 			           + "  idUserWinner: [ " + movimiento.GetUtfString("idUserWinner") 	+ "]"
-			           + "  FICHA: [" + fichaMov.GetInt ("valorUp") 						+ "|" + fichaMov.GetInt ("valorDown") + "]"
+			           + "  FICHA: [" + fichaMov.GetInt ("up") 						+ "|" + fichaMov.GetInt ("down") + "]"
 			           + " finTapete: [" + movimiento.GetBool("finTapete") + "]"
 			           + " finGiroTapete: [" + movimiento.GetBool("finGiroTapete") + "]"
 			           );
@@ -361,12 +361,12 @@ public class DominoManager : GameManager
 						
 			if(!robo && !leave)
 			{
-				if(i == 0)
+				if(movimiento.GetBool("firstMove"))
 				{
 					GameObject newFichaEnMesa = (GameObject)GameObject.Instantiate(Resources.Load ("Prefabs/Ficha"));
 					
-					newFichaEnMesa.GetComponent<Ficha>().valorUp = fichaMov.GetInt("valorUp");
-					newFichaEnMesa.GetComponent<Ficha>().valorDown = fichaMov.GetInt("valorDown");
+					newFichaEnMesa.GetComponent<Ficha>().valorUp = fichaMov.GetInt("up");
+					newFichaEnMesa.GetComponent<Ficha>().valorDown = fichaMov.GetInt("down");
 					newFichaEnMesa.GetComponent<Ficha>().cambiarEstado("FichaJugada_Extremo");
 					newFichaEnMesa.transform.SetParent(panelFichasJugadas.transform, false);
 						
@@ -375,8 +375,8 @@ public class DominoManager : GameManager
 				{
 					GameObject newFichaEnMesa = (GameObject)GameObject.Instantiate(Resources.Load ("Prefabs/Ficha"));
 					
-					newFichaEnMesa.GetComponent<Ficha>().valorUp = fichaMov.GetInt("valorUp");
-					newFichaEnMesa.GetComponent<Ficha>().valorDown = fichaMov.GetInt("valorDown");
+					newFichaEnMesa.GetComponent<Ficha>().valorUp = fichaMov.GetInt("up");
+					newFichaEnMesa.GetComponent<Ficha>().valorDown = fichaMov.GetInt("down");
 
 					Ficha.posiciones nombrePosicion = (Ficha.posiciones)Enum.Parse(typeof(Ficha.posiciones), movimiento.GetUtfString("positionParent"));
 
@@ -1408,8 +1408,8 @@ public class DominoManager : GameManager
 				// Mostrarle el panel de derrota de partida
 				finalizarPartida(win, tie);
 
-                marcadorUser.GetComponent<Text>().text = puntosUserMove.ToString();
-                marcadorRival.GetComponent<Text>().text = puntosRivalLoad.ToString();
+                marcadorUser.GetComponent<Text>().text = puntosRivalLoad.ToString();
+                marcadorRival.GetComponent<Text>().text = puntosUserMove.ToString();
             }else if (endRound)
 			{
                 Debug.Log("ROUND END HIS TURN");
@@ -1668,6 +1668,7 @@ public class DominoManager : GameManager
 	private void finalizarPartida(bool win, bool tie, bool rivalLeaved = false)
 	{
 		/* Finalizamos la partida: ya sea empate, victoria o derrota */
+		partidaTerminada = true;
         if (rivalLeaved)
         {
             logAnalyticsEventUSERACTION("TERMINA_" + getGameNameById());
@@ -1793,7 +1794,6 @@ public class DominoManager : GameManager
                 Debug.Log("USUARIO WEB DESCONECTADO");
                 Debug.Log("HAS GANADO POR ABANDONO");
 
-                setTimer(1f, "mostrarFinPartida");
                 cfg.refreshInfoRival(false, false);
                 bool win = true;
                 bool tie = false;
@@ -1860,7 +1860,7 @@ public class DominoManager : GameManager
 
     protected override void closeOpenInfoPartida(bool b)
     {
-        pantallasModales.GetComponent<PantallasModales>().ocultarFinPartida();
+        pantallasModales.GetComponent<PantallasModales>().finPartida.SetActive(b);
 
     }
 	
