@@ -120,9 +120,10 @@ public class Player
             Text label = go.GetComponent<Text>();
             if (label != null && label.enabled && label.text != "") parts.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
             Image image = go.GetComponent<Image>();
-            if (image != null && image.enabled && image.sprite != null) parts.Append(" <" + image.sprite.name + ">");
+            if (image != null && image.enabled && image.sprite != null && image.color.a > 0f) parts.Append(" <" + image.sprite.name + ">");
             Button button = go.GetComponent<Button>();
             if (button != null) parts.Append(button.interactable && button.enabled ? " [button]" : " [button, off]");
+            if (parts.Length > 0 && go.transform.localScale.x != 1f) parts.Append(" x" + go.transform.localScale.x.ToString(CultureInfo.InvariantCulture));
             if (parts.Length > 0) text.Append(PathOf(go)).Append(parts).Append('\n');
         }
         return text.ToString();

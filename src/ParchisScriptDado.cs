@@ -56,8 +56,8 @@ public class ParchisScriptDado : MonoBehaviour
 
 		gameManager.btnTirarDados.SetActive (false);
 		// Clicks are ignored unless it is this player's turn, play is not blocked, no rival move
-		// is being replayed and this die is not already rolled or rolling.
-		if (gameManager.isMyTurn && !gameManager.bloqueado && !gameManager.reproduceMovimientoRival && !this.tirado && !this.rodando) {
+		// is being replayed, this die is not already rolled and neither die is rolling.
+		if (gameManager.isMyTurn && !gameManager.bloqueado && !gameManager.reproduceMovimientoRival && !this.tirado && !gameManager.scriptDado1.rodando && !gameManager.scriptDado2.rodando) {
 			// Both dice at zero means nothing has been rolled yet, so a click starts the roll;
 			// otherwise it selects this die.
 			if ((gameManager.scriptDado1.valor == 0 && gameManager.scriptDado2.valor == 0) && !rodando) {                    

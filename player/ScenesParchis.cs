@@ -1,0 +1,132 @@
+// The parchis scene: the board's 84 squares with the goal slots, the start areas with the 8 chips, the two
+// dice, the manager's buttons and panels, the event boxes and end panel, and the shared game panels.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    // The safe squares of the 68-square ring (the exits 5 and 39 among them).
+    private static readonly int[] SegurosParchis = { 5, 12, 17, 22, 29, 34, 39, 46, 51, 56, 63, 68 };
+
+    static partial void RegisterParchis()
+    {
+        Engine.RegisterScene("ParchisScene", Parchis);
+    }
+
+    private static void Parchis()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        ParchisGameManager manager = Build.Manager<ParchisGameManager>("GameManager");
+
+        ConfigParchis cfg = canvas.AddComponent<ConfigParchis>();
+        cfg.botonSonido = Build.Button("botonSonido", canvas, cfg, "clickBotonSonido").gameObject;
+        cfg.botonAyuda = Build.Button("botonAyuda", canvas, cfg, "clickBotonAyuda", "Normas").gameObject;
+        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
+        Build.Label("TextoNormas", cfg.panelNormas, "Sacas ficha con un 5. Comer da 20 casillas y llegar a casa 10. Dos fichas de un color hacen barrera. Con dobles vuelves a tirar.");
+        Build.Button("botonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+        cfg.infoRival = Build.Label("infoRival", canvas);
+        cfg.statusRival = Build.Picture("statusRival", canvas);
+
+        GameObject tablero = Build.Obj("Tablero", canvas);
+        for (int n = 1; n <= 84; n++)
+        {
+            GameObject go = Build.Obj("Casilla" + n, tablero);
+            go.AddComponent<Image>();
+            ParchisScriptCasilla casilla = go.AddComponent<ParchisScriptCasilla>();
+            casilla.numeroCasilla = n;
+            casilla.esCasa = Array.IndexOf(SegurosParchis, n) >= 0;
+            casilla.esFinal = n == 76 || n == 84;
+            for (int i = 0; casilla.esFinal && i < 4; i++)
+                Build.Obj((n == 76 ? "HuecoFinalRojo" : "HuecoFinalAmarillo") + i, go);
+        }
+
+        GameObject inicioRojo = Build.Obj("InicioRojo", canvas);
+        GameObject inicioAmarillo = Build.Obj("InicioAmarillo", canvas);
+        manager.fichas = new ParchisScriptFicha[8];
+        for (int i = 0; i < 8; i++)
+        {
+            bool roja = i < 4;
+            Button boton = Build.Button((roja ? "FichaRoja" : "FichaAmarilla") + (i % 4 + 1), roja ? inicioRojo : inicioAmarillo, null, null);
+            boton.GetComponent<Image>().sprite = Build.Art(roja ? "fichaRoja" : "fichaAmarilla");
+            ParchisScriptFicha ficha = boton.gameObject.AddComponent<ParchisScriptFicha>();
+            boton.onClick.AddPersistentListener(ficha, "clickFicha");
+            ficha.colorFicha = roja ? 1 : 2;
+            ficha.casillaInicial = roja ? 5 : 39;
+            ficha.posicionCasillaFicha = i;
+            manager.fichas[i] = ficha;
+        }
+
+        manager.scriptDado1 = DadoParchis(canvas, 1);
+        manager.scriptDado2 = DadoParchis(canvas, 2);
+        manager.btnTirarDados = Build.Button("btnTirarDados", canvas, manager, "clickTirarDados", "Tirar").gameObject;
+        manager.btnMoverFicha = Build.Button("btnMoverFicha", canvas, manager, "clickMoverFicha", "Mover").gameObject;
+        manager.btnCambiarFicha = Build.Button("btnCambiarFicha", canvas, manager, "clickCambiarFicha", "Cambiar ficha").gameObject;
+        manager.btnCambiarDado = Build.Obj("btnCambiarDado", canvas);
+        foreach (GameObject boton in new[] { manager.btnTirarDados, manager.btnMoverFicha, manager.btnCambiarFicha, manager.btnCambiarDado })
+            boton.SetActive(false);
+        manager.textoTurno = Build.Label("textoTurno", canvas);
+        Build.Button("ButtonAbandonar", canvas, manager, "clickAbandonarPartida", "Abandonar");
+
+        manager.panelNotificaciones = Build.Obj("panelNotificaciones", canvas, false);
+        manager.panelNotificaciones.AddComponent<Image>();
+        Build.Label("TextoNotificacion", manager.panelNotificaciones);
+
+        ParchisScriptInformacionPartida info = Build.Obj("InformacionPartida", canvas).AddComponent<ParchisScriptInformacionPartida>();
+        manager.scriptInfoPartida = info;
+        foreach (string color in new[] { "Roja", "Amarilla" })
+            Build.Fields(info, info.gameObject, "BoxAnimSacaFicha" + color, "BoxAnimMataFicha" + color, "BoxAnimMataFicha" + color + "NoMover",
+                "BoxAnimCasa" + color, "BoxAnimCasaNoMover" + color, "BoxAnimNoMover" + color, "BoxAnimTresDobles" + color,
+                "BoxAnimPierdeTurno" + color, "BoxAnimRomperBarrera" + color);
+        foreach (GameObject caja in new[] { info.BoxAnimNoMoverRoja, info.BoxAnimNoMoverAmarilla })
+            Build.Label("TextoNoMover", caja, "¡NO PUEDES MOVER!").gameObject.AddComponent<Animation>().length = 2f;
+        info.panelFinJuego = Build.Obj("panelFinJuego", info.gameObject);
+        info.textoHasGanado = Build.Label("textoHasGanado", info.panelFinJuego, "¡HAS GANADO LA PARTIDA!").gameObject;
+        info.textoHasPerdido = Build.Label("textoHasPerdido", info.panelFinJuego, "¡HAS PERDIDO LA PARTIDA!").gameObject;
+        info.avatarFinRojo = Build.Picture("avatarFinRojo", info.panelFinJuego, "avatarRojo").gameObject;
+        info.avatarFinAmarillo = Build.Picture("avatarFinAmarillo", info.panelFinJuego, "avatarAmarillo").gameObject;
+        Build.Button("BotonRevancha", info.panelFinJuego, info, "clickBotonRevancha", "Revancha");
+
+        ParchisSharedPanels(manager, canvas);
+        manager.panelCargando = Build.Obj("panelCargando", canvas, false);
+        Build.Label("TextoCargando", manager.panelCargando, "Cargando...");
+        manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
+    }
+
+    private static ParchisScriptDado DadoParchis(GameObject parent, int n)
+    {
+        Button boton = Build.Button("Dado" + n, parent, null, null);
+        boton.GetComponent<Image>().sprite = Build.Art("bg-dado");
+        ParchisScriptDado dado = boton.gameObject.AddComponent<ParchisScriptDado>();
+        boton.onClick.AddPersistentListener(dado, "clickDados");
+        Build.Picture("ValorDado" + n, boton.gameObject, "dado-0");
+        return dado;
+    }
+
+    /// <summary>GameManager's panels: the rematch answer, the rival-not-here wait and the abandon question.</summary>
+    private static void ParchisSharedPanels(GameManager manager, GameObject canvas)
+    {
+        manager.panelRevancha = Build.Obj("panelRevancha", canvas, false);
+        manager.esperandoRevancha = Build.Obj("esperandoRevancha", manager.panelRevancha, false);
+        Build.Label("TextoEsperandoRevancha", manager.esperandoRevancha, "Esperando a tu rival");
+        Build.Label("CountDownText", manager.esperandoRevancha);
+        manager.panelEsperandoNoAcepto = Build.Label("panelEsperandoNoAcepto", manager.panelRevancha, "Tu rival no ha aceptado").gameObject;
+        manager.panelEsperandoNoAcepto.SetActive(false);
+        manager.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", manager.panelRevancha, false);
+        Build.Label("TextoRespuestaRevancha", manager.panelRespuestaRevancha, "Tu rival quiere la revancha");
+        Build.Button("ButtonAceptarRevancha", manager.panelRespuestaRevancha, manager, "acceptRivalRematch", "Aceptar");
+        Build.Button("ButtonRechazarRevancha", manager.panelRespuestaRevancha, manager, "refuseRivalRematch", "Rechazar");
+
+        manager.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
+        manager.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", manager.PanelInfoRIG);
+        manager.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", manager.PanelInfoRIGEsperando).gameObject;
+        manager.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", manager.PanelInfoRIG).gameObject;
+
+        manager.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
+        Build.Label("TextoAbandonar", manager.PanelAbandonarPartida, "¿Abandonar la partida?");
+        Build.Button("ButtonAceptarAbandonar", manager.PanelAbandonarPartida, manager, "aceptarAbandonarPartida", "Aceptar");
+        Build.Button("ButtonCancelarAbandonar", manager.PanelAbandonarPartida, manager, "cancelarAbandonarPartida", "Cancelar");
+    }
+}
