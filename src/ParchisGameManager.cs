@@ -119,7 +119,7 @@ public class ParchisGameManager : GameManager
 	/// </summary>
 	protected override void _Update ()
 	{
-		textoTurno.text = isMyTurn ? "Tu turno" : "Turno de " + sfsGame.nameRivalUser;
+		textoTurno.text = ganas || partidaTerminada ? "" : isMyTurn ? "Tu turno" : "Turno de " + sfsGame.nameRivalUser;
 
 		if (!hayMovimientoPorEjecutar && movimientosPendientes.Size () > 0) {
 			pendentMove = (SFSObject)movimientosPendientes.GetSFSObject (0);
@@ -392,6 +392,8 @@ public class ParchisGameManager : GameManager
 
 		if (ganas) {
 			isMyTurn = false;
+			btnMoverFicha.SetActive (false);
+			btnCambiarFicha.SetActive (false);
 		} else {
 			siguientePaso ();
 		}
@@ -614,6 +616,7 @@ public class ParchisGameManager : GameManager
 	{
 		bloqueado = true;
 		isMyTurn = false;
+		btnTirarDados.SetActive (false);
 		closeOpenInfoPartida (true);
 		scriptInfoPartida.textoHasGanado.SetActive (idWinner == sfsGame.idActualUser);
 		scriptInfoPartida.textoHasPerdido.SetActive (idWinner != sfsGame.idActualUser);

@@ -249,7 +249,7 @@ public class ParchisTests
         p.Run("click FichaRoja4");
         Assert.Equal("HuecoFinalRojo3", Casilla("FichaRoja4"));
         Assert.True(Moves(p).Last().GetBool("win"));
-        Assert.Equal("Turno de bea", TestPlayer.Text("textoTurno"));
+        Assert.False(GM.isMyTurn || TestPlayer.Active("btnMoverFicha"));
         p.Run("server gameEND {\"idUserWin\":\"1\"}");
         Assert.True(TestPlayer.Active("textoHasGanado") && TestPlayer.Active("avatarFinRojo"));
         Assert.False(TestPlayer.Active("textoHasPerdido"));
