@@ -385,8 +385,6 @@ public class ParchisGameManager : GameManager
 		param.PutInt ("finalCellIndex", finalCellIndex);
 		param.PutInt ("initialPositionInCell", initialPositionInCell);
 		param.PutInt ("finalPositionInCell", finalPositionInCell);
-		param.PutBool ("hayBarrera", hayBarrera);
-		param.PutBool ("hayBarreraDistintoColor", hayBarreraDistintoColor);
 		param.PutBool ("win", ganas);
 		tiradaNueva = false;
 
