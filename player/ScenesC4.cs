@@ -1,0 +1,147 @@
+// The connect-four scene: what C4GameManager, C4ScriptColumna, C4ScriptFicha, C4ScriptAnimation, ConfigC4 and
+// the shared GameManager use. Columna N and ColumnaFichas N share world x; a disc falls from y 319 in
+// ColumnaFichas N onto that column's floor or onto the top disc settled in Columna N (slot y = -314 + 89 row).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void RegisterC4()
+    {
+        Engine.RegisterScene("C4Scene", C4);
+    }
+
+    private const float C4Radio = 44.5f;
+
+    private static void C4()
+    {
+        GameObject canvas = Build.Obj("Canvas");
+        C4GameManager m = Build.Manager<C4GameManager>("GameManager");
+        ConfigC4 cfg = canvas.AddComponent<ConfigC4>();
+
+        GameObject cabecera = Build.Obj("Cabecera", canvas);
+        Build.Label("NombreUser", cabecera);
+        Build.Label("NombreRival", cabecera);
+        Build.Label("NameRival", cabecera);
+        Build.Picture("ColorUser", cabecera);
+        Build.Picture("ColorRival", cabecera);
+        Build.Fields(m, cabecera, "imagenMarcadorUser", "imagenMarcadorRival", "marcadorPuntosUser", "marcadorPuntosRival");
+        m.imagenMiTurno = Build.Label("imagenMiTurno", cabecera, "TU TURNO").gameObject;
+        m.imagenSuTurno = Build.Label("imagenSuTurno", cabecera, "SU TURNO").gameObject;
+        m.imagenMiTurno.SetActive(false);
+        m.imagenSuTurno.SetActive(false);
+        cfg.statusRival = Build.Picture("statusRival", cabecera);
+        cfg.infoRival = Build.Label("infoRival", cabecera);
+        cfg.botonSonido = Build.Button("botonSonido", cabecera, cfg, "clickBotonSonido").gameObject;
+        cfg.botonAyuda = Build.Button("botonAyuda", cabecera, cfg, "clickBotonAyuda", "?").gameObject;
+        Build.Button("ButtonVolver", cabecera, m, "clickBotonVolver", "Volver");
+        Build.Button("ButtonAbandonar", cabecera, m, "clickAbandonarPartida", "Abandonar");
+
+        // The board: the columns take the clicks and hold the settled discs; the discs fall in ColumnaFichas N.
+        m.tableroUI = Build.Obj("Tablero", canvas);
+        GameObject contenedor = Build.Obj("ContainerFichasColumnas", m.tableroUI);
+        for (int n = 1; n <= 7; n++)
+        {
+            float x = -300f + 100f * (n - 1);
+            GameObject columna = Build.Obj("Columna" + n, m.tableroUI);
+            columna.transform.localPosition = new Vector3(x, 0f, 0f);
+            columna.AddComponent<Image>();
+            C4ScriptColumna script = columna.AddComponent<C4ScriptColumna>();
+            script.numColumna = n - 1;
+            columna.AddComponent<Button>().onClick.AddPersistentListener(script, "OnClickColumna");
+            GameObject fichas = Build.Obj("ColumnaFichas" + n, contenedor);
+            fichas.transform.localPosition = new Vector3(x, 0f, 0f);
+            GameObject suelo = Build.Obj("Suelo", fichas);
+            suelo.transform.localPosition = new Vector3(0f, -314f - C4Radio - 10f, 0f);
+            suelo.AddComponent<BoxCollider2D>().size = new Vector2(80f, 20f);
+        }
+        m.prefabFichaRoja = C4Ficha("FichaRoja", "fichaRoja");
+        m.prefabFichaAzul = C4Ficha("FichaAzul", "fichaAzul");
+
+        m.panelNotificaciones = Build.Obj("panelNotificaciones", canvas, false);
+        m.panelNotificaciones.AddComponent<Image>();
+        Build.Label("TextNotificacion", m.panelNotificaciones);
+        m.animacionNotification = m.panelNotificaciones.AddComponent<Animation>();
+        m.animacionNotification.length = 2f;
+        m.animacionNotification.AddEvent(2f, "finNotificacion");
+        m.panelNotificaciones.AddComponent<C4ScriptAnimation>();
+
+        m.panelNoEsTuTurno = Build.Obj("panelNoEsTuTurno", canvas, false);
+        m.textoNoEsTuTurno = Build.Label("textoNoEsTuTurno", m.panelNoEsTuTurno);
+        Button aceptar = Build.Button("ButtonAceptarNoEsTuTurno", m.panelNoEsTuTurno, m, "clickAceptarNoEsTuTurno", "Aceptar");
+        aceptar.onClick.AddPersistentListener(m.panelNoEsTuTurno, "SetActive", false);
+        m.panelRivalHaSalido = Build.Obj("panelRivalHaSalido", canvas, false);
+        m.textoRivalHaSalido = Build.Label("textoRivalHaSalido", m.panelRivalHaSalido);
+        m.panelRivalHaEntrado = Build.Obj("panelRivalHaEntrado", canvas, false);
+        m.textoRivalHaEntrado = Build.Label("textoRivalHaEntrado", m.panelRivalHaEntrado);
+
+        m.panelFinRonda = Build.Obj("panelFinRonda", canvas, false);
+        Build.Fields(m, m.panelFinRonda, "textoFinRonda", "puntosNombreUser", "puntosNombreRival", "imagenMarcadorPuntosRondaUser",
+            "imagenMarcadorPuntosRondaRival", "puntosUser", "puntosRival");
+        Build.Button("ButtonSiguienteRonda", m.panelFinRonda, m, "clickSiguienteRonda", "Siguiente ronda");
+        m.PanelSiguienteRondaExterno = Build.Obj("PanelSiguienteRondaExterno", canvas);
+        m.panelSiguienteRonda = Build.Obj("panelSiguienteRonda", canvas, false);
+        m.textoSiguienteRonda = Build.Label("textoSiguienteRonda", m.panelSiguienteRonda);
+
+        m.panelFinPartida = Build.Obj("panelFinPartida", canvas, false);
+        Build.Fields(m, m.panelFinPartida, "textoFinPartida", "totalPuntosNombreUser", "totalPuntosNombreRival",
+            "imagenMarcadorPuntosTotalUser", "imagenMarcadorPuntosTotalRival", "puntuacionTotalUser", "puntuacionTotalRival");
+        m.icoCoronaUser = Build.Picture("icoCoronaUser", m.panelFinPartida, "icoCorona").gameObject;
+        m.icoCoronaRival = Build.Picture("icoCoronaRival", m.panelFinPartida, "icoCorona").gameObject;
+        Build.Button("ButtonRevancha", m.panelFinPartida, m, "clickRevancha", "Revancha");
+        Build.Button("ButtonSalirFin", m.panelFinPartida, m, "clickBotonVolver", "Salir");
+
+        // The shared game panels: rematch, abandon, the rival's wait, the real-time exit, the rules.
+        m.panelRevancha = Build.Obj("panelRevancha", canvas, false);
+        m.esperandoRevancha = Build.Obj("esperandoRevancha", m.panelRevancha, false);
+        Build.Label("TextEsperandoRevancha", m.esperandoRevancha, "Esperando a tu rival");
+        Build.Label("CountDownText", m.esperandoRevancha);
+        m.panelEsperandoNoAcepto = Build.Obj("panelEsperandoNoAcepto", m.panelRevancha, false);
+        Build.Label("TextNoAcepto", m.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
+        Build.Button("ButtonCerrarNoAcepto", m.panelEsperandoNoAcepto, m, "showPanelFinPartida", "Cerrar");
+        m.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", m.panelRevancha, false);
+        Build.Label("TextRespuestaRevancha", m.panelRespuestaRevancha, "Tu rival quiere la revancha");
+        Build.Button("ButtonAceptarRevancha", m.panelRespuestaRevancha, m, "acceptRivalRematch", "Aceptar");
+        Build.Button("ButtonRechazarRevancha", m.panelRespuestaRevancha, m, "refuseRivalRematch", "Rechazar");
+
+        m.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
+        Build.Label("TextAbandonar", m.PanelAbandonarPartida, "¿Quieres abandonar la partida?");
+        Build.Button("ButtonAceptarAbandonar", m.PanelAbandonarPartida, m, "aceptarAbandonarPartida", "Si");
+        Build.Button("ButtonCancelarAbandonar", m.PanelAbandonarPartida, m, "cancelarAbandonarPartida", "No");
+
+        m.panelSalirRealTime = Build.Obj("panelSalirRealTime", canvas, false);
+        Build.Label("TextSalirRealTime", m.panelSalirRealTime, "¿Quieres salir de la partida?");
+        Build.Button("ButtonSalir", m.panelSalirRealTime, m, "clickSalir", "Salir");
+        Build.Button("ButtonCancelar", m.panelSalirRealTime, m, "clickCancelar", "Cancelar");
+
+        m.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
+        m.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", m.PanelInfoRIG);
+        m.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", m.PanelInfoRIG).gameObject;
+
+        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
+        Build.Label("TextNormas", cfg.panelNormas, "Conecta cuatro fichas de tu color en linea: horizontal, vertical o diagonal.");
+        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+
+        m.panelCargando = Build.Obj("panelCargando", canvas);
+        Build.Label("TextCargando", m.panelCargando, "Cargando...");
+        m.panelConectionLost = ConnectionLostPanel(canvas, m);
+    }
+
+    // A disc template: it falls (gravity in UI units, so a drop takes about half a second), bounces and
+    // collides as a disc of one slot's height.
+    private static Transform C4Ficha(string name, string sprite)
+    {
+        GameObject ficha = Build.Obj(name);
+        ficha.AddComponent<Image>().sprite = Build.Art(sprite);
+        Rigidbody2D body = ficha.AddComponent<Rigidbody2D>();
+        body.gravityScale = 500f;
+        body.bounciness = 0.3f;
+        ficha.AddComponent<CircleCollider2D>().radius = C4Radio;
+        ficha.AddComponent<AudioSource>();
+        ficha.AddComponent<C4ScriptFicha>();
+        return Engine.MakeAsset(ficha).transform;
+    }
+}
