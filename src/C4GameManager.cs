@@ -531,7 +531,7 @@ public class C4GameManager : GameManager {
 			tiradaRival = true;
 			C4ScriptColumna col =GameObject.Find("Columna"+(obj.GetInt("x")+1).ToString()).GetComponent<C4ScriptColumna>();
 			col.tirarFicha();
-			idTurno = sfsGame.idActualUser;
+			idTurno = obj.GetUtfString("turn");
 			
 			rondaTerminada = true;
 

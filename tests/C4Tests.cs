@@ -368,4 +368,18 @@ public class C4Tests
         Assert.Equal("sonido-on", Sprite("botonSonido"));
         Assert.Equal(1f, AudioListener.volume);
     }
+
+    [Fact]
+    public void AfterADrawTheTurnComesFromTheServer()
+    {
+        TestPlayer p = Playing("2", "");
+        p.Run("server roundEND {\"empate\":true,\"turn\":\"2\",\"x\":0}");
+        p.Run("wait 1");
+        Assert.Equal("¡EMPATE!", TestPlayer.Text("textoFinRonda"));
+        p.Run("click ButtonSiguienteRonda");
+        p.Run("wait 1");
+        p.Run("click Columna2");
+        Assert.Null(Move(p));
+        Assert.True(TestPlayer.Active("panelNoEsTuTurno"));
+    }
 }
