@@ -653,7 +653,6 @@ public class C4GameManager : GameManager {
 		if(datosConexion.GetUtfString("idUser") == sfsGame.idRivalUser ){
 			if(datosConexion.GetBool("connected")){
 				cfg.refreshInfoRival(true,false);
-				bloqueado = true;
 			}else{
 				cfg.refreshInfoRival(false,false); //rival offline
 			}

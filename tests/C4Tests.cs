@@ -241,6 +241,8 @@ public class C4Tests
         Assert.Equal("statusRivalOffline", Sprite("statusRival"));
         p.Run("server userConnexion {\"idUser\":\"2\",\"connected\":true}");
         Assert.Equal("Fuera de la partida", TestPlayer.Text("infoRival"));
+        p.Run("click Columna1");
+        Assert.NotNull(Move(p));
 
         p.Run("server inGame {\"connected\":true,\"idGame\":\"7\"}");
         Assert.Equal("bea ha entrado en la partida", TestPlayer.Text("TextNotificacion"));
