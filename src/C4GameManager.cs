@@ -272,6 +272,7 @@ public class C4GameManager : GameManager {
 
 		partidaTerminada = false;
 		hayGanador = false;
+		hayMovimientoRival = false;
 		enviaMovimiento = false;
 		tiradaRival = false;
 		bloqueado = true;

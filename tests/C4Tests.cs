@@ -384,4 +384,22 @@ public class C4Tests
         Assert.Null(Move(p));
         Assert.True(TestPlayer.Active("panelNoEsTuTurno"));
     }
+
+    [Fact]
+    public void AMoveDuringTheRoundPanelReloadsTheMatchWithOrWithoutALastMove()
+    {
+        TestPlayer p = Playing("1", "001 011 021 302", ",\"lastMove\":{\"idUser\":\"2\",\"x\":3,\"y\":0,\"color\":2,\"win\":false}");
+        p.Run("wait 1");
+        p.Run("click Columna1");
+        Assert.Contains("\"win\":true", Move(p));
+        p.Run(End("roundEND", "1", 0, "\"1\""));
+        p.Run("wait 1");
+        p.Run("server moveResponse {\"turn\":\"1\",\"x\":5,\"y\":0,\"color\":2}");
+        p.Run("click ButtonSiguienteRonda");
+        Assert.Contains("getConecta4Request {\"idUser\":\"1\",\"idGame\":\"7\"}", p.Sent());
+        p.Run(Load("1", "502"));
+        Assert.Equal(-314f, Y("Columna6/FichaAzul1"));
+        Assert.True(TestPlayer.Active("imagenMiTurno"));
+        Assert.Empty(Engine.Errors);
+    }
 }
