@@ -333,6 +333,7 @@ public abstract class GameManager : SceneManager
 				PanelInfoRIGTextNoResp.SetActive(false); //Panel de no unión del rival
 				PanelInfoRIGEsperandoAvisando.SetActive(true);
 				PanelInfoRIGEsperandoAvisando.GetComponent<Text>().text = "Avisando a " + sfsGame.nameRivalUser + " para que juegue";
+				endPuntosSuspensivos = false;
 				StartCoroutine(puntosSuspensivos());
 				StartCoroutine(countdown(30));
 			}else if(rivalInOtherGame){
@@ -366,9 +367,6 @@ public abstract class GameManager : SceneManager
 				Time.timeScale = 1.0f;
 			}
 		}
-		// The flag is reset when the loop ends so that the next wait starts with the animation
-		// running.
-		endPuntosSuspensivos = false;
 	
 	}
 

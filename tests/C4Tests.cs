@@ -265,6 +265,14 @@ public class C4Tests
         Assert.Equal("bea no ha respondido.", TestPlayer.Text("PanelInfoRIGTextNoResp"));
         p.Run("wait 4");
         Assert.False(TestPlayer.Active("PanelInfoRIG"));
+
+        // The rival comes in at a moment when the dots see the stop before the count does.
+        p.Run(Load("1", "", ",\"rivalConnected\":false"));
+        p.Run("wait 1.2");
+        p.Run("server inGame {\"connected\":true,\"idGame\":\"7\"}");
+        p.Run("wait 2");
+        Assert.Equal("bea ha entrado en la partida!", TestPlayer.Text("PanelInfoRIGTextNoResp"));
+        Assert.False(TestPlayer.Active("panelNotificaciones"));
     }
 
     [Fact]
