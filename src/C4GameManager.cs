@@ -272,6 +272,7 @@ public class C4GameManager : GameManager {
 
 		partidaTerminada = false;
 		hayGanador = false;
+		hayMovimientoRival = false;
 		enviaMovimiento = false;
 		tiradaRival = false;
 		bloqueado = true;
@@ -531,7 +532,7 @@ public class C4GameManager : GameManager {
 			tiradaRival = true;
 			C4ScriptColumna col =GameObject.Find("Columna"+(obj.GetInt("x")+1).ToString()).GetComponent<C4ScriptColumna>();
 			col.tirarFicha();
-			idTurno = sfsGame.idActualUser;
+			idTurno = obj.GetUtfString("turn");
 			
 			rondaTerminada = true;
 
@@ -653,7 +654,6 @@ public class C4GameManager : GameManager {
 		if(datosConexion.GetUtfString("idUser") == sfsGame.idRivalUser ){
 			if(datosConexion.GetBool("connected")){
 				cfg.refreshInfoRival(true,false);
-				bloqueado = true;
 			}else{
 				cfg.refreshInfoRival(false,false); //rival offline
 			}
