@@ -436,7 +436,7 @@ public class AjedrezGameManager : GameManager {
 
 		// The kings' coordinates are tracked so the position stays known without searching the
 		// board.
-		if (movimiento.GetInt ("pieza_tipo") == (int)AjedrezGameManager.tipoPieza.rey) {
+		if (movimiento.GetInt ("pieza_tipo") == (int)AjedrezGameManager.tipoPieza.rey && fichaMovida != null) {
 			if (fichaMovida.color == (int)AjedrezGameManager.colorPieza.negro) {
 				this.posXReyNegro = pieza_xf;
 				this.posYReyNegro = pieza_yf;
@@ -458,7 +458,7 @@ public class AjedrezGameManager : GameManager {
 			//--------COMIENZO EL TURNO--------
 			AjedrezScriptCasilla casillaInstanciar = GameObject.Find(arrayCasillasTablero[pieza_xf,pieza_yf]).GetComponent<AjedrezScriptCasilla>();
 			if (casillaInstanciar.existePiezaEnCelda()) {
-				Destroy(casillaInstanciar.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
+				DestroyImmediate(casillaInstanciar.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
 				// A move whose start and end squares are the same marks a promotion. The piece
 				// type sent is the new piece, which replaces whatever sits on that square.
 				if (pieza_xi == pieza_xf && pieza_yi == pieza_yf) {
@@ -501,11 +501,8 @@ public class AjedrezGameManager : GameManager {
 					GameObject clonFicha = (GameObject)Instantiate (GameObject.Find(nombreFichaCoronacion), base.transform.position, base.transform.rotation);
 					AjedrezScriptFicha clonFichaCoronacion = clonFicha.GetComponent<AjedrezScriptFicha>();
 
-					// The parent is read from the piece that Destroy has just been called on.
-					// Destroy only takes effect at the end of the frame, so that piece is still
-					// there to be read.
-					clonFichaCoronacion.transform.SetParent(casillaInstanciar.GetComponentInChildren<AjedrezScriptFicha>().casillaParent.transform);
-					clonFichaCoronacion.casillaParent = casillaInstanciar.GetComponentInChildren<AjedrezScriptFicha>().casillaParent;
+					clonFichaCoronacion.transform.SetParent(casillaInstanciar.transform);
+					clonFichaCoronacion.casillaParent = casillaInstanciar;
 					clonFichaCoronacion.x = pieza_xf;
 					clonFichaCoronacion.y = pieza_yf;
 					clonFichaCoronacion.transform.localPosition = (new Vector3(0, 0, 0));
@@ -552,7 +549,7 @@ public class AjedrezGameManager : GameManager {
 							AjedrezScriptCasilla casillaPasoPeon = GameObject.Find (arrayCasillasTablero [casillaDestino.x, posY_pasoPeon]).GetComponent<AjedrezScriptCasilla> ();
 							AjedrezScriptFicha instanciaFichaPasoMuerto = casillaPasoPeon.getPiezaEnCelda ();
 							if (instanciaFichaPasoMuerto != null) {
-								Destroy (instanciaFichaPasoMuerto.gameObject);
+								DestroyImmediate (instanciaFichaPasoMuerto.gameObject);
 								casillaDestino.capturaPasoPeon = false;
 							}
 						}
@@ -750,10 +747,8 @@ public class AjedrezGameManager : GameManager {
 
 	//CALCULA MOVIMIENTOS VALIDOS--------------------------------------
 	public void calculaNumMovimientosValidos(int color){
-		// While this is false, validaCasillaDestinoVacia and validaPuedeMatarFicha skip the plain
-		// count. Captures are counted only if the simulated capture leaves the own king safe. It
-		// must be set back to true at the end, or normal move marking would stop counting.
-		casillaVaciaSumaMovimiento = false;
+		// Each move is counted as marking would mark it: a destination counts only if the simulated
+		// move leaves the own king safe.
 		for (int x = 0; x < 8; x++) {
 
 			for (int y = 0; y < 8; y++) {
@@ -769,6 +764,9 @@ public class AjedrezGameManager : GameManager {
 
 				if (fichaTablero != null && fichaTablero.color == color) {						//sirve para calcular movimientos--------------------
 					this.fichaSeleccionada = fichaTablero;
+					// As in marcaCasillasDestinoValidas, the piece's own square is skipped while its
+					// moves are tested, so a pinned piece does not block the line it stands on.
+					casillaFicha.omitirPieza = true;
 					switch (fichaTablero.getTipo ()) {
 					case (int)AjedrezGameManager.tipoPieza.alfil:
 						Debug.Log ("------------------------------------Es un alfil------------------------------------" + casillaFicha.name);
@@ -803,6 +801,7 @@ public class AjedrezGameManager : GameManager {
 						Debug.Log ("numero movientos validos: --------> " + this.movs_validos);
 						break;
 					}
+					casillaFicha.omitirPieza = false;
 					this.fichaSeleccionada = guardaFichaSeleccionada;
 				}
 			}
@@ -838,10 +837,9 @@ public class AjedrezGameManager : GameManager {
 			//GUARDAR FICHA
 			guardaFicha = casilla.getPiezaEnCelda ();
 
-			// DestroyImmediate is needed here because a deferred Destroy would leave the captured
-			// piece in the hierarchy. existePiezaEnCelda would then still find it during the
-			// threat check.
-			DestroyImmediate (casilla.GetComponentInChildren<AjedrezScriptFicha> ().gameObject);
+			// The captured piece is taken out of the square at once, so existePiezaEnCelda does not
+			// find it during the threat check; it is put back afterwards.
+			guardaFicha.transform.SetParent (null);
 
 			//MOVIMIENTO FICTICIO
 			simulaInstanciarFicha(casilla.x ,casilla.y, f.tipo, f.color);
@@ -859,14 +857,13 @@ public class AjedrezGameManager : GameManager {
 			Debug.Log ("ESTA AMENAZADO REY NEGRO: CHECK CASILLA " + casilla.name + " " + casilla.x + "-" + casilla.y + ": " + amenazado);
 		}
 
-		// Restores the board: it removes the temporary piece and, after a simulated capture,
-		// recreates the captured piece with instanciarFicha. The recreated piece is a new object,
-		// so flags such as seHaMovido or movimientoDoblePeon on the old one are not carried over.
+		// Restores the board: it removes the temporary piece and, after a simulated capture, puts
+		// the captured piece back with its flags.
 		if (!hayFicha) {
 			DestroyImmediate (guardaCasilla.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
 		}else{
 			DestroyImmediate (casilla.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
-			instanciarFicha (casilla.x, casilla.y, guardaFicha.tipo, guardaFicha.color);
+			guardaFicha.transform.SetParent (casilla.transform);
 		}
 			
 		return amenazado;
@@ -1081,7 +1078,7 @@ public class AjedrezGameManager : GameManager {
 		// king's square, so resetCasillas keeps that square's tint.
 		this.hayJaque = validarJaqueSinMostrarPanel(rey);
 
-		this.resetCasillasAll ();
+		this.resetCasillas ();
 		this.casillaFichaMover = GameObject.Find (arrayCasillasTablero [ficha.x, ficha.y]).GetComponent<AjedrezScriptCasilla> ();
 		// The moving piece's own square is skipped while its moves are tested, so the piece does
 		// not block its own lines.
@@ -1159,9 +1156,9 @@ public class AjedrezGameManager : GameManager {
 					casillaImage.color = new Color(0.4784f, 0.7019f, 0f, 0.45f);
 					casilla.destinoValido = true;
 				}
-				// This counts the capture directly in normal marking. While moves are being
-				// counted for mate or stalemate, it instead simulates the capture and counts it
-				// only if the own king is not attacked afterwards.
+				// This counts the capture directly: the callers have already tested that it leaves
+				// the own king safe. With casillaVaciaSumaMovimiento off, it instead simulates the
+				// capture and counts it only if the own king is not attacked afterwards.
 				if(this.casillaVaciaSumaMovimiento){
 					//si no es el rey suma los movimientos validos
 					Debug.Log("valida puede matar ficha sum mov validos ++ 1404");
@@ -1297,10 +1294,11 @@ public class AjedrezGameManager : GameManager {
 					posY = posY+1;
 					casilla = GameObject.Find (arrayCasillasTablero[tx,posY]).GetComponent<AjedrezScriptCasilla>();
 					// Short-circuit order matters. If the simulated move exposes the king, the
-					// square is neither marked nor allowed to stop the walk, and the walk
-					// continues past it.
+					// square is not marked; the walk still stops at an occupied square.
 					if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 						this.validaPuedeMatarFicha(casilla);
+						break;
+					} else if (casilla.existePiezaEnCelda()) {
 						break;
 					}
 				}
@@ -1314,6 +1312,8 @@ public class AjedrezGameManager : GameManager {
 					casilla = GameObject.Find (arrayCasillasTablero[tx,posY]).GetComponent<AjedrezScriptCasilla>();
 					if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 						this.validaPuedeMatarFicha(casilla);
+						break;
+					} else if (casilla.existePiezaEnCelda()) {
 						break;
 					}
 				}
@@ -1330,6 +1330,8 @@ public class AjedrezGameManager : GameManager {
 					if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 						this.validaPuedeMatarFicha(casilla);
 						break;
+					} else if (casilla.existePiezaEnCelda()) {
+						break;
 					}
 				}
 			}
@@ -1342,6 +1344,8 @@ public class AjedrezGameManager : GameManager {
 					casilla = GameObject.Find (arrayCasillasTablero[tx,posY]).GetComponent<AjedrezScriptCasilla>();
 					if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 						this.validaPuedeMatarFicha(casilla);
+						break;
+					} else if (casilla.existePiezaEnCelda()) {
 						break;
 					}
 				}
@@ -1356,10 +1360,12 @@ public class AjedrezGameManager : GameManager {
 		//HORIZONTAL DERECHA
 		for (int tx = Xi + 1; tx < 8; tx++) {
 			casilla = GameObject.Find (arrayCasillasTablero[tx,Yi]).GetComponent<AjedrezScriptCasilla>();
-			// Same rule as the bishop: the walk stops only at a square that is occupied and does
-			// not expose the own king. That square is then checked as a possible capture.
+			// Same rule as the bishop: the walk stops at an occupied square, which is checked as a
+			// possible capture when taking it does not expose the own king.
 			if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 				this.validaPuedeMatarFicha(casilla);
+				break;
+			} else if (casilla.existePiezaEnCelda()) {
 				break;
 			}
 		}
@@ -1370,6 +1376,8 @@ public class AjedrezGameManager : GameManager {
 			if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 				this.validaPuedeMatarFicha(casilla);
 				break;
+			} else if (casilla.existePiezaEnCelda()) {
+				break;
 			}
 		}
 
@@ -1379,6 +1387,8 @@ public class AjedrezGameManager : GameManager {
 			if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 				this.validaPuedeMatarFicha(casilla);
 				break;
+			} else if (casilla.existePiezaEnCelda()) {
+				break;
 			}
 		}
 
@@ -1387,6 +1397,8 @@ public class AjedrezGameManager : GameManager {
 			casilla = GameObject.Find(arrayCasillasTablero[Xi,ty]).GetComponent<AjedrezScriptCasilla>();
 			if (!this.estaAmenazadoRey(casilla, f) && !this.validaCasillaDestinoVacia(casilla)) {
 				this.validaPuedeMatarFicha(casilla);
+				break;
+			} else if (casilla.existePiezaEnCelda()) {
 				break;
 			}
 		}
@@ -1546,8 +1558,8 @@ public class AjedrezGameManager : GameManager {
 				} 
 			}
 			// casilla now points at the last neighbour visited, not the king's square. The king
-			// square's omitirPieza is cleared by resetCasillasAll or by estaAmenazada through
-			// reyMovido.
+			// square's omitirPieza is cleared by the caller (marcaCasillasDestinoValidas or
+			// calculaNumMovimientosValidos).
 			casilla.omitirPieza = false;
 
 		} 
@@ -1579,7 +1591,7 @@ public class AjedrezGameManager : GameManager {
 						}
 					}
 				} else {
-					if (Yi == 1) {
+					if (Yi == 1 && !casilla.existePiezaEnCelda ()) {
 						casilla = GameObject.Find (arrayCasillasTablero [Xi, Yi + 2]).GetComponent<AjedrezScriptCasilla> ();
 						if (!this.estaAmenazadoRey (casilla, f)) {
 							if (!this.validaCasillaDestinoVacia (casilla)) {
@@ -1593,32 +1605,20 @@ public class AjedrezGameManager : GameManager {
 				Debug.Log("Desplazamiento '/'");
 				Debug.Log("-----> ["+(Xi+1)+","+(Yi+1)+"]");
 				casilla = GameObject.Find (arrayCasillasTablero [Xi + 1, Yi + 1]).GetComponent<AjedrezScriptCasilla> ();
-				// Turning the flag off stops a diagonal square from being counted before the
-				// own-king check. The flag is restored whether or not a capture was found.
-				this.casillaVaciaSumaMovimiento = false;
-				if (this.validaPuedeMatarFicha (casilla)) {
-					//comprobar que mi propio rey no queda en jaque si la como
-					this.casillaVaciaSumaMovimiento = true;
-					if (!this.estaAmenazadoRey (casilla, f)) {
-						Debug.Log ("Desplazamiento '/' NO VALIDO por que no puedes matar");
-					}
+				//comprobar que mi propio rey no queda en jaque si la como
+				if (!this.estaAmenazadoRey (casilla, f)) {
+					this.validaPuedeMatarFicha (casilla);
 				}
-				this.casillaVaciaSumaMovimiento = true;
 			} 
 
 			if (Xi > 0 && Yi < 7) {
 				Debug.Log("Desplazamiento '\\'");
 				Debug.Log("-----> ["+(Xi-1)+","+(Yi+1)+"]");
 				casilla = GameObject.Find (arrayCasillasTablero [Xi - 1, Yi + 1]).GetComponent<AjedrezScriptCasilla> ();
-				this.casillaVaciaSumaMovimiento = false;
-				if (this.validaPuedeMatarFicha (casilla)) {
-					//comprobar que mi propio rey no queda en jaque si la como
-					this.casillaVaciaSumaMovimiento = true;
-					if (!this.estaAmenazadoRey (casilla, f)) {
-						Debug.Log ("Desplazamiento '\\' NO VALIDO por que no puedes matar");
-					}
+				//comprobar que mi propio rey no queda en jaque si la como
+				if (!this.estaAmenazadoRey (casilla, f)) {
+					this.validaPuedeMatarFicha (casilla);
 				}
-				this.casillaVaciaSumaMovimiento = true;
 			} 
 
 		//N E G R A S
@@ -1637,7 +1637,7 @@ public class AjedrezGameManager : GameManager {
 						}
 					}
 				} else {
-					if (Yi == 6) {
+					if (Yi == 6 && !casilla.existePiezaEnCelda ()) {
 						casilla = GameObject.Find (arrayCasillasTablero [Xi, Yi - 2]).GetComponent<AjedrezScriptCasilla> ();
 						if (!this.estaAmenazadoRey (casilla, f)) {
 							if (!this.validaCasillaDestinoVacia (casilla)) {
@@ -1649,24 +1649,18 @@ public class AjedrezGameManager : GameManager {
 
 			if (Xi < 7 && Yi > 0) {
 				casilla = GameObject.Find (arrayCasillasTablero [Xi + 1, Yi - 1]).GetComponent<AjedrezScriptCasilla> ();
-				this.casillaVaciaSumaMovimiento = false;
-				if (this.validaPuedeMatarFicha (casilla)) {
-					//comprobar que mi propio rey no queda en jaque si la como
-					this.casillaVaciaSumaMovimiento = true;
-					this.estaAmenazadoRey (casilla, f);
+				//comprobar que mi propio rey no queda en jaque si la como
+				if (!this.estaAmenazadoRey (casilla, f)) {
+					this.validaPuedeMatarFicha (casilla);
 				}
-				this.casillaVaciaSumaMovimiento = true;
 			}
 
 			if (Xi > 0 && Yi > 0) {
 				casilla = GameObject.Find (arrayCasillasTablero [Xi - 1, Yi - 1]).GetComponent<AjedrezScriptCasilla> ();
-				this.casillaVaciaSumaMovimiento = false;
-				if (this.validaPuedeMatarFicha (casilla)) {
-					//comprobar que mi propio rey no queda en jaque si la como
-					this.casillaVaciaSumaMovimiento = true;
-					this.estaAmenazadoRey (casilla, f);
+				//comprobar que mi propio rey no queda en jaque si la como
+				if (!this.estaAmenazadoRey (casilla, f)) {
+					this.validaPuedeMatarFicha (casilla);
 				}
-				this.casillaVaciaSumaMovimiento = true;
 			} 
 		}
 	}
@@ -2175,14 +2169,14 @@ public class AjedrezGameManager : GameManager {
 
 	public void hideCargando() {
 		this.panelCargando.SetActive (false);
-		// Startup order: a pending rival move is replayed first, and the replay schedules
-		// validarJaques or the end screen itself. Without a pending move, a finished game goes
-		// straight to the result and a live game checks for check.
+		// Startup order: a pending rival move is replayed first, and the replay then tests the
+		// user's king or schedules the end screen itself. Without a pending move, a finished game
+		// goes straight to the result, and on the rival's turn the rival's side is tested.
 		if (this.reproduceMovimientoRival) {
 			StartCoroutine (this.mostrarUltimoMovimiento ());
 		} else if (this.partidaTerminada == true) {
 			this.mostrarFinPartida();
-		} else {
+		} else if (!this.isUserTurn ()) {
 			//VALIDAR JAQUES ANTES DE COMENZAR EL TURNO (solo si no hay movimiento rival)
 			this.validarJaques ();
 		}
@@ -2340,6 +2334,7 @@ public class AjedrezGameManager : GameManager {
 			casilla.jaque = false;
 			casilla.destinoValido = false;
 			casilla.omitirPieza = false;
+			casilla.capturaPasoPeon = false;
 		}
 	}
 	//FUNCIONES QUE SE LANZAN------------------------------------
@@ -2446,7 +2441,8 @@ public class AjedrezGameManager : GameManager {
 			this.bloqueado = true;
 			setTimer (2f, "mostrarFinPartida");
 		} else {
-			this.setTimer (0.3f, "validarJaques");
+			yield return new WaitForSeconds(0.3f);
+			this.validarJaque (GameObject.Find (this._colorFichas == (int)AjedrezGameManager.colorPieza.blanco ? "ReyBlanco" : "ReyNegro").GetComponent<AjedrezScriptFicha> ());
 		}
 	}
 
@@ -2462,7 +2458,7 @@ public class AjedrezGameManager : GameManager {
 			this.panelFinPartida.SetActive (true);
 		} else if (this.idWinner == sfsGame.idRivalUser) {
 			this.textoFinPartida.SetActive(true);
-			this.textoFinPartida.GetComponent<Text> ().text = "¡HAS PERDIDO LA PARTIDA!";
+			this.textoFinPartida.GetComponent<Text> ().text += "¡HAS PERDIDO LA PARTIDA!";
 			this.panelFinPartida.SetActive (true);
 		} else {
 			this.textoFinPartida.SetActive (true);
@@ -2603,6 +2599,9 @@ public class AjedrezGameManager : GameManager {
 	//este metodo se ejecuta desde el server y es para los dos usuarios de la partida
 	public void tieAjedrezAcceptedValueResponse(SFSObject datosPartida){
 		String idGame = datosPartida.GetUtfString ("idGame");
+		if (idGame != sfsGame.idGame) {
+			return;
+		}
 		Boolean respuesta = datosPartida.GetBool("tieResponse");
 		if (respuesta) {
 			panelEsperandoRespuestaTablas.SetActive (false);

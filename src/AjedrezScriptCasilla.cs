@@ -74,6 +74,7 @@ public class AjedrezScriptCasilla : MonoBehaviour {
 
 						fichaEncontrada.transform.SetParent(nuevaCasillaTorre.transform);
 						fichaEncontrada.casillaParent = nuevaCasillaTorre;
+						gameManager.validarJaques();
 						// enviar movimiento torre
 						StartCoroutine(gameManager.enviarMovimiento(fichaEncontrada.x, fichaEncontrada.y, nuevaCasillaTorre.x, nuevaCasillaTorre.y, 2, false));
 						fichaEncontrada.x = nuevaCasillaTorre.x;
