@@ -64,6 +64,37 @@ public static partial class Scenes
         Build.Button("ButtonActualizar", canvas, manager, "irAGooglePlay", "Actualizar");
     }
 
+    /// <summary>
+    /// The panels of the GameManager base that every game scene has: the rematch (asked with its
+    /// countdown, not accepted, asked by the rival), the abandon question and the offline-rival wait.
+    /// </summary>
+    public static void GamePanels(GameManager m, GameObject canvas)
+    {
+        m.panelRevancha = Build.Obj("panelRevancha", canvas, false);
+        m.esperandoRevancha = Build.Obj("esperandoRevancha", m.panelRevancha, false);
+        Build.Label("TextEsperandoRevancha", m.esperandoRevancha, "Esperando a tu rival");
+        Build.Label("CountDownText", m.esperandoRevancha);
+        m.panelEsperandoNoAcepto = Build.Obj("panelEsperandoNoAcepto", m.panelRevancha, false);
+        Build.Label("TextNoAcepto", m.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
+        Build.Button("ButtonCerrarNoAcepto", m.panelEsperandoNoAcepto, m, "showPanelFinPartida", "Cerrar");
+        m.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", m.panelRevancha, false);
+        Build.Label("TextRespuestaRevancha", m.panelRespuestaRevancha, "Tu rival quiere la revancha");
+        Build.Button("ButtonAceptarRevancha", m.panelRespuestaRevancha, m, "acceptRivalRematch", "Aceptar");
+        Build.Button("ButtonRechazarRevancha", m.panelRespuestaRevancha, m, "refuseRivalRematch", "Rechazar");
+
+        m.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
+        Build.Label("TextAbandonar", m.PanelAbandonarPartida, "¿Quieres abandonar la partida?");
+        Build.Button("ButtonAceptarAbandonar", m.PanelAbandonarPartida, m, "aceptarAbandonarPartida", "Si");
+        Build.Button("ButtonCancelarAbandonar", m.PanelAbandonarPartida, m, "cancelarAbandonarPartida", "No");
+
+        m.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
+        m.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", m.PanelInfoRIG);
+        m.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", m.PanelInfoRIGEsperando).gameObject;
+        m.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", m.PanelInfoRIG).gameObject;
+    }
+
     /// <summary>The lost-connection panel: its message first, then the reconnect button.</summary>
     public static GameObject ConnectionLostPanel(GameObject parent, SceneManager manager)
     {

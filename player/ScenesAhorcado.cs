@@ -97,29 +97,7 @@ public static partial class Scenes
     // The panels every game manager uses: rematch, rival-not-in-game wait, abandon and rules.
     private static void AhorcadoSharedPanels(GameManager m, Config cfg, GameObject canvas)
     {
-        m.panelRevancha = Build.Obj("panelRevancha", canvas, false);
-        m.esperandoRevancha = Build.Obj("esperandoRevancha", m.panelRevancha, false);
-        Build.Label("TextEsperandoRevancha", m.esperandoRevancha, "Esperando respuesta de tu rival");
-        Build.Label("CountDownText", m.esperandoRevancha);
-        m.panelEsperandoNoAcepto = Build.Obj("panelEsperandoNoAcepto", m.panelRevancha, false);
-        Build.Label("TextNoAcepto", m.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
-        Build.Button("ButtonCerrarRevancha", m.panelEsperandoNoAcepto, m, "showPanelFinPartida", "Cerrar");
-        m.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", m.panelRevancha, false);
-        Build.Label("TextRespuestaRevancha", m.panelRespuestaRevancha, "Tu rival quiere la revancha");
-        Build.Button("ButtonAceptarRevancha", m.panelRespuestaRevancha, m, "acceptRivalRematch", "Aceptar");
-        Build.Button("ButtonRechazarRevancha", m.panelRespuestaRevancha, m, "refuseRivalRematch", "Rechazar");
-
-        m.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
-        m.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", m.PanelInfoRIG);
-        m.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", m.PanelInfoRIG).gameObject;
-        m.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", m.PanelInfoRIGEsperando).gameObject;
-        m.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", m.PanelInfoRIGEsperando).gameObject;
-        m.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", m.PanelInfoRIGEsperando).gameObject;
-
-        m.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
-        Build.Label("TextAbandonar", m.PanelAbandonarPartida, "¿Quieres abandonar la partida?");
-        Build.Button("ButtonAceptarAbandonar", m.PanelAbandonarPartida, m, "aceptarAbandonarPartida", "Abandonar");
-        Build.Button("ButtonCancelarAbandonar", m.PanelAbandonarPartida, m, "cancelarAbandonarPartida", "Cancelar");
+        GamePanels(m, canvas);
 
         cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
         Build.Label("TextNormas", cfg.panelNormas, "Normas del juego");

@@ -119,32 +119,4 @@ public static partial class Scenes
         }
         return panel;
     }
-
-    /// <summary>The panels of the GameManager base: rematch, abandon, and the rival-presence notice.</summary>
-    private static void GamePanels(GameManager manager, GameObject canvas)
-    {
-        manager.panelRevancha = Build.Obj("panelRevancha", canvas, false);
-        manager.esperandoRevancha = Build.Obj("esperandoRevancha", manager.panelRevancha);
-        Build.Label("TextEsperandoRevancha", manager.esperandoRevancha, "Esperando a tu rival");
-        Build.Label("CountDownText", manager.esperandoRevancha);
-        manager.panelEsperandoNoAcepto = Build.Obj("panelEsperandoNoAcepto", manager.panelRevancha, false);
-        Build.Label("TextNoAcepto", manager.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
-        Build.Button("ButtonSalirRevancha", manager.panelEsperandoNoAcepto, manager, "refuseRivalRematch", "Salir");
-        manager.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", manager.panelRevancha, false);
-        Build.Label("TextRespuestaRevancha", manager.panelRespuestaRevancha, "Tu rival quiere la revancha");
-        Build.Button("ButtonAceptarRevancha", manager.panelRespuestaRevancha, manager, "acceptRivalRematch", "Aceptar");
-        Build.Button("ButtonRechazarRevancha", manager.panelRespuestaRevancha, manager, "refuseRivalRematch", "Rechazar");
-
-        manager.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
-        Build.Label("TextAbandonar", manager.PanelAbandonarPartida, "¿Seguro que quieres abandonar?");
-        Build.Button("ButtonAceptarAbandonar", manager.PanelAbandonarPartida, manager, "aceptarAbandonarPartida", "Si");
-        Build.Button("ButtonCancelarAbandonar", manager.PanelAbandonarPartida, manager, "cancelarAbandonarPartida", "No");
-
-        manager.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
-        manager.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", manager.PanelInfoRIG);
-        Build.Fields(manager, manager.PanelInfoRIGEsperando, "PanelInfoRIGEsperandoAvisando", "PanelInfoRIGEsperandoCount", "PanelInfoRIGEsperandoPuntos");
-        Build.Fields(manager, manager.PanelInfoRIG, "PanelInfoRIGTextNoResp");
-        foreach (GameObject go in new[] { manager.PanelInfoRIGEsperandoAvisando, manager.PanelInfoRIGEsperandoCount, manager.PanelInfoRIGEsperandoPuntos, manager.PanelInfoRIGTextNoResp })
-            go.AddComponent<Text>();
-    }
 }

@@ -92,34 +92,13 @@ public static partial class Scenes
         Build.Button("ButtonSalirFin", m.panelFinPartida, m, "clickBotonVolver", "Salir");
 
         // The shared game panels: rematch, abandon, the rival's wait, the real-time exit, the rules.
-        m.panelRevancha = Build.Obj("panelRevancha", canvas, false);
-        m.esperandoRevancha = Build.Obj("esperandoRevancha", m.panelRevancha, false);
-        Build.Label("TextEsperandoRevancha", m.esperandoRevancha, "Esperando a tu rival");
-        Build.Label("CountDownText", m.esperandoRevancha);
-        m.panelEsperandoNoAcepto = Build.Obj("panelEsperandoNoAcepto", m.panelRevancha, false);
-        Build.Label("TextNoAcepto", m.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
-        Build.Button("ButtonCerrarNoAcepto", m.panelEsperandoNoAcepto, m, "showPanelFinPartida", "Cerrar");
-        m.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", m.panelRevancha, false);
-        Build.Label("TextRespuestaRevancha", m.panelRespuestaRevancha, "Tu rival quiere la revancha");
-        Build.Button("ButtonAceptarRevancha", m.panelRespuestaRevancha, m, "acceptRivalRematch", "Aceptar");
-        Build.Button("ButtonRechazarRevancha", m.panelRespuestaRevancha, m, "refuseRivalRematch", "Rechazar");
-
-        m.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
-        Build.Label("TextAbandonar", m.PanelAbandonarPartida, "¿Quieres abandonar la partida?");
-        Build.Button("ButtonAceptarAbandonar", m.PanelAbandonarPartida, m, "aceptarAbandonarPartida", "Si");
-        Build.Button("ButtonCancelarAbandonar", m.PanelAbandonarPartida, m, "cancelarAbandonarPartida", "No");
+        GamePanels(m, canvas);
 
         m.panelSalirRealTime = Build.Obj("panelSalirRealTime", canvas, false);
         Build.Label("TextSalirRealTime", m.panelSalirRealTime, "¿Quieres salir de la partida?");
         Build.Button("ButtonSalir", m.panelSalirRealTime, m, "clickSalir", "Salir");
         Build.Button("ButtonCancelar", m.panelSalirRealTime, m, "clickCancelar", "Cancelar");
 
-        m.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
-        m.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", m.PanelInfoRIG);
-        m.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", m.PanelInfoRIGEsperando).gameObject;
-        m.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", m.PanelInfoRIGEsperando).gameObject;
-        m.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", m.PanelInfoRIGEsperando).gameObject;
-        m.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", m.PanelInfoRIG).gameObject;
 
         cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
         Build.Label("TextNormas", cfg.panelNormas, "Conecta cuatro fichas de tu color en linea: horizontal, vertical o diagonal.");

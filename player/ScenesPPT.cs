@@ -96,30 +96,7 @@ public static partial class Scenes
             Build.Label(name, fin);
         Build.Button("ButtonRevancha", fin, manager, "clickRevancha", "Revancha");
 
-        // Rematch: asked (with its countdown), not accepted, or asked by the rival.
-        manager.panelRevancha = Build.Obj("PanelRevancha", canvas, false);
-        manager.esperandoRevancha = Build.Obj("EsperandoRevancha", manager.panelRevancha);
-        Build.Label("TextEsperandoRevancha", manager.esperandoRevancha, "Esperando respuesta de tu rival");
-        Build.Label("CountDownText", manager.esperandoRevancha);
-        manager.panelEsperandoNoAcepto = Build.Obj("PanelEsperandoNoAcepto", manager.panelRevancha, false);
-        Build.Label("TextNoAcepto", manager.panelEsperandoNoAcepto, "Tu rival no ha aceptado la revancha");
-        manager.panelRespuestaRevancha = Build.Obj("PanelRespuestaRevancha", manager.panelRevancha, false);
-        Build.Label("TextRespuestaRevancha", manager.panelRespuestaRevancha, "Tu rival quiere la revancha");
-        Build.Button("ButtonAceptarRevancha", manager.panelRespuestaRevancha, manager, "acceptRivalRematch", "Aceptar");
-        Build.Button("ButtonRechazarRevancha", manager.panelRespuestaRevancha, manager, "refuseRivalRematch", "Rechazar");
-
-        // Waiting for a rival who is not connected.
-        manager.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
-        manager.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", manager.PanelInfoRIG);
-        manager.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", manager.PanelInfoRIG).gameObject;
-
-        manager.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
-        Build.Label("TextAbandonar", manager.PanelAbandonarPartida, "¿Seguro que quieres abandonar la partida?");
-        Build.Button("ButtonAceptarAbandonar", manager.PanelAbandonarPartida, manager, "aceptarAbandonarPartida", "Aceptar");
-        Build.Button("ButtonCancelarAbandonar", manager.PanelAbandonarPartida, manager, "cancelarAbandonarPartida", "Cancelar");
+        GamePanels(manager, canvas);
 
         // Real-time leave: Salir leaves, Cancelar only closes the panel (wired to the panel itself).
         manager.panelSalirRealTime = Build.Obj("PanelSalirRealTime", canvas, false);

@@ -87,7 +87,7 @@ public static partial class Scenes
         info.avatarFinAmarillo = Build.Picture("avatarFinAmarillo", info.panelFinJuego, "avatarAmarillo").gameObject;
         Build.Button("BotonRevancha", info.panelFinJuego, info, "clickBotonRevancha", "Revancha");
 
-        ParchisSharedPanels(manager, canvas);
+        GamePanels(manager, canvas);
         manager.panelCargando = Build.Obj("panelCargando", canvas, false);
         Build.Label("TextoCargando", manager.panelCargando, "Cargando...");
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
@@ -101,32 +101,5 @@ public static partial class Scenes
         boton.onClick.AddPersistentListener(dado, "clickDados");
         Build.Picture("ValorDado" + n, boton.gameObject, "dado-0");
         return dado;
-    }
-
-    /// <summary>GameManager's panels: the rematch answer, the rival-not-here wait and the abandon question.</summary>
-    private static void ParchisSharedPanels(GameManager manager, GameObject canvas)
-    {
-        manager.panelRevancha = Build.Obj("panelRevancha", canvas, false);
-        manager.esperandoRevancha = Build.Obj("esperandoRevancha", manager.panelRevancha, false);
-        Build.Label("TextoEsperandoRevancha", manager.esperandoRevancha, "Esperando a tu rival");
-        Build.Label("CountDownText", manager.esperandoRevancha);
-        manager.panelEsperandoNoAcepto = Build.Label("panelEsperandoNoAcepto", manager.panelRevancha, "Tu rival no ha aceptado").gameObject;
-        manager.panelEsperandoNoAcepto.SetActive(false);
-        manager.panelRespuestaRevancha = Build.Obj("panelRespuestaRevancha", manager.panelRevancha, false);
-        Build.Label("TextoRespuestaRevancha", manager.panelRespuestaRevancha, "Tu rival quiere la revancha");
-        Build.Button("ButtonAceptarRevancha", manager.panelRespuestaRevancha, manager, "acceptRivalRematch", "Aceptar");
-        Build.Button("ButtonRechazarRevancha", manager.panelRespuestaRevancha, manager, "refuseRivalRematch", "Rechazar");
-
-        manager.PanelInfoRIG = Build.Obj("PanelInfoRIG", canvas, false);
-        manager.PanelInfoRIGEsperando = Build.Obj("PanelInfoRIGEsperando", manager.PanelInfoRIG);
-        manager.PanelInfoRIGEsperandoAvisando = Build.Label("PanelInfoRIGEsperandoAvisando", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGEsperandoCount = Build.Label("PanelInfoRIGEsperandoCount", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGEsperandoPuntos = Build.Label("PanelInfoRIGEsperandoPuntos", manager.PanelInfoRIGEsperando).gameObject;
-        manager.PanelInfoRIGTextNoResp = Build.Label("PanelInfoRIGTextNoResp", manager.PanelInfoRIG).gameObject;
-
-        manager.PanelAbandonarPartida = Build.Obj("PanelAbandonarPartida", canvas, false);
-        Build.Label("TextoAbandonar", manager.PanelAbandonarPartida, "¿Abandonar la partida?");
-        Build.Button("ButtonAceptarAbandonar", manager.PanelAbandonarPartida, manager, "aceptarAbandonarPartida", "Aceptar");
-        Build.Button("ButtonCancelarAbandonar", manager.PanelAbandonarPartida, manager, "cancelarAbandonarPartida", "Cancelar");
     }
 }

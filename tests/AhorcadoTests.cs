@@ -268,7 +268,7 @@ public class AhorcadoTests
         Assert.Equal("15", TestPlayer.Text("CountDownText"));
         p.Run("wait 15");
         Assert.True(TestPlayer.Active("panelEsperandoNoAcepto"));
-        p.Run("click ButtonCerrarRevancha");
+        p.Run("click ButtonCerrarNoAcepto");
         Assert.True(TestPlayer.Active("panelFinJuego"));
 
         p.Run("server newRivalRematchRequestResponse {}");

@@ -220,7 +220,7 @@ public class PPTTests
         Assert.False(TestPlayer.Active("PanelFinJuego"));
         Assert.Equal("15", TestPlayer.Text("CountDownText"));
         p.Run("wait 15");
-        Assert.True(TestPlayer.Active("PanelEsperandoNoAcepto"));
+        Assert.True(TestPlayer.Active("panelEsperandoNoAcepto"));
         Assert.Empty(Engine.Errors);
     }
 
