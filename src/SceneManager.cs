@@ -305,7 +305,7 @@ public abstract class SceneManager : MonoBehaviour
 
         if (sfm != null)
         {
-            if (sfm.smartFox.IsConnected)
+            if (sfm.smartFox.IsConnected && sfm.smartFox.LastJoinedRoom != null)
             {
                 Debug.Log("this.sfm.smartFox.LastJoinedRoom.Name " + sfm.smartFox.LastJoinedRoom.Name);
 

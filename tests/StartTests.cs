@@ -18,6 +18,14 @@ public class StartTests
     }
 
     [Fact]
+    public void BackKeyOnTheNameFormQuits()
+    {
+        new TestPlayer().Run("back");
+        Assert.True(Engine.QuitRequested);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void NameFormRefusesEmptyAndLongNamesThenLogsIn()
     {
         var p = new TestPlayer();
