@@ -258,9 +258,10 @@ public class LobbyNewSceneManager : SceneManager
     	Debug.Log("Se ha desconectado smartfox");
 
 
-        // resetPositions reads the last loaded arrays, so it expects cargarPartidas to have run at
-        // least once before a connection loss.
-        resetPositions();
+        // resetPositions reads the last loaded arrays, so it runs only once cargarPartidas has
+        // loaded them.
+        if (arrayListadoMyTCon != null)
+            resetPositions();
         
         panelConectionLost.SetActive(true);
 

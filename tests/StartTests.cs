@@ -72,6 +72,14 @@ public class StartTests
     }
 
     [Fact]
+    public void DropBeforeTheFirstListShowsTheConnectionPanel()
+    {
+        new TestPlayer().LogIn().Run("server drop");
+        Assert.StartsWith("Se ha perdido la conexión", TestPlayer.Text("TextConectionLost"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void RefusedReconnectsGiveUpAndTheButtonGrantsOneMoreAttempt()
     {
         var p = new TestPlayer().LogIn();
