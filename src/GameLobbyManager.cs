@@ -729,9 +729,9 @@ public class GameLobbyManager : SceneManager {
 	/// "4" only stops polling.
 	/// </summary>
 	public void clickPartida(ScriptPartidaLobbyNew p){
-        stopRefresh = true;
         Debug.Log("***click " + p.name);
 		if(p.status != "ended") {
+			stopRefresh = true;
 			// These must be set before the join, because the scene loaded after the join reads
 			// them from sfsGame.
 			sfsGame.isRivalConnected = p.rivalConnected; 

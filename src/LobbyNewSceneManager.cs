@@ -902,17 +902,17 @@ public class LobbyNewSceneManager : SceneManager
 
     /// <summary>
     /// Opening a match stops the timed refresh for the rest of this scene, so the list is not
-    /// rebuilt while the room join and scene load are in progress. Finished matches only stop the
-    /// refresh and open nothing.
+    /// rebuilt while the room join and scene load are in progress. Finished matches open nothing
+    /// and leave the refresh running.
     /// </summary>
     public void clickPartida(ScriptPartidaLobbyNew p){
         
-        this.stopRefresh = true;
 
 
 		Debug.Log("***click " + p.name);
 		
 		if(p.status != "ended"){
+            this.stopRefresh = true;
 
             sfsGame.isRivalConnected = p.rivalConnected;
             sfsGame.idGame = p.idGame.ToString();

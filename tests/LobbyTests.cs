@@ -129,6 +129,22 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TappingAFinishedRowKeepsBothLobbiesRefreshing()
+    {
+        string ended = Row(20, "1", "eva", true, "acabada", ",\"status\":\"ended\"");
+        var p = Lobby(List(cmCon: ended));
+        p.Run("click EndedGamesList/p-0");
+        p.Run("wait 15");
+        Assert.Single(p.Sent(), l => l.StartsWith("gamesUserListRequest"));
+        p.Run("click ButtonConecta4");
+        p.Run("server gamesUserListResponse " + List(cmCon: ended));
+        p.Sent();
+        p.Run("click EndedGamesList/p-0");
+        p.Run("wait 10");
+        Assert.Single(p.Sent(), l => l.StartsWith("gamesUserListRequest"));
+    }
+
+    [Fact]
     public void AbandonDeleteAndDeleteAllAskFirstThenSendTheMainLobbysActions()
     {
         var p = Lobby(List(Row(11, "1", "pepe", true), cmCon: Row(20, "0", "eva", true, "acabada")));
