@@ -1057,6 +1057,7 @@ public class LobbyNewSceneManager : SceneManager
     }
 
     public void clickVerTodas(){
+         sfsGame.gameType = "-1";
          Application.LoadLevel("PartidasTerminadasNewScene");
     }
 

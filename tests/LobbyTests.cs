@@ -205,6 +205,17 @@ public class LobbyTests
     }
 
     [Fact]
+    public void VerTodasAfterANoticeListsEveryGameAndVolverLeadsToTheMainLobby()
+    {
+        var p = Lobby(List(cmCon: Rows(7, 20, "0")));
+        p.Run("server userInGameResponse {\"nameRival\":\"rosa\",\"idRival\":\"8\",\"idGame\":34,\"gameType\":2}");
+        p.Run("click btnVerTodas");
+        Assert.Equal(new[] { "gamesUserListRequest {\"idUser\":\"1\"}" }, p.Sent());
+        p.Run("click ButtonVolver");
+        Assert.Equal("LobbyNewScene", Scene);
+    }
+
+    [Fact]
     public void AGameTypeOpensItsLobbyWithOnlyItsGamesAndItsOwnActions()
     {
         var p = Lobby(List());
