@@ -65,7 +65,6 @@ public static partial class Scenes
         manager.btnCambiarDado = Build.Obj("btnCambiarDado", canvas);
         foreach (GameObject boton in new[] { manager.btnTirarDados, manager.btnMoverFicha, manager.btnCambiarFicha, manager.btnCambiarDado })
             boton.SetActive(false);
-        manager.textoTurno = Build.Label("textoTurno", canvas);
         Build.Button("ButtonAbandonar", canvas, manager, "clickAbandonarPartida", "Abandonar");
 
         manager.panelNotificaciones = Build.Obj("panelNotificaciones", canvas, false);
@@ -75,11 +74,23 @@ public static partial class Scenes
         ParchisScriptInformacionPartida info = Build.Obj("InformacionPartida", canvas).AddComponent<ParchisScriptInformacionPartida>();
         manager.scriptInfoPartida = info;
         foreach (string color in new[] { "Roja", "Amarilla" })
+        {
             Build.Fields(info, info.gameObject, "BoxAnimSacaFicha" + color, "BoxAnimMataFicha" + color, "BoxAnimMataFicha" + color + "NoMover",
                 "BoxAnimCasa" + color, "BoxAnimCasaNoMover" + color, "BoxAnimNoMover" + color, "BoxAnimTresDobles" + color,
                 "BoxAnimPierdeTurno" + color, "BoxAnimRomperBarrera" + color);
-        foreach (GameObject caja in new[] { info.BoxAnimNoMoverRoja, info.BoxAnimNoMoverAmarilla })
-            Build.Label("TextoNoMover", caja, "¡NO PUEDES MOVER!").gameObject.AddComponent<Animation>().length = 2f;
+            // Each box plays a two-second clip on its child; the three-doubles box shows without one.
+            CajaParchis(info, "BoxAnimSacaFicha" + color, "TextoSacaFicha", "¡SACA FICHA!");
+            CajaParchis(info, "BoxAnimMataFicha" + color, "TextoMataFicha", "¡COME FICHA! CUENTA 20");
+            CajaParchis(info, "BoxAnimMataFicha" + color + "NoMover", "TextoMataFicha", "¡COME FICHA! NO PUEDE CONTAR 20");
+            CajaParchis(info, "BoxAnimCasa" + color, "TextoCasa", "¡FICHA EN CASA! CUENTA 10");
+            CajaParchis(info, "BoxAnimCasaNoMover" + color, "TextoCasa", "¡FICHA EN CASA! NO PUEDE CONTAR 10");
+            CajaParchis(info, "BoxAnimNoMover" + color, "TextoNoMover", "¡NO PUEDES MOVER!");
+            CajaParchis(info, "BoxAnimPierdeTurno" + color, "TextoPierdeTurno", "¡PIERDE EL TURNO!");
+            Build.Label("TextoTresDobles", (GameObject)Build.Get(info, "BoxAnimTresDobles" + color), "¡TRES DOBLES!");
+            GameObject pierdeTurno = Build.Label("textoPierdeTurno" + color, info.gameObject, "Tres dobles seguidos: pasa el turno").gameObject;
+            pierdeTurno.SetActive(false);
+            Build.Set(info, "textoPierdeTurno" + color, pierdeTurno);
+        }
         info.panelFinJuego = Build.Obj("panelFinJuego", info.gameObject);
         info.textoHasGanado = Build.Label("textoHasGanado", info.panelFinJuego, "¡HAS GANADO LA PARTIDA!").gameObject;
         info.textoHasPerdido = Build.Label("textoHasPerdido", info.panelFinJuego, "¡HAS PERDIDO LA PARTIDA!").gameObject;
@@ -91,6 +102,11 @@ public static partial class Scenes
         manager.panelCargando = Build.Obj("panelCargando", canvas, false);
         Build.Label("TextoCargando", manager.panelCargando, "Cargando...");
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
+    }
+
+    private static void CajaParchis(ParchisScriptInformacionPartida info, string caja, string nombre, string texto)
+    {
+        Build.Label(nombre, (GameObject)Build.Get(info, caja), texto).gameObject.AddComponent<Animation>().length = 2f;
     }
 
     private static ParchisScriptDado DadoParchis(GameObject parent, int n)

@@ -77,7 +77,6 @@ public class ParchisGameManager : GameManager
 	public GameObject panelCargando;
 	public GameObject panelConectionLost;
 	public GameObject panelNotificaciones;
-	public Text textoTurno;
 
 	private bool partidaTerminada;
 	private string idWinner;
@@ -119,8 +118,6 @@ public class ParchisGameManager : GameManager
 	/// </summary>
 	protected override void _Update ()
 	{
-		textoTurno.text = ganas || partidaTerminada ? "" : isMyTurn ? "Tu turno" : "Turno de " + sfsGame.nameRivalUser;
-
 		if (!hayMovimientoPorEjecutar && movimientosPendientes.Size () > 0) {
 			pendentMove = (SFSObject)movimientosPendientes.GetSFSObject (0);
 			hayMovimientoPorEjecutar = true;
@@ -222,17 +219,20 @@ public class ParchisGameManager : GameManager
 
 	/// <summary>
 	/// With animarDados the rival's dice roll first, and the die then calls this again without it;
-	/// without it the chip moves. A message with no chip (finalCellIndex -1) only showed the dice.
+	/// without it the chip moves. A message with no chip (finalCellIndex -1) only showed the dice
+	/// and its box.
 	/// </summary>
 	public void ejecutarMovimientoPendiente (SFSObject movimiento, bool animarDados)
 	{
 		if (animarDados) {
+			borraNotificacionParchis ();
 			scriptDado1.StartCoroutine (scriptDado1.animacionDadoWithSetValue (movimiento.GetInt ("dice1"), movimiento.GetInt ("dice2")));
 			return;
 		}
 		int inicio = movimiento.GetInt ("initialCellIndex");
 		int fin = movimiento.GetInt ("finalCellIndex");
 		if (fin <= 0) {
+			mostrarCajas (movimiento, 3 - miColor);
 			movimientosPendientes.RemoveElementAt (0);
 			hayMovimientoPorEjecutar = false;
 			return;
@@ -247,7 +247,8 @@ public class ParchisGameManager : GameManager
 
 	/// <summary>
 	/// Closes a replayed move: the chip takes the spot the message gives, the move leaves the queue,
-	/// and when it handed the turn over this player's turn starts.
+	/// and when it handed the turn over this player's turn starts. Its boxes show after that, so
+	/// they stay up until this player's roll.
 	/// </summary>
 	public void finReproduccionMovimiento ()
 	{
@@ -258,14 +259,16 @@ public class ParchisGameManager : GameManager
 		if (isMyTurn && !heMovidoYo && movimientosPendientes.Size () == 0) {
 			cambioTurno ();
 		}
+		mostrarCajas (pendentMove, 3 - miColor);
 	}
 
 	/// <summary>
-	/// Start of this player's turn: dice not rolled, and no bonus or double left from before (a
-	/// replayed capture of the rival leaves its bonus flags set).
+	/// Start of this player's turn: dice not rolled, no box up, and no bonus or double left from
+	/// before (a replayed capture of the rival leaves its bonus flags set).
 	/// </summary>
 	public void cambioTurno ()
 	{
+		borraNotificacionParchis ();
 		resetDados ();
 		heMovidoYo = true;
 		changeTurn = false;
@@ -316,7 +319,8 @@ public class ParchisGameManager : GameManager
 
 	/// <summary>
 	/// Shows the values. A roll of the rival being replayed ends there; this player's own roll then
-	/// offers its moves, or, when no chip can move, tells the rival and ends the roll.
+	/// offers its moves, or, when no chip can move, tells the rival and ends the roll. The third
+	/// double in a row moves nothing: both dice count as used, so the turn passes.
 	/// </summary>
 	public void setDicesValues (int dice1, int dice2)
 	{
@@ -330,9 +334,13 @@ public class ParchisGameManager : GameManager
 		heMovidoYo = true;
 		tiradaNueva = true;
 		numTiradasDobles = dice1 == dice2 ? numTiradasDobles + 1 : 0;
+		if (numTiradasDobles == 3) {
+			numTiradasDobles = 0;
+			scriptDado1.tirado = true;
+			scriptDado2.tirado = true;
+		}
 		calculaMovimientos ();
 		if (numChipsToMove == 0) {
-			scriptInfoPartida.animacionNoMover (true, miColor == 1 ? scriptInfoPartida.BoxAnimNoMoverRoja : scriptInfoPartida.BoxAnimNoMoverAmarilla);
 			initialCellIndex = -1;
 			finalCellIndex = -1;
 			sendDiceMovement ((int)enums.moveTypes.EachDifferent);
@@ -367,7 +375,8 @@ public class ParchisGameManager : GameManager
 
 	/// <summary>
 	/// Sends the move just made and goes on with the turn: the next move is offered, or the roll is
-	/// over and, unless it was a double, the turn passes with this message.
+	/// over and, unless it was a double, the turn passes with this message. The rival shows its
+	/// boxes from the capture flag and the bonus left (0 when no chip could use it).
 	/// </summary>
 	public void sendDiceMovement (int tipoMovimiento)
 	{
@@ -386,6 +395,7 @@ public class ParchisGameManager : GameManager
 		param.PutInt ("initialPositionInCell", initialPositionInCell);
 		param.PutInt ("finalPositionInCell", finalPositionInCell);
 		param.PutBool ("win", ganas);
+		param.PutBool ("deathMovement", deathMovement);
 		tiradaNueva = false;
 
 		if (ganas) {
@@ -395,10 +405,43 @@ public class ParchisGameManager : GameManager
 		} else {
 			siguientePaso ();
 		}
+		param.PutInt ("extraMoveValue", extraMoveValue);
 		param.PutBool ("changeTurn", changeTurn);
 		param.PutUtfString ("turn", changeTurn ? sfsGame.idRivalUser : sfsGame.idActualUser);
 		sfm.sendSFSMessage ("moveParchisRequest", param, null);
 		timerGame = 0;
+		mostrarCajas (param, miColor);
+	}
+
+	/// <summary>
+	/// The event boxes of a move, sent or replayed, in the colour of whoever made it. A roll that
+	/// moves no chip and hands the turn over on a double is the third double in a row.
+	/// </summary>
+	private void mostrarCajas (SFSObject movimiento, int color)
+	{
+		ParchisScriptInformacionPartida info = scriptInfoPartida;
+		bool roja = color == 1;
+		bool sinBono = movimiento.GetInt ("extraMoveValue") == 0;
+		int fin = movimiento.GetInt ("finalCellIndex");
+		if (fin <= 0 && movimiento.GetInt ("dice1") == movimiento.GetInt ("dice2") && movimiento.GetBool ("changeTurn")) {
+			info.animacionTresDobles (true, roja ? info.BoxAnimTresDoblesRoja : info.BoxAnimTresDoblesAmarilla);
+			info.animacion (true, roja ? info.BoxAnimPierdeTurnoRoja : info.BoxAnimPierdeTurnoAmarilla);
+			(roja ? info.textoPierdeTurnoRoja : info.textoPierdeTurnoAmarilla).SetActive (true);
+			return;
+		}
+		if (fin <= 0) {
+			info.animacionNoMover (true, roja ? info.BoxAnimNoMoverRoja : info.BoxAnimNoMoverAmarilla);
+			return;
+		}
+		if (movimiento.GetInt ("initialCellIndex") == 0) {
+			info.animacionSacarFicha (true, roja ? info.BoxAnimSacaFichaRoja : info.BoxAnimSacaFichaAmarilla);
+		}
+		if (movimiento.GetBool ("deathMovement")) {
+			info.animacionMatarFicha (true, sinBono ? (roja ? info.BoxAnimMataFichaRojaNoMover : info.BoxAnimMataFichaAmarillaNoMover) : (roja ? info.BoxAnimMataFichaRoja : info.BoxAnimMataFichaAmarilla));
+		}
+		if (casillas [fin].esFinal) {
+			info.animacionCasa (true, sinBono ? (roja ? info.BoxAnimCasaNoMoverRoja : info.BoxAnimCasaNoMoverAmarilla) : (roja ? info.BoxAnimCasaRoja : info.BoxAnimCasaAmarilla));
+		}
 	}
 
 	private void siguientePaso ()
@@ -594,9 +637,26 @@ public class ParchisGameManager : GameManager
 		fichas [4].reordenarFichasInicio ();
 	}
 
+	/// <summary>
+	/// Hides the notice and every event box: called on each die click, at the start of each move and
+	/// of each turn.
+	/// </summary>
 	public void borraNotificacionParchis ()
 	{
 		panelNotificaciones.SetActive (false);
+		ParchisScriptInformacionPartida info = scriptInfoPartida;
+		foreach (GameObject caja in new GameObject[] { info.BoxAnimSacaFichaRoja, info.BoxAnimSacaFichaAmarilla, info.BoxAnimMataFichaRoja, info.BoxAnimMataFichaAmarilla,
+			info.BoxAnimMataFichaRojaNoMover, info.BoxAnimMataFichaAmarillaNoMover, info.BoxAnimCasaRoja, info.BoxAnimCasaAmarilla, info.BoxAnimCasaNoMoverRoja,
+			info.BoxAnimCasaNoMoverAmarilla, info.BoxAnimNoMoverRoja, info.BoxAnimNoMoverAmarilla, info.BoxAnimPierdeTurnoRoja, info.BoxAnimPierdeTurnoAmarilla }) {
+			// An inactive box has no Animation to find, and is hidden already.
+			if (caja.activeInHierarchy) {
+				info.animacion (false, caja);
+			}
+		}
+		info.animacionTresDobles (false, info.BoxAnimTresDoblesRoja);
+		info.animacionTresDobles (false, info.BoxAnimTresDoblesAmarilla);
+		info.textoPierdeTurnoRoja.SetActive (false);
+		info.textoPierdeTurnoAmarilla.SetActive (false);
 	}
 
 	public void gameEND (SFSObject obj)

@@ -71,7 +71,7 @@ public class ParchisTests
         Assert.Equal("InicioRojo", Casilla("FichaRoja3"));
         Assert.True(Player.Find("Casilla10").GetComponent<ParchisScriptCasilla>().hayBarreraDistintoColor);
         Assert.Equal("dado-0", Player.Find("ValorDado1").GetComponent<Image>().sprite.name);
-        Assert.Equal("Tu turno", TestPlayer.Text("textoTurno"));
+        Assert.True(GM.isMyTurn);
         Assert.True(TestPlayer.Active("btnTirarDados"));
         Assert.False(TestPlayer.Active("panelCargando"));
         Assert.Empty(Engine.Errors);
@@ -111,7 +111,7 @@ public class ParchisTests
             m[0].GetInt("dice1"), m[0].GetInt("dice2"), m[0].GetBool("refreshDices"), m[0].GetBool("changeTurn"), m[0].GetUtfString("turn")));
         Assert.Equal("3 13 17 False True 2", string.Join(" ", m[1].GetInt("moveType"), m[1].GetInt("initialCellIndex"), m[1].GetInt("finalCellIndex"),
             m[1].GetBool("refreshDices"), m[1].GetBool("changeTurn"), m[1].GetUtfString("turn")));
-        Assert.Equal("Turno de bea", TestPlayer.Text("textoTurno"));
+        Assert.False(GM.isMyTurn);
         Assert.Empty(Engine.Errors);
     }
 
@@ -199,7 +199,7 @@ public class ParchisTests
         SFSObject last = Moves(p).Last();
         Assert.True(last.GetInt("moveType") == 3 && !last.GetBool("changeTurn") && last.GetUtfString("turn") == "1");
         p.Run("wait 1.5");
-        Assert.Equal("Tu turno", TestPlayer.Text("textoTurno"));
+        Assert.True(GM.isMyTurn);
         Assert.Equal(0, GM.scriptDado1.valor);
         Assert.True(TestPlayer.Active("btnTirarDados"));
         Assert.Empty(Engine.Errors);
@@ -216,7 +216,48 @@ public class ParchisTests
         Assert.Equal("-1 1 2 True True 2", string.Join(" ", m.GetInt("finalCellIndex"), m.GetInt("dice1"), m.GetInt("dice2"),
             m.GetBool("refreshDices"), m.GetBool("changeTurn"), m.GetUtfString("turn")));
         p.Run("wait 0.2");
-        Assert.Equal("Turno de bea", TestPlayer.Text("textoTurno"));
+        Assert.False(GM.isMyTurn);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void EventBoxesShowForWhoeverMovesAndAreGoneByTheNextTurnOrMove()
+    {
+        var p = Partida("1", "");
+        GM.setDicesValues(1, 2);
+        Assert.True(TestPlayer.Active("BoxAnimNoMoverRoja"));
+        p.Run(Rival(-1, -1, 2, 1, true));
+        p.Run("wait 1.6");
+        Assert.True(TestPlayer.Active("BoxAnimNoMoverAmarilla") && !TestPlayer.Active("BoxAnimNoMoverRoja"));
+        p.Run("wait 1.4");
+        Assert.True(GM.isMyTurn && !TestPlayer.Active("BoxAnimNoMoverAmarilla"));
+        GM.setDicesValues(5, 1);
+        p.Run("click FichaRoja1");
+        p.Run("wait 1");
+        Assert.Equal("¡SACA FICHA!", TestPlayer.Text("BoxAnimSacaFichaRoja/TextoSacaFicha"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheThirdDoubleInARowLosesTheTurnWithNoMove()
+    {
+        var p = Partida("1", F(1, 10));
+        foreach (int d in new[] { 1, 2 })
+        {
+            GM.setDicesValues(d, d);
+            p.Run("click FichaRoja1");
+            p.Run("click FichaRoja1");
+            p.Run("wait 1.5");
+        }
+        p.Sent();
+        GM.setDicesValues(3, 3);
+        Assert.Equal("Casilla16", Casilla("FichaRoja1"));
+        SFSObject m = Moves(p).Single();
+        Assert.True(m.GetInt("finalCellIndex") == -1 && m.GetBool("changeTurn") && !GM.isMyTurn);
+        Assert.True(TestPlayer.Active("BoxAnimTresDoblesRoja") && TestPlayer.Active("BoxAnimPierdeTurnoRoja") && TestPlayer.Active("textoPierdeTurnoRoja"));
+        p.Run(Rival(-1, -1, 4, 4, true));
+        p.Run("wait 1.6");
+        Assert.True(TestPlayer.Active("textoPierdeTurnoAmarilla") && !TestPlayer.Active("textoPierdeTurnoRoja"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -228,12 +269,12 @@ public class ParchisTests
         p.Run(Rival(44, 64, 4, 2, false, 1, false));
         p.Run(Rival(64, 66, 4, 2, true, 3, false));
         p.Run("wait 1.2");
-        Assert.Equal("Turno de bea", TestPlayer.Text("textoTurno"));
+        Assert.False(GM.isMyTurn);
         Assert.Equal("dado-4", Player.Find("ValorDado1").GetComponent<Image>().sprite.name);
         p.Run("wait 3");
         Assert.Equal("InicioRojo", Casilla("FichaRoja1"));
         Assert.Equal("Casilla66", Casilla("FichaAmarilla1"));
-        Assert.Equal("Tu turno", TestPlayer.Text("textoTurno"));
+        Assert.True(GM.isMyTurn);
         Assert.True(TestPlayer.Active("btnTirarDados"));
         Assert.Equal(0, GM.scriptDado1.valor);
         GM.setDicesValues(3, 1);
