@@ -997,9 +997,9 @@ public class C4GameManager : GameManager {
 		
 		
 		
-		// The rival's count goes up for a replayed rival win, and also for any draw.
+		// The rival's count goes up for a replayed rival win; a draw scores for nobody.
 		if(hayGanador && reproduceMovimientoRival || empate){
-			numRondasGanadasRival++;
+			if(hayGanador && reproduceMovimientoRival) numRondasGanadasRival++;
 			rondaTerminada = true;
 			
 			

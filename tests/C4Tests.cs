@@ -151,6 +151,7 @@ public class C4Tests
         Assert.Contains("\"x\":6,\"y\":6,\"color\":1,\"win\":false,\"empate\":true", Move(p));
         p.Run("wait 1");
         Assert.Equal("¡EMPATE!", TestPlayer.Text("textoFinRonda"));
+        Assert.Equal("0", TestPlayer.Text("puntosRival"));
         Assert.Empty(Engine.Errors);
     }
 
