@@ -745,6 +745,8 @@ public class PPTGameManager : GameManager {
 		if(sfsGame.gameMode != "realTime") {
 			this.logAnalyticsEventCLOSEGAME();
 			sfm.smartFox.Send (new Sfs2X.Requests.JoinRoomRequest("game"));
+		} else {
+			this.pushBackRealTime ();
 		}
 	}
 

@@ -278,14 +278,14 @@ public class PPTTests
     }
 
     [Fact]
-    public void BackInARealTimeMatchAsksBeforeLeaving()
+    public void BackOrVolverInARealTimeMatchAsksBeforeLeaving()
     {
         var p = OpenAs("-1", "realTime", M("1", -1, -1));
         p.Run("back");
         Assert.True(TestPlayer.Active("PanelSalirRealTime"));
         p.Run("click ButtonCancelar");
         Assert.False(TestPlayer.Active("PanelSalirRealTime"));
-        p.Run("back");
+        p.Run("click ButtonVolver");
         p.Run("click ButtonSalir");
         Assert.Equal("LobbyNewScene", Application.loadedLevelName);
         Assert.Empty(Engine.Errors);
