@@ -824,6 +824,12 @@ public class AjedrezGameManager : GameManager {
 		// estaAmenazada then sees the board as if the move had been made.
 		if(!casilla.existePiezaEnCelda() && casilla.getPiezaEnCelda() == null){
 			guardaCasilla = GameObject.Find(arrayCasillasTablero[casilla.x, casilla.y]).GetComponent<AjedrezScriptCasilla>();
+			// A pawn moving onto an empty diagonal square takes en passant: the pawn beside it on
+			// that file is lifted too, and put back afterwards.
+			if (f.tipo == (int)AjedrezGameManager.tipoPieza.peon && casilla.x != f.x) {
+				guardaFicha = GameObject.Find (arrayCasillasTablero [casilla.x, f.y]).GetComponent<AjedrezScriptCasilla> ().getPiezaEnCelda ();
+				if (guardaFicha != null) guardaFicha.transform.SetParent (null);
+			}
 
 			//instancia ficticia
 			simulaInstanciarFicha(casilla.x ,casilla.y, f.tipo, f.color);
@@ -861,6 +867,7 @@ public class AjedrezGameManager : GameManager {
 		// the captured piece back with its flags.
 		if (!hayFicha) {
 			DestroyImmediate (guardaCasilla.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
+			if (guardaFicha != null) guardaFicha.transform.SetParent (GameObject.Find (arrayCasillasTablero [casilla.x, f.y]).transform);
 		}else{
 			DestroyImmediate (casilla.GetComponentInChildren<AjedrezScriptFicha>().gameObject);
 			guardaFicha.transform.SetParent (casilla.transform);

@@ -110,6 +110,7 @@ public class AjedrezTests
     [InlineData("Kh1 Rd3 kh8 ra1 nd2", "d3", "")]          // a rook stops at a piece it may not take
     [InlineData("Kh1 Bf4 kh8 ra1 ne3", "f4", "")]          // and so does a bishop
     [InlineData("Ke1 Pe5 Nf4 kh8 pd5*", "f4 e5", "d6 e6")] // the knight's simulated capture keeps the pawn's flag
+    [InlineData("Ka5 Pb5 kh8 rh5 pc5*", "b5", "b6")]       // en passant may not open the rank to the king
     public void SelectingAPieceMarksItsLegalSquares(string pos, string taps, string marcadas)
     {
         TestPlayer p = Partida(pos == "Inicial" ? Inicial : pos);
@@ -128,6 +129,7 @@ public class AjedrezTests
         "¡TABLAS! El rey negro esta ahogado")]
     [InlineData("Ra1 Nb1 Bc1 Qd1 Ke1 Bf1 Ng1 Rh1 Pa2 Pb2 Pc2 Pd2 Pe2 Pf3 Pg4 Ph2 ra8 nb8 bc8 qd8 ke8 bf8 ng8 rh8 pa7 pb7 pc7 pd7 pe5 pf7 pg7 ph7",
         false, "d8", "h4", 5, "\"win\":true,\"tablas\":false", "¡HAS GANADO LA PARTIDA!")]
+    [InlineData("Ke4 Pe5 kh8 ra3 rf8 pc5 pc6 pd7", false, "d7", "d5", 1, "\"win\":false", "")] // en passant answers the check
     public void MyMoveCountsTheRivalsLegalMovesForMateAndStalemate(string pos, bool blancas, string from, string to, int tipo, string flags, string fin)
     {
         TestPlayer p = Partida(pos, "1", blancas);
