@@ -573,7 +573,7 @@ public class AjedrezGameManager : GameManager {
 			this.bloqueado = false;
 		} else if (this.idTurno != sfsGame.idActualUser && movimiento.GetBool("mantenerTurno")) {
 
-			this.bloqueado = false;
+			this.bloqueado = true;
 			if (fichaMovida.getTipo() == (int)AjedrezGameManager.tipoPieza.peon) {
 
 				fichaMovida.movimientoDoblePeon = movimiento.GetBool ("pieza_movimiento_doble_peon");

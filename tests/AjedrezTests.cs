@@ -232,6 +232,7 @@ public class AjedrezTests
     {
         TestPlayer p = Partida("Ke1 Pa2 kh8 pb2", "2");
         Rival(p, "b2", "b1", 1, "2", true);
+        Tap(p, "g8");
         Rival(p, "b1", "b1", 5);
         Assert.Equal(5, F("b1").tipo);
         Assert.Equal(2, F("b1").color);
