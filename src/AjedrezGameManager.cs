@@ -758,8 +758,8 @@ public class AjedrezGameManager : GameManager {
 				// and king routines read fichaSeleccionada. The previous selection is put back
 				// after each piece.
 				AjedrezScriptFicha guardaFichaSeleccionada = this.fichaSeleccionada;
-				// guardaFichaCalculaMov tells validaPuedeMatarFicha which piece type and color to
-				// place on a target square during the simulated capture.
+				// guardaFichaCalculaMov names the piece for validaPuedeMatarFicha's simulated capture,
+				// which runs only with casillaVaciaSumaMovimiento off; that flag now always stays true.
 				guardaFichaCalculaMov = fichaTablero;
 
 				if (fichaTablero != null && fichaTablero.color == color) {						//sirve para calcular movimientos--------------------
@@ -806,7 +806,6 @@ public class AjedrezGameManager : GameManager {
 				}
 			}
 		}
-		casillaVaciaSumaMovimiento = true;
 	}
 
 	public Boolean estaAmenazadoRey (AjedrezScriptCasilla casilla, AjedrezScriptFicha f) {	//ver si esta amenazado el rey si muevo la pieza a x - y que valores pasar casilla y ficha
@@ -1131,8 +1130,8 @@ public class AjedrezGameManager : GameManager {
 			}
 
 			// reyMovido is set only while marcaMovimientosRey runs. For the king, an empty square
-			// counts only if it is not attacked. For other pieces it counts directly, unless
-			// casillaVaciaSumaMovimiento is off.
+			// counts only if it is not attacked. For other pieces it counts directly, as
+			// casillaVaciaSumaMovimiento always stays true.
 			if(reyMovido == null && casillaVaciaSumaMovimiento){
 				//si no es el rey suma los movimientos validos
 				Debug.Log("suma movimientos en validaCasillaDestinoVacia linea 1311 - - - - - - - - - --  - - - - - - --  - - --  -");
@@ -1164,8 +1163,8 @@ public class AjedrezGameManager : GameManager {
 					casilla.destinoValido = true;
 				}
 				// This counts the capture directly: the callers have already tested that it leaves
-				// the own king safe. With casillaVaciaSumaMovimiento off, it instead simulates the
-				// capture and counts it only if the own king is not attacked afterwards.
+				// the own king safe. casillaVaciaSumaMovimiento always stays true, so the simulated
+				// capture below is not reached.
 				if(this.casillaVaciaSumaMovimiento){
 					//si no es el rey suma los movimientos validos
 					Debug.Log("valida puede matar ficha sum mov validos ++ 1404");
