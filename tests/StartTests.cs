@@ -35,7 +35,7 @@ public class StartTests
         p.Run("click ButtonEnter");
         Assert.True(TestPlayer.Active("TextErrorLargo"));
         Assert.False(TestPlayer.Active("TextErrorVacio"));
-        Assert.Empty(p.Server.Requests);
+        Assert.Empty(p.Server.TakeSent());
 
         p.LogIn();
         Assert.Equal("LobbyNewScene", Application.loadedLevelName);

@@ -31,8 +31,6 @@ namespace Sfs2X
 
         public Room LastJoinedRoom { get; private set; }
 
-        public User MySelf { get; private set; }
-
         public void Connect(string host, int port)
         {
             lock (sync)
@@ -61,23 +59,6 @@ namespace Sfs2X
                     }
                 }, "success", true);
             }
-        }
-
-        public void Disconnect()
-        {
-            StandInServer oldServer;
-            object oldLink;
-            lock (sync)
-            {
-                oldServer = server;
-                oldLink = link;
-                if (oldLink == null)
-                {
-                    return;
-                }
-                LoseLink("manual");
-            }
-            oldServer.Detach(oldLink);
         }
 
         public void Send(IRequest request)
@@ -144,14 +125,6 @@ namespace Sfs2X
             }
         }
 
-        public void RemoveAllEventListeners()
-        {
-            lock (sync)
-            {
-                listeners.Clear();
-            }
-        }
-
         // Called by the server that owns the link: the connection is gone.
         internal void Dropped(object droppedLink, string reason)
         {
@@ -173,11 +146,6 @@ namespace Sfs2X
             }
         }
 
-        internal void SetMySelf(User user)
-        {
-            MySelf = user;
-        }
-
         internal void SetLastJoinedRoom(Room room)
         {
             LastJoinedRoom = room;
@@ -188,11 +156,7 @@ namespace Sfs2X
             connected = false;
             link = null;
             server = null;
-            Enqueue(SFSEvent.CONNECTION_LOST, () =>
-            {
-                MySelf = null;
-                LastJoinedRoom = null;
-            }, "reason", reason);
+            Enqueue(SFSEvent.CONNECTION_LOST, () => LastJoinedRoom = null, "reason", reason);
         }
 
         private void Enqueue(string type, Action onDispatch, params object[] keysAndValues)

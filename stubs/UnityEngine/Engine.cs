@@ -188,11 +188,6 @@ namespace UnityEngine
             else roots.Remove(go);
         }
 
-        public static IEnumerable<GameObject> Roots()
-        {
-            return roots.ToArray();
-        }
-
         /// <summary>Every scene object, depth first from the roots in creation order.</summary>
         public static List<GameObject> AllSceneObjects()
         {
@@ -298,7 +293,6 @@ namespace UnityEngine
 
         internal static void StartCoroutine(Coroutine co)
         {
-            co.startedFrame = frameCount;
             Step(co);
             if (!co.done) coroutines.Add(co);
         }
@@ -435,7 +429,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal double resumeAt;
-        internal long startedFrame, lastStepFrame;
+        internal long lastStepFrame;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)

@@ -92,8 +92,6 @@ namespace UnityEngine
         internal bool isAsset;
         private string tagValue = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -117,11 +115,6 @@ namespace UnityEngine
         {
             get { return tagValue; }
             set { tagValue = value; }
-        }
-
-        public bool activeSelf
-        {
-            get { return activeSelfFlag; }
         }
 
         public bool activeInHierarchy
@@ -172,11 +165,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>()
         {
             return transform.GetComponentsInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return transform.GetComponentsInChildren<T>(includeInactive);
         }
 
         public void SendMessage(string methodName)
@@ -264,26 +252,21 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
+        // The object itself first, then its active descendants depth first.
         public T[] GetComponentsInChildren<T>()
         {
-            return GetComponentsInChildren<T>(false);
-        }
-
-        // The object itself first, then its descendants depth first; inactive ones skipped unless asked.
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
             var found = new List<T>();
-            Collect(transform, includeInactive, found);
+            Collect(transform, found);
             return found.ToArray();
         }
 
-        private static void Collect<T>(Transform t, bool includeInactive, List<T> found)
+        private static void Collect<T>(Transform t, List<T> found)
         {
-            if (!includeInactive && !t.gameObjectRef.activeInHierarchy) return;
+            if (!t.gameObjectRef.activeInHierarchy) return;
             foreach (Component c in t.gameObjectRef.components)
                 if (c is T) found.Add((T)(object)c);
             foreach (Transform child in t.children.ToArray())
-                Collect(child, includeInactive, found);
+                Collect(child, found);
         }
 
         public T GetComponentInParent<T>()

@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         internal virtual Vector2 LocalSize
         {
@@ -23,8 +22,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 s = t.lossyScale;
             Vector3 p = t.position;
-            Vector2 o = Transform.Turn(t.worldAngle, offset.x * s.x, offset.y * s.y);
-            centre = new Vector2(p.x + o.x, p.y + o.y);
+            centre = new Vector2(p.x, p.y);
             float w = Math.Abs(LocalSize.x * s.x), h = Math.Abs(LocalSize.y * s.y);
             double a = t.worldAngle * Math.PI / 180.0;
             float c = (float)Math.Abs(Math.Cos(a)), n = (float)Math.Abs(Math.Sin(a));

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentRef; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -88,12 +87,6 @@ namespace UnityEngine
             set { angle = value.eulerAngles.z; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return new Vector3(0f, 0f, Quaternion.Euler(0f, 0f, worldAngle).eulerAngles.z); }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         // (x, y) turned by degrees about z.
         internal static Vector2 Turn(float degrees, float x, float y)
         {
@@ -156,11 +149,6 @@ namespace UnityEngine
         public Transform FindChild(string name)
         {
             return Find(name);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? 0 : parentRef.children.IndexOf(this);
         }
 
         public IEnumerator GetEnumerator()

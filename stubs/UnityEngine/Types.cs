@@ -48,8 +48,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0f) { }
-
         public static Vector3 zero
         {
             get { return new Vector3(0f, 0f, 0f); }
@@ -79,11 +77,6 @@ namespace UnityEngine
     public struct Quaternion
     {
         public float x, y, z, w;
-
-        public static Quaternion identity
-        {
-            get { return new Quaternion { w = 1f }; }
-        }
 
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -318,11 +311,6 @@ namespace UnityEngine
         {
             get { return 768; }
         }
-
-        public static int height
-        {
-            get { return 1024; }
-        }
     }
 
     public static class Cursor
@@ -349,7 +337,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         private static Touch[] touchList = new Touch[0];
-        private static bool mouseDown, mouseHeld, mouseUp;
 
         public static Vector3 mousePosition;
 
@@ -365,17 +352,17 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return button == 0 && (mouseHeld || mouseDown);
+            return false;
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return button == 0 && mouseDown;
+            return false;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return button == 0 && mouseUp;
+            return false;
         }
 
         public static int touchCount
@@ -398,19 +385,10 @@ namespace UnityEngine
             touchList = list;
         }
 
-        public static void SetMouse(Vector3 position, bool down, bool held, bool up)
-        {
-            mousePosition = position;
-            mouseDown = down;
-            mouseHeld = held;
-            mouseUp = up;
-        }
-
         internal static void EndFrame()
         {
             keys.Clear();
             touchList = new Touch[0];
-            mouseDown = mouseHeld = mouseUp = false;
         }
     }
 

@@ -1,5 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI: Text, Image, Button ...) and UnityEngine.Events: plain values,
 // no drawing. A button's onClick keeps the editor's wiring (target and method) apart from runtime listeners.
+// Also UnityEngine.SceneManagement, Scripting, Analytics and SocialPlatforms, which the scripts only import:
+// one empty type each, so that the namespace exists.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

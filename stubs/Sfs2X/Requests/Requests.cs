@@ -11,36 +11,12 @@ namespace Sfs2X.Requests
 
     public class LoginRequest : IRequest
     {
-        public LoginRequest(string userName)
-            : this(userName, null, null, null)
-        {
-        }
-
-        public LoginRequest(string userName, string password)
-            : this(userName, password, null, null)
-        {
-        }
-
         public LoginRequest(string userName, string password, string zoneName)
-            : this(userName, password, zoneName, null)
-        {
-        }
-
-        public LoginRequest(string userName, string password, string zoneName, ISFSObject parameters)
         {
             UserName = userName;
-            Password = password;
-            ZoneName = zoneName;
-            Parameters = parameters;
         }
 
         public string UserName { get; }
-
-        public string Password { get; }
-
-        public string ZoneName { get; }
-
-        public ISFSObject Parameters { get; }
     }
 
     public class JoinRoomRequest : IRequest
@@ -55,22 +31,14 @@ namespace Sfs2X.Requests
 
     public class ExtensionRequest : IRequest
     {
-        public ExtensionRequest(string extCmd, ISFSObject parameters)
-            : this(extCmd, parameters, null)
-        {
-        }
-
         public ExtensionRequest(string extCmd, ISFSObject parameters, Room room)
         {
             ExtCmd = extCmd;
             Parameters = parameters;
-            Room = room;
         }
 
         public string ExtCmd { get; }
 
         public ISFSObject Parameters { get; }
-
-        public Room Room { get; }
     }
 }

@@ -11,26 +11,15 @@ namespace Sfs2X.StandIn
 {
     public class SentRequest
     {
-        public SentRequest(string cmd, SFSObject parameters, string roomName, string userName)
+        public SentRequest(string cmd, SFSObject parameters)
         {
             Cmd = cmd;
             Params = parameters;
-            RoomName = roomName;
-            UserName = userName;
         }
 
         public string Cmd { get; }
 
         public SFSObject Params { get; }
-
-        public string RoomName { get; }
-
-        public string UserName { get; }
-
-        public override string ToString()
-        {
-            return Cmd + " " + Params.ToJson() + " room=" + RoomName + " user=" + UserName;
-        }
     }
 
     public class StandInServer
@@ -49,10 +38,9 @@ namespace Sfs2X.StandIn
 
         public StandInServer(string host, int port)
         {
-            Address = Key(host, port);
             lock (Registry)
             {
-                Registry[Address] = this;
+                Registry[Key(host, port)] = this;
             }
         }
 
@@ -69,49 +57,6 @@ namespace Sfs2X.StandIn
         {
             get { return refuseConnections; }
             set { refuseConnections = value; }
-        }
-
-        public int ConnectionCount
-        {
-            get { lock (sync) { return clients.Count; } }
-        }
-
-        public IEnumerable<string> LoggedInNames
-        {
-            get
-            {
-                lock (sync)
-                {
-                    List<string> names = new List<string>();
-                    foreach (ClientLink c in clients)
-                    {
-                        if (c.UserName != null)
-                        {
-                            names.Add(c.UserName);
-                        }
-                    }
-                    return names;
-                }
-            }
-        }
-
-        public IList<SentRequest> Requests
-        {
-            get { lock (sync) { return new List<SentRequest>(requests).AsReadOnly(); } }
-        }
-
-        private string Address { get; }
-
-        public void Close()
-        {
-            lock (Registry)
-            {
-                StandInServer current;
-                if (Registry.TryGetValue(Address, out current) && current == this)
-                {
-                    Registry.Remove(Address);
-                }
-            }
         }
 
         public List<SentRequest> TakeSent()
@@ -241,8 +186,7 @@ namespace Sfs2X.StandIn
                 {
                     SFSObject copy = SFSObject.NewFromJsonData(
                         ext.Parameters == null ? "{}" : ext.Parameters.ToJson());
-                    requests.Add(new SentRequest(ext.ExtCmd, copy,
-                        ext.Room == null ? null : ext.Room.Name, c.UserName));
+                    requests.Add(new SentRequest(ext.ExtCmd, copy));
                 }
             }
         }
@@ -274,7 +218,7 @@ namespace Sfs2X.StandIn
             }
             User user = new User(id, name);
             SmartFox client = c.Client;
-            client.Deliver(SFSEvent.LOGIN, () => client.SetMySelf(user), "user", user, "data", data);
+            client.Deliver(SFSEvent.LOGIN, null, "user", user, "data", data);
         }
 
         private void Join(ClientLink c, JoinRoomRequest join)

@@ -6,22 +6,16 @@ namespace Sfs2X.Entities.Data
     {
         void PutUtfString(string key, string value);
         void PutInt(string key, int value);
-        void PutLong(string key, long value);
         void PutBool(string key, bool value);
-        void PutDouble(string key, double value);
         void PutSFSObject(string key, ISFSObject value);
-        void PutSFSArray(string key, ISFSArray value);
 
         string GetUtfString(string key);
         int GetInt(string key);
         long GetLong(string key);
         bool GetBool(string key);
-        double GetDouble(string key);
         ISFSObject GetSFSObject(string key);
         ISFSArray GetSFSArray(string key);
 
-        bool ContainsKey(string key);
-        string[] GetKeys();
         int Size();
         string ToJson();
     }

@@ -9,16 +9,6 @@ namespace Sfs2X.Entities.Data
     {
         private readonly List<SFSDataWrapper> items = new List<SFSDataWrapper>();
 
-        public static SFSArray NewInstance()
-        {
-            return new SFSArray();
-        }
-
-        public static SFSArray NewFromJsonData(string json)
-        {
-            return SFSJson.ParseArray(json);
-        }
-
         public int Count
         {
             get { return items.Count; }
@@ -29,39 +19,9 @@ namespace Sfs2X.Entities.Data
             return items.Count;
         }
 
-        public void AddUtfString(string value)
-        {
-            Add(SFSDataWrapper.Of(SFSDataType.UtfString, value));
-        }
-
-        public void AddInt(int value)
-        {
-            Add(new SFSDataWrapper(SFSDataType.Int, value));
-        }
-
-        public void AddLong(long value)
-        {
-            Add(new SFSDataWrapper(SFSDataType.Long, value));
-        }
-
-        public void AddBool(bool value)
-        {
-            Add(new SFSDataWrapper(SFSDataType.Bool, value));
-        }
-
-        public void AddDouble(double value)
-        {
-            Add(new SFSDataWrapper(SFSDataType.Double, value));
-        }
-
         public void AddSFSObject(ISFSObject value)
         {
             Add(SFSDataWrapper.Of(SFSDataType.SFSObject, value));
-        }
-
-        public void AddSFSArray(ISFSArray value)
-        {
-            Add(SFSDataWrapper.Of(SFSDataType.SFSArray, value));
         }
 
         public string GetUtfString(int index)
@@ -82,11 +42,6 @@ namespace Sfs2X.Entities.Data
         public bool GetBool(int index)
         {
             return SFSDataWrapper.ToBool(items[index], index);
-        }
-
-        public double GetDouble(int index)
-        {
-            return SFSDataWrapper.ToDouble(items[index], index);
         }
 
         public ISFSObject GetSFSObject(int index)

@@ -85,24 +85,6 @@ namespace Sfs2X.Entities.Data
             throw Mismatch(w, where, SFSDataType.Long);
         }
 
-        public static double ToDouble(SFSDataWrapper w, object where)
-        {
-            if (w == null || w.Type == SFSDataType.Null)
-            {
-                return 0.0;
-            }
-            switch (w.Type)
-            {
-                case SFSDataType.Int:
-                    return (int)w.Data;
-                case SFSDataType.Long:
-                    return (long)w.Data;
-                case SFSDataType.Double:
-                    return (double)w.Data;
-            }
-            throw Mismatch(w, where, SFSDataType.Double);
-        }
-
         public static object ToRef(SFSDataWrapper w, object where, SFSDataType wanted)
         {
             if (w == null || w.Type == SFSDataType.Null)

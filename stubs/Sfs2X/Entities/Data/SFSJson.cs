@@ -162,19 +162,6 @@ namespace Sfs2X.Entities.Data
             return result;
         }
 
-        public static SFSArray ParseArray(string json)
-        {
-            Reader r = new Reader(json);
-            r.SkipSpace();
-            if (r.Peek() != '[')
-            {
-                throw r.Error("expected '['");
-            }
-            SFSArray result = (SFSArray)r.ReadValue().Data;
-            r.ExpectEnd();
-            return result;
-        }
-
         private sealed class Reader
         {
             private readonly string text;

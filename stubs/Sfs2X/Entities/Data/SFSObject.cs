@@ -10,11 +10,6 @@ namespace Sfs2X.Entities.Data
         private readonly OrderedDictionary<string, SFSDataWrapper> data =
             new OrderedDictionary<string, SFSDataWrapper>();
 
-        public static SFSObject NewInstance()
-        {
-            return new SFSObject();
-        }
-
         public static SFSObject NewFromJsonData(string json)
         {
             return SFSJson.ParseObject(json);
@@ -30,29 +25,14 @@ namespace Sfs2X.Entities.Data
             Put(key, SFSDataType.Int, value);
         }
 
-        public void PutLong(string key, long value)
-        {
-            Put(key, SFSDataType.Long, value);
-        }
-
         public void PutBool(string key, bool value)
         {
             Put(key, SFSDataType.Bool, value);
         }
 
-        public void PutDouble(string key, double value)
-        {
-            Put(key, SFSDataType.Double, value);
-        }
-
         public void PutSFSObject(string key, ISFSObject value)
         {
             Put(key, SFSDataType.SFSObject, value);
-        }
-
-        public void PutSFSArray(string key, ISFSArray value)
-        {
-            Put(key, SFSDataType.SFSArray, value);
         }
 
         public string GetUtfString(string key)
@@ -75,11 +55,6 @@ namespace Sfs2X.Entities.Data
             return SFSDataWrapper.ToBool(Find(key), key);
         }
 
-        public double GetDouble(string key)
-        {
-            return SFSDataWrapper.ToDouble(Find(key), key);
-        }
-
         public ISFSObject GetSFSObject(string key)
         {
             return (ISFSObject)SFSDataWrapper.ToRef(Find(key), key, SFSDataType.SFSObject);
@@ -88,18 +63,6 @@ namespace Sfs2X.Entities.Data
         public ISFSArray GetSFSArray(string key)
         {
             return (ISFSArray)SFSDataWrapper.ToRef(Find(key), key, SFSDataType.SFSArray);
-        }
-
-        public bool ContainsKey(string key)
-        {
-            return data.ContainsKey(key);
-        }
-
-        public string[] GetKeys()
-        {
-            string[] keys = new string[data.Count];
-            data.Keys.CopyTo(keys, 0);
-            return keys;
         }
 
         public int Size()
