@@ -104,6 +104,75 @@ public static partial class Scenes
         return panel;
     }
 
+    /// <summary>
+    /// Config's part of a game scene: the rival's status and info and the sound and rules buttons under
+    /// parent, and the rules panel with its close button.
+    /// </summary>
+    public static void ConfigPanels(Config cfg, GameObject parent, GameObject canvas)
+    {
+        cfg.statusRival = Build.Picture("statusRival", parent);
+        cfg.infoRival = Build.Label("infoRival", parent);
+        cfg.botonSonido = Build.Button("botonSonido", parent, cfg, "clickBotonSonido").gameObject;
+        cfg.botonAyuda = Build.Button("botonAyuda", parent, cfg, "clickBotonAyuda", "Normas").gameObject;
+        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
+        Build.Label("TextNormas", cfg.panelNormas, "Normas del juego");
+        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+    }
+
+    /// <summary>A game scene's loading panel, up until the match is drawn.</summary>
+    public static GameObject LoadingPanel(GameObject canvas)
+    {
+        GameObject panel = Build.Obj("panelCargando", canvas);
+        Build.Label("TextCargando", panel, "Cargando...");
+        return panel;
+    }
+
+    /// <summary>
+    /// The real-time leave question: Salir calls the manager's salir; Cancelar its cancelar, or with
+    /// none only closes the panel.
+    /// </summary>
+    public static GameObject SalirRealTimePanel(GameManager m, GameObject canvas, string salir, string cancelar)
+    {
+        GameObject panel = Build.Obj("panelSalirRealTime", canvas, false);
+        Build.Label("TextSalirRealTime", panel, "¿Quieres salir de la partida?");
+        Build.Button("ButtonSalir", panel, m, salir, "Salir");
+        if (cancelar != null) Build.Button("ButtonCancelar", panel, m, cancelar, "Cancelar");
+        else Build.Button("ButtonCancelar", panel, null, null, "Cancelar").onClick.AddPersistentListener(panel, "SetActive", false);
+        return panel;
+    }
+
+    /// <summary>The rival's join and leave notice: its clip of that length sends fin at its end.</summary>
+    public static GameObject NoticePanel(GameObject canvas, float length, string fin)
+    {
+        GameObject panel = Build.Obj("panelNotificaciones", canvas, false);
+        panel.AddComponent<Image>();
+        Build.Label("TextNotificacion", panel);
+        Animation clip = panel.AddComponent<Animation>();
+        clip.length = length;
+        clip.AddEvent(length, fin);
+        return panel;
+    }
+
+    /// <summary>A lobby section's title, with its text, and its list: fields of the manager named after prefix.</summary>
+    private static void LobbySection(SceneManager manager, GameObject section, string prefix, string title)
+    {
+        Build.Fields(manager, section, prefix + "Title", prefix + "List");
+        Build.Label("Text", (GameObject)Build.Get(manager, prefix + "Title"), title);
+    }
+
+    /// <summary>
+    /// A lobby's finished section, with "Ver todas" and "Borrar todas"; then every section of the list
+    /// hides until a list is drawn.
+    /// </summary>
+    private static void LobbyEnded(SceneManager manager, GameObject list, GameObject endedGames)
+    {
+        LobbySection(manager, endedGames, "endedGames", "Terminadas");
+        ((GameObject)Build.Get(manager, "endedGamesList")).name = "EndedGamesList";
+        Build.Set(manager, "btnVerTodas", Build.Button("btnVerTodas", endedGames, manager, "clickVerTodas", "Ver todas").gameObject);
+        Build.Button("ButtonBorrarTodas", endedGames, manager, "clickBorrarTodasTerminadas", "Borrar todas");
+        foreach (Transform seccion in list.transform) seccion.gameObject.SetActive(false);
+    }
+
     private static void LobbyNew()
     {
         GameObject canvas = Build.Obj("Canvas");
@@ -115,12 +184,11 @@ public static partial class Scenes
         manager.gamesList = Build.Obj("gamesList", manager.background);
         GameObject list = manager.gamesList;
         Build.Fields(manager, list, "searchingRival", "myTurnGames", "hisTurnGames", "conectedUsersGames", "endedGames");
-        Build.Fields(manager, manager.searchingRival, "searchingRivalTitle", "searchingRivalList");
-        Build.Fields(manager, manager.myTurnGames, "myTurnGamesTitle", "myTurnGamesList");
-        Build.Fields(manager, manager.hisTurnGames, "hisTurnGamesTitle", "hisTurnGamesList");
-        Build.Fields(manager, manager.conectedUsersGames, "conectedUsersGamesTitle", "conectedUsersGamesList");
-        Build.Fields(manager, manager.endedGames, "endedGamesTitle", "endedGamesList");
-        manager.btnVerTodas = Build.Button("btnVerTodas", manager.endedGames, manager, "clickVerTodas", "Ver todas").gameObject;
+        LobbySection(manager, manager.searchingRival, "searchingRival", "Buscando rival");
+        LobbySection(manager, manager.myTurnGames, "myTurnGames", "Tu turno");
+        LobbySection(manager, manager.hisTurnGames, "hisTurnGames", "Turno del rival");
+        LobbySection(manager, manager.conectedUsersGames, "conectedUsersGames", "Esperan rival");
+        LobbyEnded(manager, list, manager.endedGames);
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
         LobbyRows(common);
         LobbyNewDetails(manager, canvas);

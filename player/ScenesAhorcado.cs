@@ -19,11 +19,8 @@ public static partial class Scenes
         GameObject contenedor = AhorcadoSized(Build.Obj("PanelContenedor", canvas), 768, 1365);
         GameObject infoRival = AhorcadoSized(Build.Obj("PanelInfoRival", contenedor), 768, 100);
         Build.Label("NameRival", infoRival);
-        cfg.statusRival = Build.Picture("StatusRival", infoRival);
-        cfg.infoRival = Build.Label("InfoRival", infoRival);
+        ConfigPanels(cfg, infoRival, canvas);
         Build.Button("ButtonVolver", infoRival, m, "clickVolver", "Volver");
-        cfg.botonSonido = Build.Button("ButtonSonido", infoRival, cfg, "clickBotonSonido").gameObject;
-        Build.Button("ButtonAyuda", infoRival, cfg, "clickBotonAyuda", "?");
         Build.Button("ButtonAbandonar", infoRival, m, "clickAbandonarPartida", "Abandonar");
 
         // Both gallows: the name background, the base and five parts each, hidden until drawn.
@@ -88,20 +85,9 @@ public static partial class Scenes
         m.puntuacionRivalFinPartida = Build.Label("puntuacionRivalFinPartida", finJuego).gameObject;
         Build.Button("ButtonRevancha", finJuego, m, "clickRevancha", "Revancha");
 
-        AhorcadoSharedPanels(m, cfg, canvas);
-        m.panelCargando = Build.Obj("panelCargando", canvas);
-        Build.Label("TextCargando", m.panelCargando, "Cargando...");
-        m.panelConectionLost = ConnectionLostPanel(canvas, m);
-    }
-
-    // The panels every game manager uses: rematch, rival-not-in-game wait, abandon and rules.
-    private static void AhorcadoSharedPanels(GameManager m, Config cfg, GameObject canvas)
-    {
         GamePanels(m, canvas);
-
-        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
-        Build.Label("TextNormas", cfg.panelNormas, "Normas del juego");
-        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+        m.panelCargando = LoadingPanel(canvas);
+        m.panelConectionLost = ConnectionLostPanel(canvas, m);
     }
 
     private static GameObject AhorcadoSized(GameObject go, float width, float height)

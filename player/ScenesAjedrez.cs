@@ -28,13 +28,7 @@ public static partial class Scenes
             Build.Picture("BgTurno" + side, canvas);
             Build.Label("Turno" + side, canvas);
         }
-        cfg.statusRival = Build.Picture("StatusRival", canvas);
-        cfg.infoRival = Build.Label("InfoRival", canvas);
-        cfg.botonSonido = Build.Button("ButtonSonido", canvas, cfg, "clickBotonSonido").gameObject;
-        cfg.botonAyuda = Build.Button("ButtonAyuda", canvas, cfg, "clickBotonAyuda", "Normas").gameObject;
-        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
-        Build.Label("TextNormas", cfg.panelNormas, "Normas del ajedrez");
-        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+        ConfigPanels(cfg, canvas, canvas);
         manager.buttonTablas = Build.Button("ButtonTablas", canvas, manager, "clickBotonProponerTablas", "Tablas").gameObject;
         manager.buttonAbandonar = Build.Button("ButtonAbandonar", canvas, manager, "clickAbandonarPartida", "Abandonar").gameObject;
 
@@ -86,14 +80,10 @@ public static partial class Scenes
         manager.textoFinPartida = Build.Label("textoFinPartida", manager.panelFinPartida).gameObject;
         Build.Button("ButtonRevancha", manager.panelFinPartida, manager, "clickRevancha", "Revancha");
         Build.Button("ButtonInicio", manager.panelFinPartida, manager, "clickBotonInicio", "Inicio");
-        manager.panelSalirRealTime = Build.Obj("panelSalirRealTime", canvas, false);
-        Build.Label("TextSalir", manager.panelSalirRealTime, "¿Quieres abandonar la partida?");
-        Build.Button("ButtonSalir", manager.panelSalirRealTime, manager, "clickBotonAbandonar", "Abandonar");
-        Build.Button("ButtonCancelar", manager.panelSalirRealTime, manager, "clickBotonCancelar", "Cancelar");
+        manager.panelSalirRealTime = SalirRealTimePanel(manager, canvas, "clickBotonAbandonar", "clickBotonCancelar");
         GamePanels(manager, canvas);
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
-        manager.panelCargando = Build.Obj("panelCargando", canvas, false);
-        Build.Label("TextCargando", manager.panelCargando, "Cargando...");
+        manager.panelCargando = LoadingPanel(canvas);
     }
 
     /// <summary>A piece: picture, script and, for those the user taps, a button to onClickFicha.</summary>

@@ -30,10 +30,7 @@ public static partial class Scenes
         m.imagenSuTurno = Build.Label("imagenSuTurno", cabecera, "SU TURNO").gameObject;
         m.imagenMiTurno.SetActive(false);
         m.imagenSuTurno.SetActive(false);
-        cfg.statusRival = Build.Picture("statusRival", cabecera);
-        cfg.infoRival = Build.Label("infoRival", cabecera);
-        cfg.botonSonido = Build.Button("botonSonido", cabecera, cfg, "clickBotonSonido").gameObject;
-        cfg.botonAyuda = Build.Button("botonAyuda", cabecera, cfg, "clickBotonAyuda", "?").gameObject;
+        ConfigPanels(cfg, cabecera, canvas);
         Build.Button("ButtonVolver", cabecera, m, "clickBotonVolver", "Volver");
         Build.Button("ButtonAbandonar", cabecera, m, "clickAbandonarPartida", "Abandonar");
 
@@ -58,12 +55,8 @@ public static partial class Scenes
         m.prefabFichaRoja = C4Ficha("FichaRoja", "fichaRoja");
         m.prefabFichaAzul = C4Ficha("FichaAzul", "fichaAzul");
 
-        m.panelNotificaciones = Build.Obj("panelNotificaciones", canvas, false);
-        m.panelNotificaciones.AddComponent<Image>();
-        Build.Label("TextNotificacion", m.panelNotificaciones);
-        m.animacionNotification = m.panelNotificaciones.AddComponent<Animation>();
-        m.animacionNotification.length = 2f;
-        m.animacionNotification.AddEvent(2f, "finNotificacion");
+        m.panelNotificaciones = NoticePanel(canvas, 2f, "finNotificacion");
+        m.animacionNotification = m.panelNotificaciones.GetComponent<Animation>();
         m.panelNotificaciones.AddComponent<C4ScriptAnimation>();
 
         m.panelNoEsTuTurno = Build.Obj("panelNoEsTuTurno", canvas, false);
@@ -91,21 +84,11 @@ public static partial class Scenes
         Build.Button("ButtonRevancha", m.panelFinPartida, m, "clickRevancha", "Revancha");
         Build.Button("ButtonSalirFin", m.panelFinPartida, m, "clickBotonVolver", "Salir");
 
-        // The shared game panels: rematch, abandon, the rival's wait, the real-time exit, the rules.
+        // The shared game panels: rematch, abandon, the rival's wait, the real-time exit.
         GamePanels(m, canvas);
+        m.panelSalirRealTime = SalirRealTimePanel(m, canvas, "clickSalir", "clickCancelar");
 
-        m.panelSalirRealTime = Build.Obj("panelSalirRealTime", canvas, false);
-        Build.Label("TextSalirRealTime", m.panelSalirRealTime, "¿Quieres salir de la partida?");
-        Build.Button("ButtonSalir", m.panelSalirRealTime, m, "clickSalir", "Salir");
-        Build.Button("ButtonCancelar", m.panelSalirRealTime, m, "clickCancelar", "Cancelar");
-
-
-        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
-        Build.Label("TextNormas", cfg.panelNormas, "Conecta cuatro fichas de tu color en linea: horizontal, vertical o diagonal.");
-        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
-
-        m.panelCargando = Build.Obj("panelCargando", canvas);
-        Build.Label("TextCargando", m.panelCargando, "Cargando...");
+        m.panelCargando = LoadingPanel(canvas);
         m.panelConectionLost = ConnectionLostPanel(canvas, m);
     }
 

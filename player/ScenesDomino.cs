@@ -31,10 +31,7 @@ public static partial class Scenes
         m.panelTurnoRival = Build.Label("panelTurnoRival", cabecera, "SU TURNO").gameObject;
         m.panelTurnoPropio.SetActive(false);
         m.panelTurnoRival.SetActive(false);
-        cfg.statusRival = Build.Picture("statusRival", cabecera);
-        cfg.infoRival = Build.Label("infoRival", cabecera);
-        cfg.botonSonido = Build.Button("botonSonido", cabecera, cfg, "clickBotonSonido").gameObject;
-        cfg.botonAyuda = Build.Button("botonAyuda", cabecera, cfg, "clickBotonAyuda", "?").gameObject;
+        ConfigPanels(cfg, cabecera, canvas);
         Build.Button("ButtonVolver", cabecera, m, "clickBotonVolver", "Volver");
         Build.Button("ButtonAbandonar", cabecera, m, "clickAbandonarPartida", "Abandonar");
 
@@ -73,26 +70,17 @@ public static partial class Scenes
         Build.Button("ButtonRevancha", modales.finPartida, m, "clickRevancha", "Revancha");
         Build.Button("ButtonSalirFin", modales.finPartida, m, "clickSalir", "Salir");
 
-        // The shared game panels: rematch, abandon, the rival's wait (it swipes away), the rules.
+        // The shared game panels: rematch, abandon, the rival's wait (it swipes away).
         GamePanels(m, canvas);
         m.PanelInfoRIG.AddComponent<DragInfoGames>();
 
-        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
-        Build.Label("TextNormas", cfg.panelNormas, "Empieza el 6|6. Coloca una ficha que case con un extremo; si no puedes, roba; sin monton, pasa.");
-        Build.Button("ButtonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
-
         // The rival's presence notice: it fades out at the end of its clip, or swipes away.
-        m.panelNotificaciones = Build.Obj("panelNotificaciones", canvas, false);
-        m.panelNotificaciones.AddComponent<Image>();
-        Build.Label("TextNotificacion", m.panelNotificaciones);
-        m.animacionNotification = m.panelNotificaciones.AddComponent<Animation>();
-        m.animacionNotification.length = 2f;
-        m.animacionNotification.AddEvent(2f, "finNotificacion");
+        m.panelNotificaciones = NoticePanel(canvas, 2f, "finNotificacion");
+        m.animacionNotification = m.panelNotificaciones.GetComponent<Animation>();
         m.panelNotificaciones.AddComponent<DominoScriptAnimation>();
         m.panelNotificaciones.AddComponent<DragTransform>();
 
-        m.panelCargando = Build.Obj("panelCargando", canvas);
-        Build.Label("TextCargando", m.panelCargando, "Cargando...");
+        m.panelCargando = LoadingPanel(canvas);
         m.panelConectionLost = ConnectionLostPanel(canvas, m);
     }
 

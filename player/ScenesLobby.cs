@@ -60,12 +60,6 @@ public static partial class Scenes
     static partial void LobbyNewDetails(LobbyNewSceneManager manager, GameObject canvas)
     {
         manager.BoxLobbySearchingRival = manager.GetComponent<ScriptCommonLobbyFunctions>().BoxLobbySearchingRival;
-        manager.endedGamesList.name = "EndedGamesList";
-        Titles(manager, "searchingRivalTitle", "Buscando rival", "myTurnGamesTitle", "Tu turno", "hisTurnGamesTitle", "Turno del rival",
-            "conectedUsersGamesTitle", "Esperan rival", "endedGamesTitle", "Terminadas");
-        // The sections show once a list is drawn.
-        foreach (Transform seccion in manager.gamesList.transform) seccion.gameObject.SetActive(false);
-        Build.Button("ButtonBorrarTodas", manager.endedGames, manager, "clickBorrarTodasTerminadas", "Borrar todas");
 
         GameObject juegos = Build.Obj("Juegos", canvas);
         foreach (string juego in new[] { "Ahorcado", "Conecta4", "Ppt", "Domino", "Parchis", "Ajedrez" })
@@ -77,12 +71,6 @@ public static partial class Scenes
 
         manager.panelDialogBorrarAbandonar = Dialog(canvas, manager);
         Notices(manager, canvas);
-    }
-
-    private static void Titles(SceneManager manager, params string[] fieldsAndTexts)
-    {
-        for (int i = 0; i < fieldsAndTexts.Length; i += 2)
-            Build.Label("Text", (GameObject)Build.Get(manager, fieldsAndTexts[i]), fieldsAndTexts[i + 1]);
     }
 
     /// <summary>The confirm dialog: its question first, then accept and cancel.</summary>
@@ -133,15 +121,10 @@ public static partial class Scenes
         manager.gamesList = Build.Obj("gamesList", manager.background);
         Build.Fields(manager, manager.gamesList, "searchingRival", "myTurn", "hisTurn", "endedGames");
         Build.Fields(manager, manager.searchingRival, "searchingRivalTitle", "searchingRivalGameIcon", "searchingRivalTimeLeft");
-        Build.Fields(manager, manager.myTurn, "myTurnGamesTitle", "myTurnGamesList");
-        Build.Fields(manager, manager.hisTurn, "hisTurnGamesTitle", "hisTurnGamesList");
-        Build.Fields(manager, manager.endedGames, "endedGamesTitle", "endedGamesList");
-        manager.endedGamesList.name = "EndedGamesList";
-        Titles(manager, "searchingRivalTitle", "Buscando rival", "myTurnGamesTitle", "Tu turno", "hisTurnGamesTitle", "Turno del rival",
-            "endedGamesTitle", "Terminadas");
-        foreach (Transform seccion in manager.gamesList.transform) seccion.gameObject.SetActive(false);
-        manager.btnVerTodas = Build.Button("btnVerTodas", manager.endedGames, manager, "clickVerTodas", "Ver todas").gameObject;
-        Build.Button("ButtonBorrarTodas", manager.endedGames, manager, "clickBorrarTodasTerminadas", "Borrar todas");
+        Build.Label("Text", manager.searchingRivalTitle, "Buscando rival");
+        LobbySection(manager, manager.myTurn, "myTurnGames", "Tu turno");
+        LobbySection(manager, manager.hisTurn, "hisTurnGames", "Turno del rival");
+        LobbyEnded(manager, manager.gamesList, manager.endedGames);
 
         manager.imgBtnNewGameRealTime = Build.Button("ButtonNewGameRealTime", canvas, manager, "newGameRealTime", "Tiempo real").GetComponent<Image>();
         manager.imgBtnNewGameDeferred = Build.Button("ButtonNewGameDeferred", canvas, manager, "newGameDeferred", "Por turnos").GetComponent<Image>();

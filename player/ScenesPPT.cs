@@ -32,13 +32,7 @@ public static partial class Scenes
         GameObject infoRival = Build.Obj("InfoRival", canvas);
         Build.Label("NameRival", infoRival);
         ConfigPPT cfg = Build.Obj("Config", canvas).AddComponent<ConfigPPT>();
-        cfg.statusRival = Build.Picture("StatusRival", infoRival);
-        cfg.infoRival = Build.Label("TextInfoRival", infoRival);
-        cfg.botonSonido = Build.Button("ButtonSonido", canvas, cfg, "clickBotonSonido").gameObject;
-        cfg.botonAyuda = Build.Button("ButtonAyuda", canvas, cfg, "clickBotonAyuda").gameObject;
-        cfg.panelNormas = Build.Obj("PanelNormas", canvas, false);
-        Build.Label("TextNormas", cfg.panelNormas, "Piedra gana a tijera, tijera gana a papel y papel gana a piedra. Gana la partida quien gane " + PPTBolas + " rondas.");
-        Build.Button("ButtonCerrarNormas", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
+        ConfigPanels(cfg, infoRival, canvas);
 
         // The hands play their clip on the object that carries the event receiver.
         GameObject manos = Build.Obj("Manos", canvas);
@@ -99,23 +93,14 @@ public static partial class Scenes
         GamePanels(manager, canvas);
 
         // Real-time leave: Salir leaves, Cancelar only closes the panel (wired to the panel itself).
-        manager.panelSalirRealTime = Build.Obj("PanelSalirRealTime", canvas, false);
-        Build.Label("TextSalirRealTime", manager.panelSalirRealTime, "¿Quieres salir de la partida?");
-        Build.Button("ButtonSalir", manager.panelSalirRealTime, manager, "clickSalir", "Salir");
-        Build.Button("ButtonCancelar", manager.panelSalirRealTime, null, null, "Cancelar").onClick.AddPersistentListener(manager.panelSalirRealTime, "SetActive", false);
+        manager.panelSalirRealTime = SalirRealTimePanel(manager, canvas, "clickSalir", null);
 
         // The rival's join and leave notices play their clip on the panel, which hides itself at the end.
-        manager.panelNotificaciones = Build.Obj("PanelNotificaciones", canvas, false);
-        manager.panelNotificaciones.AddComponent<Image>();
+        manager.panelNotificaciones = NoticePanel(canvas, PPTNotificacionLength, "finNotificacionFooter");
         manager.panelNotificaciones.AddComponent<PPTScriptAnimation>();
-        Build.Label("TextNotificacion", manager.panelNotificaciones);
-        Animation animNotificacion = manager.panelNotificaciones.AddComponent<Animation>();
-        animNotificacion.length = PPTNotificacionLength;
-        animNotificacion.AddEvent(PPTNotificacionLength, "finNotificacionFooter");
-        manager.animacionNotification = animNotificacion;
+        manager.animacionNotification = manager.panelNotificaciones.GetComponent<Animation>();
 
-        manager.panelCargando = Build.Obj("PanelCargando", canvas, false);
-        Build.Label("TextCargando", manager.panelCargando, "Cargando...");
+        manager.panelCargando = LoadingPanel(canvas);
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
     }
 }

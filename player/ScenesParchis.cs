@@ -20,13 +20,7 @@ public static partial class Scenes
         ParchisGameManager manager = Build.Manager<ParchisGameManager>("GameManager");
 
         ConfigParchis cfg = canvas.AddComponent<ConfigParchis>();
-        cfg.botonSonido = Build.Button("botonSonido", canvas, cfg, "clickBotonSonido").gameObject;
-        cfg.botonAyuda = Build.Button("botonAyuda", canvas, cfg, "clickBotonAyuda", "Normas").gameObject;
-        cfg.panelNormas = Build.Obj("panelNormas", canvas, false);
-        Build.Label("TextoNormas", cfg.panelNormas, "Sacas ficha con un 5. Comer da 20 casillas y llegar a casa 10. Dos fichas de un color hacen barrera. Con dobles vuelves a tirar.");
-        Build.Button("botonCerrarAyuda", cfg.panelNormas, cfg, "clickBotonCerrarAyuda", "Cerrar");
-        cfg.infoRival = Build.Label("infoRival", canvas);
-        cfg.statusRival = Build.Picture("statusRival", canvas);
+        ConfigPanels(cfg, canvas, canvas);
 
         GameObject tablero = Build.Obj("Tablero", canvas);
         for (int n = 1; n <= 84; n++)
@@ -99,8 +93,7 @@ public static partial class Scenes
         Build.Button("BotonRevancha", info.panelFinJuego, info, "clickBotonRevancha", "Revancha");
 
         GamePanels(manager, canvas);
-        manager.panelCargando = Build.Obj("panelCargando", canvas, false);
-        Build.Label("TextoCargando", manager.panelCargando, "Cargando...");
+        manager.panelCargando = LoadingPanel(canvas);
         manager.panelConectionLost = ConnectionLostPanel(canvas, manager);
     }
 

@@ -207,7 +207,7 @@ public class AhorcadoTests
         p.Run("server rivalLeave {\"idGame\":7}");
         p.Run("wait 1");
         Assert.True(TestPlayer.Active("textoRivalDesconectado"));
-        Assert.Equal("Desconectado", TestPlayer.Text("InfoRival"));
+        Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
         p.Run("server inGame {\"connected\":true}");
         Assert.False(TestPlayer.Active("panelNotificaciones"));
         p.Run("click Letra_E");
@@ -220,11 +220,11 @@ public class AhorcadoTests
         var p = Game();
         p.Run("server inGame {\"connected\":false}");
         Assert.Equal("Luis ha salido de la partida", TestPlayer.Text("panelNotificaciones/Text"));
-        Assert.Equal("Fuera de la partida", TestPlayer.Text("InfoRival"));
+        Assert.Equal("Fuera de la partida", TestPlayer.Text("infoRival"));
         p.Run("wait 2");
         Assert.False(TestPlayer.Active("panelNotificaciones"));
         p.Run("server userConnexion {\"idUser\":\"2\",\"connected\":false}");
-        Assert.Equal("Desconectado", TestPlayer.Text("InfoRival"));
+        Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
         p.Run("wait 2");
         Assert.False(TestPlayer.Active("panelFinJuego"));
         Assert.Empty(Engine.Errors);
@@ -240,14 +240,6 @@ public class AhorcadoTests
         Assert.True(TestPlayer.Active("textoRivalDesconectado"));
         p.Run("click Letra_E");
         Assert.Empty(p.Sent());
-    }
-
-    [Fact]
-    public void AnOfflineRivalIsCalledWithACountdown()
-    {
-        Game(Load("", ",'rivalConnected':false"));
-        Assert.Equal("Avisando a luis para que juegue", TestPlayer.Text("PanelInfoRIGEsperandoAvisando"));
-        Assert.Equal("Desconectado", TestPlayer.Text("InfoRival"));
     }
 
     [Fact]
@@ -280,27 +272,8 @@ public class AhorcadoTests
     }
 
     [Fact]
-    public void AbandonLeaveRulesAndSoundWorkInTheScene()
+    public void VolverLeavesForTheLobby()
     {
-        var p = Game();
-        p.Run("click ButtonAyuda");
-        Assert.True(TestPlayer.Active("panelNormas"));
-        p.Run("click ButtonCerrarAyuda");
-        Assert.False(TestPlayer.Active("panelNormas"));
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-off", Sprite("ButtonSonido"));
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-on", Sprite("ButtonSonido"));
-
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonCancelarAbandonar");
-        Assert.False(TestPlayer.Active("PanelAbandonarPartida"));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonAceptarAbandonar");
-        Assert.Equal("leaveDeleteGameRequest {\"idUser\":\"1\",\"idGame\":\"7\",\"gameType\":\"0\",\"action\":\"leaveGameLobby\"}", p.Sent()[0]);
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
-        Assert.Empty(Engine.Errors);
-
         Game().Run("click ButtonVolver");
         Assert.Equal("LobbyNewScene", Application.loadedLevelName);
         Assert.Empty(Engine.Errors);

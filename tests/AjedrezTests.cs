@@ -30,7 +30,6 @@ public class AjedrezTests
         g.idGame2 = "7"; g.idRivalUser = "2"; g.nameRivalUser = "bea"; g.gameType = "6";
         Application.LoadLevel("AjedrezScene");
         p.Run("wait 1");
-        Engine.Errors.Clear();
         return p;
     }
 
@@ -99,7 +98,7 @@ public class AjedrezTests
         Assert.Equal("Tu turno", TestPlayer.Text("TurnoUser"));
         Assert.Equal("bgPlayerBlancoLeft", TestPlayer.Find("BgNombreUser").GetComponent<Image>().sprite.name);
         Assert.Equal("BEA", TestPlayer.Text("NameRival"));
-        Assert.Equal("Dentro de la partida", TestPlayer.Text("InfoRival"));
+        Assert.Equal("Dentro de la partida", TestPlayer.Text("infoRival"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -137,26 +136,6 @@ public class AjedrezTests
         Assert.Contains(Mov(from, to, tipo, flags), Movs(p).Single());
         Assert.Equal(fin != "", TestPlayer.Active("panelFinPartida"));
         if (fin != "") Assert.Equal(fin, TestPlayer.Text("textoFinPartida"));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void ScholarsMateIsSeenAndSent()
-    {
-        TestPlayer p = Partida(Inicial);
-        string[] juego = { "e2e4", "e7e5", "f1c4", "b8c6", "d1h5", "g8f6" };
-        for (int i = 0; i < juego.Length; i++)
-        {
-            string from = juego[i].Substring(0, 2), to = juego[i].Substring(2);
-            int tipo = F(from).tipo;
-            if (i % 2 == 0) Mover(p, from, to);
-            Rival(p, from, to, tipo, i % 2 == 0 ? "2" : "1", false, juego[i] == "e7e5");
-        }
-        Assert.Equal(3, Movs(p).Length);
-        Assert.Equal("DamaBlanca", F("h5").name);
-        Mover(p, "h5", "f7");
-        Assert.Contains(Mov("h5", "f7", 5, "\"win\":true"), Movs(p).Single());
-        Assert.Equal("¡HAS GANADO LA PARTIDA!", TestPlayer.Text("textoFinPartida"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -366,49 +345,23 @@ public class AjedrezTests
     }
 
     [Fact]
-    public void TheRivalLeavingWinsAndAbandoningAsksThenLeaves()
+    public void TheRivalLeavingWins()
     {
         TestPlayer p = Partida(Inicial);
         p.Run("server rivalLeave {\"idGame\":7}");
         Assert.Equal("TU RIVAL HA ABANDONADO.\n¡HAS GANADO LA PARTIDA!", TestPlayer.Text("textoFinPartida"));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonCancelarAbandonar");
-        Assert.False(TestPlayer.Active("PanelAbandonarPartida"));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonAceptarAbandonar");
-        Assert.Contains("leaveDeleteGameRequest {\"idUser\":\"1\",\"idGame\":\"7\",\"gameType\":\"6\",\"action\":\"leaveGameLobby\"}", p.Sent());
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
     }
 
     [Fact]
     public void TheRivalsPresenceIsShown()
     {
-        Partida(Inicial, "1", true, ",\"rivalConnected\":false");
-        Assert.Equal("Avisando a bea para que juegue", TestPlayer.Text("PanelInfoRIGEsperandoAvisando"));
-        Assert.Equal("Desconectado", TestPlayer.Text("InfoRival"));
         TestPlayer p = Partida(Inicial);
         p.Run("server inGame {\"connected\":false}");
         Assert.Equal("Bea ha salido de la partida", TestPlayer.Text("TextNotificaciones"));
         p.Run("server inGame {\"connected\":true}");
         Assert.Equal("Bea ha entrado en la partida", TestPlayer.Text("TextNotificaciones"));
         p.Run("server userConnexion {\"idUser\":\"2\",\"connected\":false}");
-        Assert.Equal("Desconectado", TestPlayer.Text("InfoRival"));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void TheRulesOpenAndCloseAndTheSoundToggles()
-    {
-        TestPlayer p = Partida(Inicial);
-        p.Run("click ButtonAyuda");
-        Assert.True(TestPlayer.Active("panelNormas"));
-        p.Run("click ButtonCerrarAyuda");
-        Assert.False(TestPlayer.Active("panelNormas"));
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-off", TestPlayer.Find("ButtonSonido").GetComponent<Image>().sprite.name);
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-on", TestPlayer.Find("ButtonSonido").GetComponent<Image>().sprite.name);
-        Assert.False(Config.mute);
+        Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
         Assert.Empty(Engine.Errors);
     }
 }

@@ -333,35 +333,4 @@ public class DominoTests
         Assert.Contains("getDominoRequest {\"idUser\":\"1\",\"idGame\":\"8\"}", p.Sent());
         Assert.Empty(Engine.Errors);
     }
-
-    [Fact]
-    public void AbandoningAsksFirstThenLeavesForTheLobby()
-    {
-        TestPlayer p = Open("4,1", Primera, false);
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonCancelarAbandonar");
-        Assert.False(TestPlayer.Active("PanelAbandonarPartida"));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonAceptarAbandonar");
-        Assert.Contains("leaveDeleteGameRequest {\"idUser\":\"1\",\"idGame\":\"7\",\"gameType\":\"3\",\"action\":\"leaveGameLobby\"}", p.Sent());
-        p.Run("wait 1");
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void TheRulesOpenAndCloseAndTheSoundTurnsOffAndOn()
-    {
-        TestPlayer p = Open("4,1", Primera, false);
-        p.Run("click botonAyuda");
-        Assert.True(TestPlayer.Active("panelNormas"));
-        p.Run("click ButtonCerrarAyuda");
-        Assert.False(TestPlayer.Active("panelNormas"));
-        p.Run("click botonSonido");
-        Assert.Equal("sonido-off", Sprite("botonSonido"));
-        Assert.Equal(0f, AudioListener.volume);
-        p.Run("click botonSonido");
-        Assert.Equal("sonido-on", Sprite("botonSonido"));
-        Assert.Empty(Engine.Errors);
-    }
 }

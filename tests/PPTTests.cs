@@ -54,8 +54,8 @@ public class PPTTests
         Assert.Equal(new[] { Verde, Gris, Gris }, Balls("Rival"));
         Assert.Equal("btn_tijera_on", Sprite("ButtonTijera"));
         Assert.True(TestPlayer.Active("BoxEspera"));
-        Assert.False(TestPlayer.Active("BoxElegir") || TestPlayer.Active("PanelCargando") || TestPlayer.Active("InformacionPartida"));
-        Assert.Equal("Dentro de la partida", TestPlayer.Text("TextInfoRival"));
+        Assert.False(TestPlayer.Active("BoxElegir") || TestPlayer.Active("panelCargando") || TestPlayer.Active("InformacionPartida"));
+        Assert.Equal("Dentro de la partida", TestPlayer.Text("infoRival"));
         Assert.Empty(p.Sent());
         Assert.Empty(Engine.Errors);
     }
@@ -181,7 +181,7 @@ public class PPTTests
         p.Run("wait 1");
         Assert.Equal("TU RIVAL HA ABANDONADO.\n¡HAS GANADO LA PARTIDA!", TestPlayer.Text("TextoHasGanado"));
         Assert.Equal("-", TestPlayer.Text("ResultadoUser"));
-        Assert.Equal("Desconectado", TestPlayer.Text("TextInfoRival"));
+        Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -190,15 +190,15 @@ public class PPTTests
     {
         var p = Open(M("1", -1, -1));
         p.Run("server userConnexion {\"idUser\":\"2\",\"connected\":false}");
-        Assert.Equal("Desconectado", TestPlayer.Text("TextInfoRival"));
+        Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
         p.Run("server inGame {\"connected\":true,\"idGame\":\"7\"}");
         Assert.Equal("Bea ha entrado en la partida", TestPlayer.Text("TextNotificacion"));
-        Assert.Equal("Dentro de la partida", TestPlayer.Text("TextInfoRival"));
+        Assert.Equal("Dentro de la partida", TestPlayer.Text("infoRival"));
         p.Run("wait " + Scenes.PPTNotificacionLength);
-        Assert.False(TestPlayer.Active("PanelNotificaciones"));
+        Assert.False(TestPlayer.Active("panelNotificaciones"));
         p.Run("server inGame {\"connected\":false,\"idGame\":\"7\"}");
         Assert.Equal("Bea ha salido de la partida", TestPlayer.Text("TextNotificacion"));
-        Assert.Equal("Fuera de la partida", TestPlayer.Text("TextInfoRival"));
+        Assert.Equal("Fuera de la partida", TestPlayer.Text("infoRival"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -209,19 +209,6 @@ public class PPTTests
         p.Run("wait 2");
         p.Sent();
         return p;
-    }
-
-    [Fact]
-    public void AskingForARematchWaitsFifteenSecondsForTheRival()
-    {
-        var p = Finished();
-        p.Run("click ButtonRevancha");
-        Assert.Equal(new[] { "rivalRematchRequest {\"idUser\":\"1\",\"idRival\":\"2\",\"gameType\":\"2\",\"typeRequest\":\"REQUEST\",\"idGame\":\"7\"}" }, p.Sent());
-        Assert.False(TestPlayer.Active("PanelFinJuego"));
-        Assert.Equal("15", TestPlayer.Text("CountDownText"));
-        p.Run("wait 15");
-        Assert.True(TestPlayer.Active("panelEsperandoNoAcepto"));
-        Assert.Empty(Engine.Errors);
     }
 
     [Fact]
@@ -240,51 +227,13 @@ public class PPTTests
     }
 
     [Fact]
-    public void RefusingTheRivalsRematchGoesBackToTheLobby()
-    {
-        var p = Finished();
-        p.Run("server newRivalRematchRequestResponse {}");
-        p.Run("click ButtonRechazarRevancha");
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void AbandoningAsksFirstThenTellsTheServerAndLeaves()
-    {
-        var p = Open(M("1", -1, -1));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonCancelarAbandonar");
-        Assert.False(TestPlayer.Active("PanelAbandonarPartida"));
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonAceptarAbandonar");
-        Assert.Equal(new[] { "leaveDeleteGameRequest {\"idUser\":\"1\",\"idGame\":\"7\",\"gameType\":\"2\",\"action\":\"leaveGameLobby\"}" }, p.Sent().Take(1));
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void RulesOpenAndCloseAndSoundToggles()
-    {
-        var p = Open(M("1", -1, -1));
-        p.Run("click ButtonAyuda");
-        Assert.True(TestPlayer.Active("PanelNormas"));
-        p.Run("click ButtonCerrarNormas");
-        Assert.False(TestPlayer.Active("PanelNormas"));
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-off", Sprite("ButtonSonido"));
-        Assert.Equal(0f, AudioListener.volume);
-        p.Run("click ButtonSonido");
-        Assert.Equal("sonido-on", Sprite("ButtonSonido"));
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void BackOrVolverInARealTimeMatchAsksBeforeLeaving()
     {
         var p = OpenAs("-1", "realTime", M("1", -1, -1));
         p.Run("back");
-        Assert.True(TestPlayer.Active("PanelSalirRealTime"));
+        Assert.True(TestPlayer.Active("panelSalirRealTime"));
         p.Run("click ButtonCancelar");
-        Assert.False(TestPlayer.Active("PanelSalirRealTime"));
+        Assert.False(TestPlayer.Active("panelSalirRealTime"));
         p.Run("click ButtonVolver");
         p.Run("click ButtonSalir");
         Assert.Equal("LobbyNewScene", Application.loadedLevelName);

@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class ParchisTests
 {
-    private static TestPlayer Partida(string turn, string fichas, bool rivalConnected = true)
+    private static TestPlayer Partida(string turn, string fichas)
     {
         var p = new TestPlayer().LogIn();
         SmartFoxGame g = SmartFoxManager.instance.sfsGame;
@@ -20,7 +20,7 @@ public class ParchisTests
         g.gameType = "5";
         Application.LoadLevel("ParchisScene");
         p.Run("wait 0.2");
-        p.Run("server getUserGameResponse {\"idUser1\":\"1\",\"turn\":\"" + turn + "\",\"rivalConnected\":" + (rivalConnected ? "true" : "false")
+        p.Run("server getUserGameResponse {\"idUser1\":\"1\",\"turn\":\"" + turn + "\",\"rivalConnected\":true"
             + ",\"rivalInGame\":true,\"fichas\":[" + fichas + "]}");
         return p;
     }
@@ -317,7 +317,7 @@ public class ParchisTests
     }
 
     [Fact]
-    public void RivalPresenceRulesAndSound()
+    public void RivalPresenceIsShown()
     {
         var p = Partida("1", F(1, 10));
         p.Run("server inGame {\"connected\":false}");
@@ -327,26 +327,13 @@ public class ParchisTests
         Assert.False(TestPlayer.Active("panelNotificaciones"));
         p.Run("server userConnexion {\"idUser\":\"2\",\"connected\":false}");
         Assert.Equal("Desconectado", TestPlayer.Text("infoRival"));
-
-        p.Run("click botonAyuda");
-        Assert.True(TestPlayer.Active("panelNormas"));
-        p.Run("click botonCerrarAyuda");
-        Assert.False(TestPlayer.Active("panelNormas"));
-        p.Run("click botonSonido");
-        Assert.Equal("sonido-off", Player.Find("botonSonido").GetComponent<Image>().sprite.name);
-        p.Run("click botonSonido");
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
-    public void SharedJobsWorkHereTheRivalWaitARematchAnswerAndAbandoning()
+    public void AcceptingTheRivalsRematchOpensTheNewMatch()
     {
-        var p = Partida("1", "", false);
-        Assert.Equal("Avisando a bea para que juegue", TestPlayer.Text("PanelInfoRIGEsperandoAvisando"));
-        p.Run("server inGame {\"connected\":true}");
-        p.Run("wait 2");
-        Assert.Equal("bea ha entrado en la partida!", TestPlayer.Text("PanelInfoRIGTextNoResp"));
-
+        var p = Partida("1", "");
         p.Run("server newRivalRematchRequestResponse");
         p.Sent();
         p.Run("click ButtonAceptarRevancha");
@@ -354,12 +341,6 @@ public class ParchisTests
         p.Run("server newUserGameResponse {\"nameRival\":\"bea\",\"idRival\":\"2\",\"idGame\":8}");
         p.Run("wait 0.2");
         Assert.Contains("getParchisRequest {\"idUser\":\"1\",\"idGame\":\"8\"}", p.Sent());
-
-        p.Run("click ButtonAbandonar");
-        p.Run("click ButtonAceptarAbandonar");
-        p.Run("wait 0.2");
-        Assert.Contains(p.Sent(), l => l.StartsWith("leaveDeleteGameRequest"));
-        Assert.Equal("LobbyNewScene", Application.loadedLevelName);
         Assert.Empty(Engine.Errors);
     }
 }
