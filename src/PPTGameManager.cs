@@ -187,6 +187,10 @@ public class PPTGameManager : GameManager {
 		partidaTerminada = false;
 		ganas = false;
 		bloqueado = false;
+		// A reload replays every round, so the counts of an earlier load start again.
+		resultadoUser = 0;
+		resultadoRival = 0;
+		numRonda = 1;
 		idUser1 = datosPartida.GetUtfString("idUser1");
 		idUserWinGame = datosPartida.GetUtfString("idWinner");
 
@@ -677,7 +681,8 @@ public class PPTGameManager : GameManager {
 
 	/// <summary>
 	/// Called by timer after loading. If a resolved round is pending, it shows the local choice and
-	/// replays the hands, which ends in rondaTerminada.
+	/// replays the hands, which ends in rondaTerminada; with alRecargarMostrarAnimacion off it runs
+	/// rondaTerminada at once.
 	/// </summary>
 	public void hideCargando() {
 
@@ -708,6 +713,8 @@ public class PPTGameManager : GameManager {
 			hayAnimacion = false;
 			if(alRecargarMostrarAnimacion) {
 				animacionManos.Play();
+			} else {
+				rondaTerminada();
 			}
 
 			if (partidaTerminada) {

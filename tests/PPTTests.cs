@@ -80,7 +80,8 @@ public class PPTTests
     [Fact]
     public void LoadingAFinishedMatchColoursTheEarlierRoundsThenPlaysTheLastOne()
     {
-        var p = OpenAs("2", "deferred", M("1", 0, 2, "1"), M("1", 0, 1, "2"), M("1", 2, 0, "2"));
+        string[] moves = { M("1", 0, 2, "1"), M("1", 0, 1, "2"), M("1", 2, 0, "2") };
+        var p = OpenAs("2", "deferred", moves);
         Assert.Equal(new[] { Verde, Gris, Gris }, Balls("User"));
         Assert.Equal(new[] { Verde, Gris, Gris }, Balls("Rival"));
         p.Run("wait 2");
@@ -90,6 +91,11 @@ public class PPTTests
         Assert.False(TestPlayer.Active("TextoHasGanado") || TestPlayer.Active("PanelFinRonda"));
         Assert.Equal("1", TestPlayer.Text("ResultadoUser"));
         Assert.Equal("2", TestPlayer.Text("ResultadoRival"));
+        // The same state loaded again counts each round once and shows the deciding one, now without the animation.
+        p.Run("server getUserGameResponse {\"idUser1\":\"1\",\"idWinner\":\"2\",\"moves\":[" + string.Join(",", moves) + "]}");
+        p.Run("wait 1");
+        Assert.Equal(new[] { Verde, Gris, Gris }, Balls("User"));
+        Assert.Equal(new[] { Verde, Verde, Gris }, Balls("Rival"));
         Assert.Empty(Engine.Errors);
     }
 
