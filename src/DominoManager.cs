@@ -396,7 +396,7 @@ public class DominoManager : GameManager
 						// ASIGNAMOS EL PADRE
 						newFichaEnMesa.transform.SetParent(parent.transform.FindChild(movimiento.GetUtfString("positionParent")).transform);
 
-						if(_fichasDerecha.Count > 0)
+						if(_fichasIzquierda.Count > 0)
 						{
 							parent.cambiarEstado("FichaJugada");
 						}
@@ -422,7 +422,7 @@ public class DominoManager : GameManager
 						// ASIGNAMOS EL PADRE
 						newFichaEnMesa.transform.SetParent(parent.transform.FindChild(movimiento.GetUtfString("positionParent")).transform);
 
-						if(_fichasIzquierda.Count > 0)
+						if(_fichasDerecha.Count > 0)
 						{
 							parent.cambiarEstado("FichaJugada");
 						}
