@@ -897,8 +897,9 @@ public class ParchisScriptFicha : MonoBehaviour
 
                 posicionCasillaDestinoFicha = scriptFichaMatar.posicionCasillaFicha;
                 scriptCasillaDestino.hayFicha = true;
-                scriptCasillaDestino.hayBarrera = true;
-                scriptCasillaDestino.hayBarreraDistintoColor = false;
+                // Two rivals leave one of them beside the piece arriving, a barrier of mixed colours.
+                scriptCasillaDestino.hayBarreraDistintoColor = fichaRival.colorFicha != colorFicha && fichaRival2.colorFicha != colorFicha;
+                scriptCasillaDestino.hayBarrera = !scriptCasillaDestino.hayBarreraDistintoColor;
                 gameManager.deathMovement = true;
                 gameManager.isMyDeathMovement = false;
                 gameManager.extraMoveValue = 20;

@@ -155,6 +155,14 @@ public class ParchisTests
         Assert.Equal("Casilla33", Casilla("FichaRoja1"));
         Assert.Equal(34, Ficha("FichaRoja1").getNumCasillaDestino());
         Assert.Equal(new[] { 13, 33 }, Moves(p).Select(m => m.GetInt("finalCellIndex")));
+
+        // Leaving home onto two rivals takes one; the other and this chip make a mixed pair.
+        p = Partida("1", F(2, 5) + "," + F(2, 5, 1));
+        GM.setDicesValues(5, 1);
+        p.Run("click FichaRoja1");
+        ParchisScriptCasilla salida = Player.Find("Casilla5").GetComponent<ParchisScriptCasilla>();
+        Assert.Equal("InicioAmarillo", Casilla("FichaAmarilla1"));
+        Assert.True(salida.hayBarreraDistintoColor && !salida.hayBarrera);
         Assert.Empty(Engine.Errors);
     }
 
