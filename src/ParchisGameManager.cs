@@ -648,7 +648,7 @@ public class ParchisGameManager : GameManager
 		foreach (GameObject caja in new GameObject[] { info.BoxAnimSacaFichaRoja, info.BoxAnimSacaFichaAmarilla, info.BoxAnimMataFichaRoja, info.BoxAnimMataFichaAmarilla,
 			info.BoxAnimMataFichaRojaNoMover, info.BoxAnimMataFichaAmarillaNoMover, info.BoxAnimCasaRoja, info.BoxAnimCasaAmarilla, info.BoxAnimCasaNoMoverRoja,
 			info.BoxAnimCasaNoMoverAmarilla, info.BoxAnimNoMoverRoja, info.BoxAnimNoMoverAmarilla, info.BoxAnimPierdeTurnoRoja, info.BoxAnimPierdeTurnoAmarilla }) {
-			// An inactive box has no Animation to find, and is hidden already.
+			// An inactive box is hidden already.
 			if (caja.activeInHierarchy) {
 				info.animacion (false, caja);
 			}

@@ -126,7 +126,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}
@@ -145,7 +145,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}
@@ -163,7 +163,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}
@@ -181,7 +181,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}
@@ -200,7 +200,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}
@@ -233,7 +233,7 @@ public class ParchisScriptInformacionPartida : MonoBehaviour
 		}
 		else
 		{
-			box.GetComponentInChildren<Animation>().GetComponent<Animation>().Stop();
+			box.GetComponentInChildren<Animation>(true).GetComponent<Animation>().Stop();
 			box.SetActive(false);
 		}
 	}

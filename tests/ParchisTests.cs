@@ -239,6 +239,7 @@ public class ParchisTests
         Assert.True(TestPlayer.Active("BoxAnimNoMoverAmarilla") && !TestPlayer.Active("BoxAnimNoMoverRoja"));
         p.Run("wait 1.4");
         Assert.True(GM.isMyTurn && !TestPlayer.Active("BoxAnimNoMoverAmarilla"));
+        GM.scriptInfoPartida.animacion(false, GM.scriptInfoPartida.BoxAnimNoMoverAmarilla);
         GM.setDicesValues(5, 1);
         p.Run("click FichaRoja1");
         p.Run("wait 1");

@@ -162,6 +162,11 @@ namespace UnityEngine
             return transform.GetComponentInChildren<T>();
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return transform.GetComponentInChildren<T>(includeInactive);
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return transform.GetComponentsInChildren<T>();
@@ -252,6 +257,13 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default(T);
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var found = new List<T>();
+            Collect(transform, found, includeInactive);
+            return found.Count > 0 ? found[0] : default(T);
+        }
+
         // The object itself first, then its active descendants depth first.
         public T[] GetComponentsInChildren<T>()
         {
@@ -260,13 +272,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        private static void Collect<T>(Transform t, List<T> found)
+        private static void Collect<T>(Transform t, List<T> found, bool includeInactive = false)
         {
-            if (!t.gameObjectRef.activeInHierarchy) return;
+            if (!includeInactive && !t.gameObjectRef.activeInHierarchy) return;
             foreach (Component c in t.gameObjectRef.components)
                 if (c is T) found.Add((T)(object)c);
             foreach (Transform child in t.children.ToArray())
-                Collect(child, found);
+                Collect(child, found, includeInactive);
         }
 
         public T GetComponentInParent<T>()
