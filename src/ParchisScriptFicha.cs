@@ -88,9 +88,9 @@ public class ParchisScriptFicha : MonoBehaviour
         }
         else
         {
-            if (currentCasilla > 0)
+            if (casillaTirada > 0)
             {
-                gameObjectCasilla = GameObject.Find("Casilla" + currentCasilla.ToString());
+                gameObjectCasilla = GameObject.Find("Casilla" + casillaTirada.ToString());
                 scriptCasilla = gameObjectCasilla.GetComponent<ParchisScriptCasilla>();
 
                 //quitamos el color de la casilla
