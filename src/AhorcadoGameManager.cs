@@ -245,7 +245,7 @@ public class AhorcadoGameManager : GameManager {
 		// frasePartidaFilas holds five rows, so a phrase that needs a sixth row throws
 		// IndexOutOfRangeException here.
 		for (int i = 0; i < palabrasLength; i++) {
-			if (frasePartidaFilas [fila].Length + palabras [i].Length > numMaxLetrasFila) {
+			if ((frasePartidaFilas [fila].Length > 0 ? frasePartidaFilas [fila].Length + 1 : 0) + palabras [i].Length > numMaxLetrasFila) {
 				fila++;
 				numLineas++;
 			}
@@ -256,8 +256,8 @@ public class AhorcadoGameManager : GameManager {
 
 				// Word wrapping: a word that would push the current row past numMaxLetrasFila (11)
 				// characters starts a new row. Example: "la casa grande" gives "la casa" (7) and
-				// then "grande" (6), because 7 + 6 = 13 > 11. The length already counts the
-				// joining spaces, but not the space the new word would add.
+				// then "grande" (6), because 7 + 1 + 6 = 14 > 11. The check above counts the
+				// space the new word would add, so "la casa" (7) and "roja" (4) make two rows.
 				if (frasePartidaFilas [fila].Length > 0) {
 					frasePartidaFilas [fila] = frasePartidaFilas [fila] + " " + palabras [i];
 				} else {
@@ -554,7 +554,7 @@ public class AhorcadoGameManager : GameManager {
 			for (int i = 0; i < palabrasLength; i++) {
 				// Same wrapping rule as in getUserGameResponse: both copies must change together
 				// or a new round lays out differently from a reloaded match.
-				if (frasePartidaFilas [fila].Length + palabras [i].Length > numMaxLetrasFila) {
+				if ((frasePartidaFilas [fila].Length > 0 ? frasePartidaFilas [fila].Length + 1 : 0) + palabras [i].Length > numMaxLetrasFila) {
 					fila++;
 					numLineas++;
 				}

@@ -246,8 +246,8 @@ public class AhorcadoTests
     public void ASecondLoadRedrawsThePhraseOnce()
     {
         var p = Game();
-        p.Run("server getUserGameResponse " + Load(L("g", true)));
-        Assert.Equal("??????/g?????", Tiles());
+        p.Run("server getUserGameResponse " + Load(L("r", true), ",'phraseNormalized':'la_casa_roja'"));
+        Assert.Equal("??????/r???", Tiles());
     }
 
     [Fact]
