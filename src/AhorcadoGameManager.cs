@@ -168,8 +168,10 @@ public class AhorcadoGameManager : GameManager {
 		partidaTerminada = false;
 		ganas = false;
 		bloqueado = false;
-		// A reload draws the phrase afresh: the tiles and guesses of an earlier load go first.
+		// A reload draws the phrase afresh: the tiles, guesses and keys of an earlier load go first.
+		letrasFrase = new ArrayList ();
 		letrasOk = new ArrayList ();
+		letrasError = new ArrayList ();
 		for (int i = panelFrase.transform.childCount - 1; i >= 0; i--) {
 			DestroyImmediate (panelFrase.transform.GetChild (i).gameObject);
 		}
@@ -209,6 +211,7 @@ public class AhorcadoGameManager : GameManager {
 		}
 
 		//lógica letras frase
+		resetTeclado ();
 		for (int i = 0, count = letters.Size(); i < count; i++){
 			if (letters.GetSFSObject (i).GetUtfString ("letter") != "_") {
 				if (letters.GetSFSObject (i).GetBool ("success")) {
@@ -281,8 +284,8 @@ public class AhorcadoGameManager : GameManager {
 		//==================
 
 		GameObject.Find ("TemaFrase").GetComponent<Text> ().text = datosPartida.GetUtfString ("category").ToUpper();
-		// The keyboard is only dimmed when it is not this user's turn. When it is, refreshTeclado
-		// in the loop above has already refreshed it, provided at least one letter came in.
+		// The keyboard is only dimmed when it is not this user's turn. When it is, resetTeclado
+		// and refreshTeclado above have already refreshed it.
 		if (idTurno != sfsGame.idActualUser) {
 			cambiarOpacidadTeclado ();
 		}

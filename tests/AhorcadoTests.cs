@@ -248,6 +248,9 @@ public class AhorcadoTests
         var p = Game();
         p.Run("server getUserGameResponse " + Load(L("r", true), ",'phraseNormalized':'la_casa_roja'"));
         Assert.Equal("??????/r???", Tiles());
+        Assert.Equal("bgLetra", Sprite("BgLetra_X"));
+        p.Run("click Letra_X");
+        Assert.Contains("\"letter\":\"x\"", p.Sent().Single());
     }
 
     [Fact]
