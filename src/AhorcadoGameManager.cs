@@ -649,8 +649,8 @@ public class AhorcadoGameManager : GameManager {
 		refreshTeclado ((SFSObject) letters.GetSFSObject (letters.Size () - 1));
 		if (obj.GetBool ("success")) {
 			string letraSuccess = letters.GetSFSObject (letters.Size () - 1).GetUtfString ("letter");
-			// Unlike moveResponse, the letter is not added to letrasOk, so refreshFrase only
-			// repaints it if it was already in the list.
+			// As in moveResponse, the letter goes to letrasOk so refreshFrase shows its tiles.
+			letrasOk.Add (letraSuccess);
 			refreshFrase (letraSuccess);
 		}
 
