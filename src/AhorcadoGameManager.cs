@@ -168,8 +168,10 @@ public class AhorcadoGameManager : GameManager {
 		partidaTerminada = false;
 		ganas = false;
 		bloqueado = false;
-		// A reload draws the phrase afresh: the tiles and guesses of an earlier load go first.
+		// A reload draws the phrase afresh: the tiles, guesses and keys of an earlier load go first.
+		letrasFrase = new ArrayList ();
 		letrasOk = new ArrayList ();
+		letrasError = new ArrayList ();
 		for (int i = panelFrase.transform.childCount - 1; i >= 0; i--) {
 			DestroyImmediate (panelFrase.transform.GetChild (i).gameObject);
 		}
@@ -209,6 +211,7 @@ public class AhorcadoGameManager : GameManager {
 		}
 
 		//lógica letras frase
+		resetTeclado ();
 		for (int i = 0, count = letters.Size(); i < count; i++){
 			if (letters.GetSFSObject (i).GetUtfString ("letter") != "_") {
 				if (letters.GetSFSObject (i).GetBool ("success")) {
@@ -245,7 +248,7 @@ public class AhorcadoGameManager : GameManager {
 		// frasePartidaFilas holds five rows, so a phrase that needs a sixth row throws
 		// IndexOutOfRangeException here.
 		for (int i = 0; i < palabrasLength; i++) {
-			if (frasePartidaFilas [fila].Length + palabras [i].Length > numMaxLetrasFila) {
+			if ((frasePartidaFilas [fila].Length > 0 ? frasePartidaFilas [fila].Length + 1 : 0) + palabras [i].Length > numMaxLetrasFila) {
 				fila++;
 				numLineas++;
 			}
@@ -256,8 +259,8 @@ public class AhorcadoGameManager : GameManager {
 
 				// Word wrapping: a word that would push the current row past numMaxLetrasFila (11)
 				// characters starts a new row. Example: "la casa grande" gives "la casa" (7) and
-				// then "grande" (6), because 7 + 6 = 13 > 11. The length already counts the
-				// joining spaces, but not the space the new word would add.
+				// then "grande" (6), because 7 + 1 + 6 = 14 > 11. The check above counts the
+				// space the new word would add, so "la casa" (7) and "roja" (4) make two rows.
 				if (frasePartidaFilas [fila].Length > 0) {
 					frasePartidaFilas [fila] = frasePartidaFilas [fila] + " " + palabras [i];
 				} else {
@@ -281,8 +284,8 @@ public class AhorcadoGameManager : GameManager {
 		//==================
 
 		GameObject.Find ("TemaFrase").GetComponent<Text> ().text = datosPartida.GetUtfString ("category").ToUpper();
-		// The keyboard is only dimmed when it is not this user's turn. When it is, refreshTeclado
-		// in the loop above has already refreshed it, provided at least one letter came in.
+		// The keyboard is only dimmed when it is not this user's turn. When it is, resetTeclado
+		// and refreshTeclado above have already refreshed it.
 		if (idTurno != sfsGame.idActualUser) {
 			cambiarOpacidadTeclado ();
 		}
@@ -554,7 +557,7 @@ public class AhorcadoGameManager : GameManager {
 			for (int i = 0; i < palabrasLength; i++) {
 				// Same wrapping rule as in getUserGameResponse: both copies must change together
 				// or a new round lays out differently from a reloaded match.
-				if (frasePartidaFilas [fila].Length + palabras [i].Length > numMaxLetrasFila) {
+				if ((frasePartidaFilas [fila].Length > 0 ? frasePartidaFilas [fila].Length + 1 : 0) + palabras [i].Length > numMaxLetrasFila) {
 					fila++;
 					numLineas++;
 				}
@@ -646,8 +649,8 @@ public class AhorcadoGameManager : GameManager {
 		refreshTeclado ((SFSObject) letters.GetSFSObject (letters.Size () - 1));
 		if (obj.GetBool ("success")) {
 			string letraSuccess = letters.GetSFSObject (letters.Size () - 1).GetUtfString ("letter");
-			// Unlike moveResponse, the letter is not added to letrasOk, so refreshFrase only
-			// repaints it if it was already in the list.
+			// As in moveResponse, the letter goes to letrasOk so refreshFrase shows its tiles.
+			letrasOk.Add (letraSuccess);
 			refreshFrase (letraSuccess);
 		}
 

@@ -246,8 +246,11 @@ public class AhorcadoTests
     public void ASecondLoadRedrawsThePhraseOnce()
     {
         var p = Game();
-        p.Run("server getUserGameResponse " + Load(L("g", true)));
-        Assert.Equal("??????/g?????", Tiles());
+        p.Run("server getUserGameResponse " + Load(L("r", true), ",'phraseNormalized':'la_casa_roja'"));
+        Assert.Equal("??????/r???", Tiles());
+        Assert.Equal("bgLetra", Sprite("BgLetra_X"));
+        p.Run("click Letra_X");
+        Assert.Contains("\"letter\":\"x\"", p.Sent().Single());
     }
 
     [Fact]
