@@ -247,12 +247,17 @@ public class PartidasTerminadasNewManager : SceneManager
 		// again once the rows are rebuilt.
 		panelCargandoPartidas.SetActive(true);
         vaciarListados();
-        // The titles are hidden only once a reply has arrived with both arrays empty; before the
-        // first reply both arrays are null and nothing is hidden.
+        // The titles are hidden only once a reply has arrived with both arrays empty, and shown
+        // again by any other reply; before the first reply both arrays are null and nothing is hidden.
         if (arrayListadoCmtCon != null && arrayListadoCmtNotCon != null && arrayListadoCmtCon.Size() == 0 && arrayListadoCmtNotCon.Size() == 0)
         {
             endedGamesTitle.SetActive(false);
             endedGamesList.SetActive(false);
+        }
+        else
+        {
+            endedGamesTitle.SetActive(true);
+            endedGamesList.SetActive(true);
         }
 	}
 	

@@ -192,6 +192,8 @@ public class LobbyTests
         Assert.True(Active("panelCargandoPartidas"));
         p.Run("wait 1");
         Assert.Equal(new[] { "gamesUserListRequest {\"idUser\":\"1\"}" }, p.Sent());
+        // An empty reply hides the list; the next one with games shows it again.
+        p.Run("server gamesUserListResponse " + List());
         p.Run("server gamesUserListResponse " + List(cmNot: Row(40, "1", "olga", false, "abandonada") + "," + drawn));
 
         // The match opened is this row's, not the one opened before.
