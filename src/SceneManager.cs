@@ -119,9 +119,9 @@ public abstract class SceneManager : MonoBehaviour
             executeTimerNoFunction = false;
         }
         
-        // GetKey stays true while the key is held, so onPushBack can run on every frame of a long
-        // press.
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, so a long press runs onPushBack
+        // once.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             onPushBack();
         }

@@ -290,7 +290,8 @@ public class LobbyTests
         Assert.Equal("0", Text("Countdown"));
         Assert.Equal("No hemos encontrado rival online", Text("panelErrorRivalC4/TextErrorRival"));
         p.Sent();
-        p.Run("back");
+        // The back key held for three frames counts as one press.
+        for (int i = 0; i < 3; i++) { Input.PressKey(KeyCode.Escape); Engine.Frame(); }
         Assert.Equal("cancelNewUserGameRequest {\"idUserSend\":\"1\",\"gameType\":\"1\",\"userDevice\":\"MOVIL\"}", p.Sent()[0]);
         Assert.Equal("GameLobbyScene", Scene);
     }

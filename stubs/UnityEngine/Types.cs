@@ -332,10 +332,12 @@ namespace UnityEngine
         }
     }
 
-    // Input for one frame at a time: the host sets it, the frame's end clears it.
+    // Input for one frame at a time: the host sets it, the frame's end clears it. A key set on
+    // consecutive frames is held: GetKeyDown only on the first.
     public static class Input
     {
         private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysBefore = new HashSet<KeyCode>();
         private static Touch[] touchList = new Touch[0];
 
         public static Vector3 mousePosition;
@@ -347,7 +349,7 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return keys.Contains(key);
+            return keys.Contains(key) && !keysBefore.Contains(key);
         }
 
         public static bool GetMouseButton(int button)
@@ -387,6 +389,8 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
+            keysBefore.Clear();
+            keysBefore.UnionWith(keys);
             keys.Clear();
             touchList = new Touch[0];
         }
