@@ -268,8 +268,8 @@ public abstract class SceneManager : MonoBehaviour
                 }
             }
 
-            // Any finger ending clears ownership, not just the owning finger.
-            if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+            // Only the owning finger ending clears ownership.
+            if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == ScrollTouchID)
             {
                 ScrollTouchID = -1;
                 Speed = Speed - 5 * Time.deltaTime;
