@@ -119,9 +119,9 @@ public abstract class SceneManager : MonoBehaviour
             executeTimerNoFunction = false;
         }
         
-        // GetKey stays true while the key is held, so onPushBack can run on every frame of a long
-        // press.
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, so a long press runs onPushBack
+        // once.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             onPushBack();
         }
@@ -268,8 +268,8 @@ public abstract class SceneManager : MonoBehaviour
                 }
             }
 
-            // Any finger ending clears ownership, not just the owning finger.
-            if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+            // Only the owning finger ending clears ownership.
+            if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && touch.fingerId == ScrollTouchID)
             {
                 ScrollTouchID = -1;
                 Speed = Speed - 5 * Time.deltaTime;

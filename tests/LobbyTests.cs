@@ -192,6 +192,8 @@ public class LobbyTests
         Assert.True(Active("panelCargandoPartidas"));
         p.Run("wait 1");
         Assert.Equal(new[] { "gamesUserListRequest {\"idUser\":\"1\"}" }, p.Sent());
+        // An empty reply hides the list; the next one with games shows it again.
+        p.Run("server gamesUserListResponse " + List());
         p.Run("server gamesUserListResponse " + List(cmNot: Row(40, "1", "olga", false, "abandonada") + "," + drawn));
 
         // The match opened is this row's, not the one opened before.
@@ -288,7 +290,8 @@ public class LobbyTests
         Assert.Equal("0", Text("Countdown"));
         Assert.Equal("No hemos encontrado rival online", Text("panelErrorRivalC4/TextErrorRival"));
         p.Sent();
-        p.Run("back");
+        // The back key held for three frames counts as one press.
+        for (int i = 0; i < 3; i++) { Input.PressKey(KeyCode.Escape); Engine.Frame(); }
         Assert.Equal("cancelNewUserGameRequest {\"idUserSend\":\"1\",\"gameType\":\"1\",\"userDevice\":\"MOVIL\"}", p.Sent()[0]);
         Assert.Equal("GameLobbyScene", Scene);
     }
