@@ -2563,9 +2563,9 @@ public class AjedrezGameManager : GameManager {
 
 	//este metodo se ejecuta desde el smartfox al recibir mensaje por SFSObject
 	public void tieAjedrezRequestResponse(SFSObject datosPartida){
-		this.bloqueado = true;
 		String idGame = datosPartida.GetUtfString ("idGame"); 
 		if (idGame == sfsGame.idGame) {
+			this.bloqueado = true;
 			this.panelAceptarTablas.SetActive (true);
 		}
 	}

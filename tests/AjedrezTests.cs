@@ -332,6 +332,8 @@ public class AjedrezTests
         p.Run("click ButtonAceptarRechazo");
         Assert.Equal("tieAjedrezRefuseViewedRequest {\"idGame\":\"7\"}", p.Sent().Single());
         Assert.False(TestPlayer.Active("panelEsperandoRespuestaTablas"));
+        p.Run("server tieAjedrezRequestResponse {\"idGame\":\"999\"}");
+        Assert.False(M.bloqueado);
 
         p.Run("server tieAjedrezRequestResponse {\"idGame\":\"7\"}");
         p.Run("click ButtonRechazarTablas");
