@@ -390,12 +390,12 @@ public class AjedrezGameManager : GameManager {
 				this.reyBlancoAhogado = true;
 			}
 		} else if (this.tieStatus == "waiting") {
-			this.bloqueado = true;
 			if (this.tieSender == sfsGame.idActualUser) {
 				this.panelEsperandoRespuestaTablas_HanRechazadoTablas.SetActive (false);
 				this.panelEsperandoRespuestaTablas_Esperando.SetActive (true);
 				this.panelEsperandoRespuestaTablas.SetActive (true);
 			} else {
+				this.bloqueado = true;
 				this.panelAceptarTablas.SetActive (true);
 			} 
 		} else if (this.tieStatus == "refused") {

@@ -347,6 +347,18 @@ public class AjedrezTests
     }
 
     [Fact]
+    public void MyOfferWaitingAtLoadLeavesTheBoardFreeAfterTheRefusal()
+    {
+        TestPlayer p = Partida(Inicial, "1", true, ",\"rivalConnected\":true,\"rivalInGame\":true,\"tieStatus\":\"waiting\",\"tieSender\":\"1\"");
+        Assert.True(TestPlayer.Active("Esperando"));
+        p.Run("server tieAjedrezAcceptedValueResponse {\"idGame\":\"7\",\"tieResponse\":false}");
+        p.Run("click ButtonAceptarRechazo");
+        Mover(p, "e2", "e4");
+        Assert.Contains(Mov("e2", "e4", 1), Movs(p).Single());
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void TheRivalLeavingWins()
     {
         TestPlayer p = Partida(Inicial);
