@@ -390,12 +390,12 @@ public class AjedrezGameManager : GameManager {
 				this.reyBlancoAhogado = true;
 			}
 		} else if (this.tieStatus == "waiting") {
-			this.bloqueado = true;
 			if (this.tieSender == sfsGame.idActualUser) {
 				this.panelEsperandoRespuestaTablas_HanRechazadoTablas.SetActive (false);
 				this.panelEsperandoRespuestaTablas_Esperando.SetActive (true);
 				this.panelEsperandoRespuestaTablas.SetActive (true);
 			} else {
+				this.bloqueado = true;
 				this.panelAceptarTablas.SetActive (true);
 			} 
 		} else if (this.tieStatus == "refused") {
@@ -2563,9 +2563,9 @@ public class AjedrezGameManager : GameManager {
 
 	//este metodo se ejecuta desde el smartfox al recibir mensaje por SFSObject
 	public void tieAjedrezRequestResponse(SFSObject datosPartida){
-		this.bloqueado = true;
 		String idGame = datosPartida.GetUtfString ("idGame"); 
 		if (idGame == sfsGame.idGame) {
+			this.bloqueado = true;
 			this.panelAceptarTablas.SetActive (true);
 		}
 	}

@@ -332,6 +332,8 @@ public class AjedrezTests
         p.Run("click ButtonAceptarRechazo");
         Assert.Equal("tieAjedrezRefuseViewedRequest {\"idGame\":\"7\"}", p.Sent().Single());
         Assert.False(TestPlayer.Active("panelEsperandoRespuestaTablas"));
+        p.Run("server tieAjedrezRequestResponse {\"idGame\":\"999\"}");
+        Assert.False(M.bloqueado);
 
         p.Run("server tieAjedrezRequestResponse {\"idGame\":\"7\"}");
         p.Run("click ButtonRechazarTablas");
@@ -341,6 +343,18 @@ public class AjedrezTests
         p.Run("click ButtonAceptarTablas");
         Assert.Equal("tieAjedrezResponseUserRequest {\"idUser\":\"1\",\"idRival\":\"2\",\"idGame\":\"7\",\"tieResponse\":true}", p.Sent().Single());
         Assert.Equal("¡HABÉIS PACTADO TABLAS!", TestPlayer.Text("textoFinPartida"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void MyOfferWaitingAtLoadLeavesTheBoardFreeAfterTheRefusal()
+    {
+        TestPlayer p = Partida(Inicial, "1", true, ",\"rivalConnected\":true,\"rivalInGame\":true,\"tieStatus\":\"waiting\",\"tieSender\":\"1\"");
+        Assert.True(TestPlayer.Active("Esperando"));
+        p.Run("server tieAjedrezAcceptedValueResponse {\"idGame\":\"7\",\"tieResponse\":false}");
+        p.Run("click ButtonAceptarRechazo");
+        Mover(p, "e2", "e4");
+        Assert.Contains(Mov("e2", "e4", 1), Movs(p).Single());
         Assert.Empty(Engine.Errors);
     }
 
