@@ -157,12 +157,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return transform.GetComponentInChildren<T>();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return transform.GetComponentInChildren<T>(includeInactive);
         }
@@ -251,13 +246,7 @@ namespace UnityEngine
             return gameObjectRef.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             Collect(transform, found, includeInactive);
