@@ -199,7 +199,7 @@ public class AjedrezGameManager : GameManager {
 		Image imgBgNameUserLeft = GameObject.Find ("BgNombreUser").GetComponent<Image> ();
 		Text txtNameUserLeft = GameObject.Find ("NombreUser").GetComponent<Text> ();
 		if (sfsGame.idActualUser == datosPartida.GetUtfString ("idUser1")) {
-			this._colorFichas = 1;
+			this._colorFichas = (int)AjedrezGameManager.colorPieza.blanco;
 			imgBgNameUserLeft.sprite = Resources.Load<Sprite> ("Textures/Ajedrez/bgPlayerBlancoLeft");
 			Image imgBgNameRivalRight = GameObject.Find ("BgNombreRival").GetComponent<Image> ();
 			imgBgNameRivalRight.sprite = Resources.Load<Sprite> ("Textures/Ajedrez/bgPlayerNegroRight");
@@ -210,7 +210,7 @@ public class AjedrezGameManager : GameManager {
 			GameObject.Find ("TurnoUser").GetComponent<Text> ().color = new Color (255, 255, 255);
 			GameObject.Find ("TurnoRival").GetComponent<Text> ().color = new Color (0, 0, 0);
 		} else {
-			this._colorFichas = 2;
+			this._colorFichas = (int)AjedrezGameManager.colorPieza.negro;
 			imgBgNameUserLeft.sprite = Resources.Load<Sprite> ("Textures/Ajedrez/bgPlayerNegroLeft");
 			Image imgBgNameRivalRight = GameObject.Find ("BgNombreRival").GetComponent<Image> ();
 			imgBgNameRivalRight.sprite = Resources.Load<Sprite> ("Textures/Ajedrez/bgPlayerBlancoRight");
@@ -681,7 +681,7 @@ public class AjedrezGameManager : GameManager {
 		// stalemate.
 		if(_colorFichas == (int)AjedrezGameManager.colorPieza.negro){
 			this._colorFichas = (int)AjedrezGameManager.colorPieza.blanco;
-			this.calculaNumMovimientosValidos (1);
+			this.calculaNumMovimientosValidos ((int)AjedrezGameManager.colorPieza.blanco);
 			Debug.Log ("numero movimientos validos rey blanco " + this.movs_validos);
 			amenaza = estaAmenazada (reyBlanco.x, reyBlanco.y, reyBlanco.tipo, reyBlanco.color);
 			if (this.movs_validos == 0 && amenaza) {				//JAQUEMATE AL BLANCO
@@ -711,7 +711,7 @@ public class AjedrezGameManager : GameManager {
 			this._colorFichas = (int)AjedrezGameManager.colorPieza.negro;
 			this.movs_validos = 0;
 			this.print_destino = false;
-			this.calculaNumMovimientosValidos (2);
+			this.calculaNumMovimientosValidos ((int)AjedrezGameManager.colorPieza.negro);
 			amenaza = estaAmenazada (reyNegro.x, reyNegro.y, reyNegro.tipo, reyNegro.color);
 			if (this.movs_validos == 0 && amenaza) {
 				Debug.Log ("JAQUE MATE AL NEGRO -> movs validos = " + this.movs_validos);
@@ -812,13 +812,11 @@ public class AjedrezGameManager : GameManager {
 		Debug.Log ("ESTA AMENAZAO REY casilla: " + casilla.name + " " + f.x + " " + f.y + " " + f.name);
 		AjedrezScriptCasilla guardaCasilla = null;
 		AjedrezScriptFicha guardaFicha = null;
-		AjedrezScriptCasilla casillaMovida = GameObject.Find (arrayCasillasTablero [f.x, f.y]).GetComponent<AjedrezScriptCasilla> ();
 		Boolean hayFicha = false;
 		Boolean amenazado = false;
 		AjedrezScriptFicha reyBlanco = GameObject.Find ("ReyBlanco").GetComponent<AjedrezScriptFicha> ();
 		AjedrezScriptFicha reyNegro = GameObject.Find ("ReyNegro").GetComponent<AjedrezScriptFicha> ();
 
-		casillaMovida = GameObject.Find (arrayCasillasTablero [f.x, f.y]).GetComponent<AjedrezScriptCasilla> ();
 		// When the square is empty, a temporary piece with esFicticia set is placed there.
 		// estaAmenazada then sees the board as if the move had been made.
 		if(!casilla.existePiezaEnCelda() && casilla.getPiezaEnCelda() == null){
@@ -1077,7 +1075,7 @@ public class AjedrezGameManager : GameManager {
 	//MARCA CASILLAS VALIDAS E INVALIDAS EN TABLERO---------------
 	public void marcaCasillasDestinoValidas (AjedrezScriptFicha ficha) {
 		AjedrezScriptFicha rey = GameObject.Find("ReyBlanco").GetComponent<AjedrezScriptFicha>();
-		if (ficha.color != 1) {
+		if (ficha.color != (int)AjedrezGameManager.colorPieza.blanco) {
 			rey = GameObject.Find ("ReyNegro").GetComponent<AjedrezScriptFicha> ();
 		}
 		// The check flag is sent with the next move as "jaqueMate". It is also stored on the

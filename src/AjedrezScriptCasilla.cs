@@ -43,7 +43,7 @@ public class AjedrezScriptCasilla : MonoBehaviour {
 
 					// A valid destination holding one of our own rooks (type 2) means castling:
 					// the king and rook both move and two moves are sent.
-					if((fichaEncontrada.color == gameManager._colorFichas) && (fichaEncontrada.getTipo()==2)){
+					if((fichaEncontrada.color == gameManager._colorFichas) && (fichaEncontrada.getTipo()==(int)AjedrezGameManager.tipoPieza.torre)){
 						enroque = true;
 
 						AjedrezScriptCasilla nuevaCasillaRey = this;
@@ -76,7 +76,7 @@ public class AjedrezScriptCasilla : MonoBehaviour {
 						fichaEncontrada.casillaParent = nuevaCasillaTorre;
 						gameManager.validarJaques();
 						// enviar movimiento torre
-						StartCoroutine(gameManager.enviarMovimiento(fichaEncontrada.x, fichaEncontrada.y, nuevaCasillaTorre.x, nuevaCasillaTorre.y, 2, false));
+						StartCoroutine(gameManager.enviarMovimiento(fichaEncontrada.x, fichaEncontrada.y, nuevaCasillaTorre.x, nuevaCasillaTorre.y, (int)AjedrezGameManager.tipoPieza.torre, false));
 						fichaEncontrada.x = nuevaCasillaTorre.x;
 						fichaEncontrada.y = nuevaCasillaTorre.y;
 						fichaEncontrada.transform.localPosition = new Vector3(0f,0f,0f);
@@ -86,30 +86,30 @@ public class AjedrezScriptCasilla : MonoBehaviour {
 						fichaEncontrada.resetFichasSelected();
 					}else{
 						// Capturing the king (type 6) ends the game in our favour.
-						if(fichaEncontrada.getTipo() == 6){//REY
+						if(fichaEncontrada.getTipo() == (int)AjedrezGameManager.tipoPieza.rey){
 							gameManager.ganas = true;
 						}
 
 						DestroyImmediate(fichaEncontrada.gameObject);	
 					}
 				}else{
-					if(gameManager.fichaSeleccionada.getTipo() == 1){//PEON
+					if(gameManager.fichaSeleccionada.getTipo() == (int)AjedrezGameManager.tipoPieza.peon){
 						if(gameManager.fichaSeleccionada.seHaMovido){
 							gameManager.fichaSeleccionada.movimientoDoblePeon = false;
 						}
 						// A first pawn move landing on row 3 (white) or row 4 (black) is a
 						// two-square advance, which makes it capturable en passant.
-						if(!gameManager.fichaSeleccionada.seHaMovido && gameManager.fichaSeleccionada.color==1 && y==3){//BLANCO
+						if(!gameManager.fichaSeleccionada.seHaMovido && gameManager.fichaSeleccionada.color==(int)AjedrezGameManager.colorPieza.blanco && y==3){
 							gameManager.fichaSeleccionada.movimientoDoblePeon = true;
 						}
-						if(!gameManager.fichaSeleccionada.seHaMovido && gameManager.fichaSeleccionada.color==2 && y==4){//NEGRO
+						if(!gameManager.fichaSeleccionada.seHaMovido && gameManager.fichaSeleccionada.color==(int)AjedrezGameManager.colorPieza.negro && y==4){
 							gameManager.fichaSeleccionada.movimientoDoblePeon = true;
 						}
 						// En passant: the captured pawn sits one row behind the target, row y-1
 						// for white and y+1 for black.
 						if(capturaPasoPeon){
 							int ynew = 0;
-							if(gameManager.fichaSeleccionada.color == 1){//BLANCO
+							if(gameManager.fichaSeleccionada.color == (int)AjedrezGameManager.colorPieza.blanco){
 								ynew = y - 1;
 							}else{
 								ynew = y + 1;
@@ -130,14 +130,14 @@ public class AjedrezScriptCasilla : MonoBehaviour {
 
 				// Promotion is skipped when the move already won the game; white promotes on row 7
 				// and black on row 0.
-				if(gameManager.fichaSeleccionada.getTipo() == 1 && !gameManager.ganas){//PEON
-					if(gameManager.fichaSeleccionada.color == 1 && y==7){//La ficha es del color blanco
+				if(gameManager.fichaSeleccionada.getTipo() == (int)AjedrezGameManager.tipoPieza.peon && !gameManager.ganas){
+					if(gameManager.fichaSeleccionada.color == (int)AjedrezGameManager.colorPieza.blanco && y==7){//La ficha es del color blanco
 						coronacion = true;
 						gameManager.panelFichasNegrasCoronacion.SetActive(false);
 						gameManager.panelFichasBlancasCoronacion.SetActive(true);
 						gameManager.panelCoronacion.SetActive(true);
 
-					}else if(gameManager.fichaSeleccionada.color == 2 && y==0){//La ficha es del color negro
+					}else if(gameManager.fichaSeleccionada.color == (int)AjedrezGameManager.colorPieza.negro && y==0){//La ficha es del color negro
 						coronacion = true;
 
 						gameManager.panelFichasNegrasCoronacion.SetActive(true);

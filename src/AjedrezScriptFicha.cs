@@ -43,22 +43,22 @@ public class AjedrezScriptFicha : MonoBehaviour {
 		}
 
 		switch(tipo){
-		case 1://PEON
+		case (int)AjedrezGameManager.tipoPieza.peon:
 			valor = 10;
 			break;
-		case 3://CABALLO
+		case (int)AjedrezGameManager.tipoPieza.caballo:
 			valor = 30;
 			break;
-		case 4://ALFIL
+		case (int)AjedrezGameManager.tipoPieza.alfil:
 			valor = 35;
 			break;
-		case 2://TORRE
+		case (int)AjedrezGameManager.tipoPieza.torre:
 			valor = 55;
 			break;
-		case 5://REINA
+		case (int)AjedrezGameManager.tipoPieza.dama:
 			valor = 100;
 			break;
-		case 6://REY
+		case (int)AjedrezGameManager.tipoPieza.rey:
 			// The king has no material value.
 			valor = -1;
 			break;
