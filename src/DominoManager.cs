@@ -36,7 +36,7 @@ public class DominoManager : GameManager
 	public bool _finTapeteIzquierda = false;	// Al menos una ficha en la fila de izquierda a llegado al final del tapete
 	public bool _finGiroTapeteIzquierda = false;	// Estan dandole la vuelta al final del tapete por la fila izquierda
 	public int _numeroGirosFichasIzquierda = 0;	// cada cuan se toca el final del tapete se incrementa
-	private int _numeroZooms = 1;				// controla cuantas veces se puede alejar el tablero
+	private int _numeroZooms = Constants.NUMBER_OF_ZOOMS;			// controla cuantas veces se puede alejar el tablero
 	private string textConectionLost = string.Empty;
 	public bool partidaTerminada = false;
 	
@@ -1483,7 +1483,7 @@ public class DominoManager : GameManager
 
 						if(_fichasIzquierda.Count > 0)
 						{
-							parent.GetComponent<Ficha>().cambiarEstado("FichaJugada");
+							parent.cambiarEstado("FichaJugada");
 						}
 						
 						newFichaEnMesa.GetComponent<Ficha>().cambiarEstado("FichaJugada_Extremo");
@@ -1524,7 +1524,7 @@ public class DominoManager : GameManager
 						
 						if(_fichasDerecha.Count > 0)
 						{
-							parent.GetComponent<Ficha>().cambiarEstado("FichaJugada");
+							parent.cambiarEstado("FichaJugada");
 						}
 						
 						newFichaEnMesa.GetComponent<Ficha>().cambiarEstado("FichaJugada_Extremo");
@@ -1725,16 +1725,14 @@ public class DominoManager : GameManager
 	private void debugFichasArrayList()
 	{
 		string mensaje = string.Empty;
-		foreach (object t in _fichasIzquierda)
+		foreach (Ficha tmpFicha in _fichasIzquierda)
 		{
-			Ficha tmpFicha = (Ficha)t;
 			mensaje = mensaje + ("[" + tmpFicha.valorUp + "|" + tmpFicha.valorDown + "] - ");
 		}
 
 		string mensaje2 = string.Empty;
-		foreach (object t in _fichasDerecha)
+		foreach (Ficha tmpFicha in _fichasDerecha)
 		{
-			Ficha tmpFicha = (Ficha)t;
 			mensaje2 = mensaje2 + (" - [" + tmpFicha.valorUp + "|" + tmpFicha.valorDown + "]");
 		}
 	}
