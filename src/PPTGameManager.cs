@@ -339,13 +339,13 @@ public class PPTGameManager : GameManager {
 					// pressed.
 					switch (hand)
 					{
-						case 0:
+						case (int)tipoMano.piedra:
 							GameObject.Find("ButtonPiedra").GetComponent<PPTScriptBotones>().clickBoton();
 							break;
-						case 1:
+						case (int)tipoMano.papel:
 							GameObject.Find("ButtonPapel").GetComponent<PPTScriptBotones>().clickBoton();
 							break;
-						case 2:
+						case (int)tipoMano.tijera:
 							GameObject.Find("ButtonTijera").GetComponent<PPTScriptBotones>().clickBoton();
 							break;
 					}
@@ -600,13 +600,13 @@ public class PPTGameManager : GameManager {
 		mano = manoUser.GetComponent<Image>();
 
 		switch(manoSeleccionada) {
-		case 0:
+		case (int)tipoMano.piedra:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_piedra_izq");
 			break;
-		case 1:
+		case (int)tipoMano.papel:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_papel_izq");
 			break;
-		case 2:
+		case (int)tipoMano.tijera:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_tijera_izq");
 			break;
 		}
@@ -614,13 +614,13 @@ public class PPTGameManager : GameManager {
 		mano = manoRival.GetComponent<Image>();
 
 		switch(manoSeleccionadaRival) {
-		case 0:
+		case (int)tipoMano.piedra:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_piedra_der");
 			break;
-		case 1:
+		case (int)tipoMano.papel:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_papel_der");
 			break;
-		case 2:
+		case (int)tipoMano.tijera:
 			mano.sprite = Resources.Load<Sprite> ("Textures/PPT/mano_tijera_der");
 			break;
 		}
@@ -697,13 +697,13 @@ public class PPTGameManager : GameManager {
 
 			switch(manoSeleccionada)
 			{
-				case 0:
+				case (int)tipoMano.piedra:
 					GameObject.Find("ButtonPiedra").GetComponent<PPTScriptBotones>().selectBoton();
 					break;
-				case 1:
+				case (int)tipoMano.papel:
 					GameObject.Find("ButtonPapel").GetComponent<PPTScriptBotones>().selectBoton();
 					break;
-				case 2:
+				case (int)tipoMano.tijera:
 					GameObject.Find("ButtonTijera").GetComponent<PPTScriptBotones>().selectBoton();
 					break;
 				default:

@@ -23,20 +23,20 @@ public class PPTScriptMano : MonoBehaviour {
 	public void setMano(int valorMano, string lado)
 	{
 		Image im = this.GetComponent<Image>();
-		string nombreMano = string.Empty;;
+		string nombreMano = string.Empty;
 
 		// Only 0, 1 and 2 are mapped; any other value leaves nombreMano empty and the path becomes
 		// "mano__" plus the side, which may load no sprite.
 		switch (valorMano) {
-		case 0:
+		case (int)PPTGameManager.tipoMano.piedra:
 			Debug.Log("PIEDRA");
 			nombreMano = "piedra";
 			break;
-		case 1:
+		case (int)PPTGameManager.tipoMano.papel:
 			Debug.Log("PAPEL");
 			nombreMano = "papel";
 			break;
-		case 2:
+		case (int)PPTGameManager.tipoMano.tijera:
 			Debug.Log("TIJERA");
 			nombreMano = "tijera";
 			break;		

@@ -32,14 +32,14 @@ public class ParchisScriptDado : MonoBehaviour
 		if (valor == 0 || selected) {
 			if (gameManager.isMyTurn) {
 				imagenBg.color = new Color (1f, 1f, 1f, 1f);
-				((Image)imagenBg.GetComponentsInChildren<Image> ()[1]).color = new Color (1f, 1f, 1f, 1f);
+				imagenBg.GetComponentsInChildren<Image> ()[1].color = new Color (1f, 1f, 1f, 1f);
 			} else {
 				imagenBg.color = new Color (1f, 1f, 1f, 0.8f);
-				((Image)imagenBg.GetComponentsInChildren<Image> ()[1]).color = new Color (1f, 1f, 1f, 0.8f);
+				imagenBg.GetComponentsInChildren<Image> ()[1].color = new Color (1f, 1f, 1f, 0.8f);
 			}
 		} else {
 			imagenBg.color = new Color (1f, 1f, 1f, 0.8f);
-			((Image)imagenBg.GetComponentsInChildren<Image> ()[1]).color = new Color (1f, 1f, 1f, 0.8f);
+			imagenBg.GetComponentsInChildren<Image> ()[1].color = new Color (1f, 1f, 1f, 0.8f);
 		}
 	}
 

@@ -180,7 +180,7 @@ public class ParchisScriptFicha : MonoBehaviour
             }
             else if (casillaDestino.GetComponent<ParchisScriptCasilla>().hayFicha)
             {
-                fichaExistente = (ParchisScriptFicha)casillaDestino.GetComponentInChildren<ParchisScriptFicha>();
+                fichaExistente = casillaDestino.GetComponentInChildren<ParchisScriptFicha>();
                 Debug.Log("Hay ficha de color " + colorFicha);
                 // Two pieces sharing a square are shifted 17 units apart horizontally. Red always
                 // sits on the left and yellow on the right, so both players see the same layout.
@@ -254,7 +254,7 @@ public class ParchisScriptFicha : MonoBehaviour
             if (casillaFin.GetComponent<ParchisScriptCasilla>().hayFicha && !casillaFin.GetComponent<ParchisScriptCasilla>().esFinal)
             {
                 //obtenemos la ficha existente en la casillaFin
-                fichaExistente = (ParchisScriptFicha)casillaFin.GetComponentInChildren<ParchisScriptFicha>();
+                fichaExistente = casillaFin.GetComponentInChildren<ParchisScriptFicha>();
                 Debug.Log("Hay ficha de color " + colorFicha);
 
                 // Two pieces share the square, as a barrier, when they are the same colour or when
@@ -367,7 +367,7 @@ public class ParchisScriptFicha : MonoBehaviour
                 if (casillaInicio.GetComponent<ParchisScriptCasilla>().hayBarrera && currentCasilla == origen + 1)
                 {
                     Debug.Log("------------- habia una barrera en la casilla ---- " + casillaInicio.name.ToString() + " --------------------------------------------------");
-                    fichaExistente = (ParchisScriptFicha)casillaInicio.GetComponentInChildren<ParchisScriptFicha>();
+                    fichaExistente = casillaInicio.GetComponentInChildren<ParchisScriptFicha>();
                     fichaExistente.transform.localPosition = new Vector3(0f, 0.0f, 0.0f);
                 }
                 else
@@ -416,7 +416,7 @@ public class ParchisScriptFicha : MonoBehaviour
                 // No doubles left, no capture bonus, no +10 finish bonus, and moveType 3: the turn
                 // is over, so the board is unlocked and the player is returned to throwing the
                 // dice.
-                if (gameManager.numTiradasDobles == 0 && !gameManager.deathMovement && gameManager.moveType == 3 && !gameManager.moveExtra10)
+                if (gameManager.numTiradasDobles == 0 && !gameManager.deathMovement && gameManager.moveType == (int)enums.moveTypes.EachDifferent && !gameManager.moveExtra10)
                 {//solicitud de cambio de turno POR NO QUEDAN MOVIMIENTOS -> resetDados + cambio turno
                     Debug.Log("CAMBIO TURNO 312");
                     gameManager.btnCambiarFicha.SetActive(false);
@@ -442,7 +442,7 @@ public class ParchisScriptFicha : MonoBehaviour
                             gameManager.isEspecialMove = false;
                             gameManager.extraMoveValue = 0;
                             gameManager.calculaMovimientos();
-                            if (gameManager.moveType == 3 || gameManager.numChipsToMove == 0)
+                            if (gameManager.moveType == (int)enums.moveTypes.EachDifferent || gameManager.numChipsToMove == 0)
                             {
                                 gameManager.resetDados();
                                 gameManager.bloqueado = false;
@@ -453,7 +453,7 @@ public class ParchisScriptFicha : MonoBehaviour
                 else/*MOVIMIENTO DOBLE PAR */ if ((gameManager.numTiradasDobles > 0))
                 {/////////////////solicitud de volver a tirar y activar botones -> hay que sacar dados y no cambiamos de turno               
                     Debug.Log("reset dados sin cambiar de turno");
-                    if (gameManager.moveType == 3)
+                    if (gameManager.moveType == (int)enums.moveTypes.EachDifferent)
                     {
                         StartCoroutine(gameManager.resetDadosWithDelayWithoutCambioTurnoNoBlock());
                     }
@@ -467,7 +467,7 @@ public class ParchisScriptFicha : MonoBehaviour
                     Debug.Log("CALCULA MOVIMIENTOS 337");
                     //calculamos los movimientos posibles y activamos botones
                     //selectDado seleccionar el que esta tirado o los dos si no estan tirados
-                    if (gameManager.moveType == 3)
+                    if (gameManager.moveType == (int)enums.moveTypes.EachDifferent)
                     {
                         gameManager.resetDados();
                         gameManager.scriptDado1.selectDado(true);
@@ -564,7 +564,7 @@ public class ParchisScriptFicha : MonoBehaviour
                 if (scriptCasillaDestino.hayFicha)  //Ha pisado o una barrera en la casilla destino
                 {
 
-                    ParchisScriptFicha fichaEnCasilla = (ParchisScriptFicha)gameObjectCasillaDestino.GetComponentInChildren<ParchisScriptFicha>();
+                    ParchisScriptFicha fichaEnCasilla = gameObjectCasillaDestino.GetComponentInChildren<ParchisScriptFicha>();
 
 
                     //HAY FICHA Y LA VA A MATAR
@@ -719,7 +719,7 @@ public class ParchisScriptFicha : MonoBehaviour
                 if (scriptCasillaDestino.hayFicha)  //Ha pisado o una barrera en la casilla destino
                 {
 
-                    ParchisScriptFicha fichaEnCasilla = (ParchisScriptFicha)gameObjectCasillaDestino.GetComponentInChildren<ParchisScriptFicha>();
+                    ParchisScriptFicha fichaEnCasilla = gameObjectCasillaDestino.GetComponentInChildren<ParchisScriptFicha>();
 
 
                     //HAY FICHA Y LA VA A MATAR
@@ -925,7 +925,7 @@ public class ParchisScriptFicha : MonoBehaviour
             if (scriptCasillaDestino.hayFicha)
             {
                 Debug.Log("----------------------------------------------- Ahora hay barrera en la " + scriptCasillaDestino.name);
-                ParchisScriptFicha fichaRival = (ParchisScriptFicha)casillaDestino.GetComponentInChildren<ParchisScriptFicha>();
+                ParchisScriptFicha fichaRival = casillaDestino.GetComponentInChildren<ParchisScriptFicha>();
                 // One piece is already on the exit square. If it is the same colour, the two form
                 // a barrier. If it is a rival, they share the square as a barrier of mixed
                 // colours.
