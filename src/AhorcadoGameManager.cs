@@ -512,8 +512,7 @@ public class AhorcadoGameManager : GameManager {
 			//==================================
 			//==========NEW ROUND===============
 			//reset estado
-			int count_temp = panelFrase.transform.childCount;
-			for (int i = count_temp-1; i >= 0; i--) {
+			for (int i = panelFrase.transform.childCount - 1; i >= 0; i--) {
 				DestroyImmediate (panelFrase.transform.GetChild (i).gameObject);
 			}
 			panelFrase.transform.localPosition = new Vector3 (17f, 0f, 0f);
@@ -772,7 +771,7 @@ public class AhorcadoGameManager : GameManager {
 	public void mostrarFinPartida() {
 		Debug.Log ("FIN PARTIDA");
 
-		((Component)scriptInfoPartida).gameObject.SetActive (true);
+		scriptInfoPartida.gameObject.SetActive (true);
 		scriptInfoPartida.panelFinJuego.SetActive(true);
 		Debug.Log("scriptInfoPartida.panelFinJuego.name "+ scriptInfoPartida.panelFinJuego.name);
 		GameObject.Find("FraseResuelta").GetComponent<Text>().text = fraseNormalizada.Replace("_"," ").ToUpper();
@@ -876,27 +875,26 @@ public class AhorcadoGameManager : GameManager {
 						// and add 33, half a 67 px cell, to reach the tile's centre. Spaces keep
 						// their cell but get no tile.
 						float pos_x = marginLateralFila + (widthLetrasFrase + margin_letras_x) * i - 334 + (widthLetrasFrase + margin_letras_x) / 2;
-						Transform letraFrase = (Transform) Instantiate (prefabLetraFrase);
+						Transform letraFrase = Instantiate (prefabLetraFrase);
 						// The tile name carries its letter, so refreshFrase can find tiles by the
 						// exact name "LetraFrase_" + letter. That match is case-sensitive.
 						letraFrase.name = "LetraFrase_" + fraseCortada [i].ToString ();
 						letraFrase.transform.SetParent (GameObject.Find ("PanelFrase").transform);
 						letraFrase.localScale = new Vector3 (1f, 1f, 1f);
 
-						Vector3 pos = new Vector3 (pos_x, pos_y, 0f);
-						letraFrase.localPosition = (pos);
+						letraFrase.localPosition = new Vector3 (pos_x, pos_y, 0f);
 						Debug.Log ("#######--------------- " +fraseCortada[i].ToString() + "  letraFrase.transform.localPosition.x "+letraFrase.transform.localPosition.x+ "   --  letraFrase.transform.localPosition.y "+letraFrase.transform.localPosition.y);
 
 						// mostrar frase normal si la letra es correcta
 						index_letrasOk = letrasOk.IndexOf (fraseCortada [i].ToString ().ToLower ());
 						if (index_letrasOk != -1) {
 							Debug.Log ("LETRA OK " + fraseCortada [i].ToString ());
-							string enye = fraseCortada [i].ToString ();
+							string nombreLetra = fraseCortada [i].ToString ();
 							// "ñ" is mapped to "enye" to pick its sprite.
-							if (enye == "ñ") {
-								enye = "enye";
+							if (nombreLetra == "ñ") {
+								nombreLetra = "enye";
 							}
-							letraFrase.GetComponent<Image> ().sprite = Resources.Load<Sprite> ("Textures/Ahorcado/Letras/letra_" + enye + "_frase");
+							letraFrase.GetComponent<Image> ().sprite = Resources.Load<Sprite> ("Textures/Ahorcado/Letras/letra_" + nombreLetra + "_frase");
 						}
 					}
 				}
@@ -910,14 +908,14 @@ public class AhorcadoGameManager : GameManager {
 		index_letrasOk = letrasOk.IndexOf (letra);
 		if (index_letrasOk != -1) {
 			Debug.Log ("LETRA OK " + letra);
-			string enye = letra;
-			if (enye == "ñ") {
-				enye = "enye";
+			string nombreLetra = letra;
+			if (nombreLetra == "ñ") {
+				nombreLetra = "enye";
 			}
 			Image[] children = GameObject.Find ("PanelFrase").GetComponentsInChildren<Image> ();
 			foreach (Image child in children) {
 				if (child.name == ("LetraFrase_"+letra)) {
-					child.sprite = Resources.Load<Sprite> ("Textures/Ahorcado/Letras/letra_" + enye + "_frase");
+					child.sprite = Resources.Load<Sprite> ("Textures/Ahorcado/Letras/letra_" + nombreLetra + "_frase");
 				}
 			}
 		}
@@ -944,8 +942,7 @@ public class AhorcadoGameManager : GameManager {
 	}
 
 	public void resetTeclado() {
-		int count = panelTeclado.transform.childCount;
-		for (int i = count-1; i >= 0; i--) {
+		for (int i = panelTeclado.transform.childCount - 1; i >= 0; i--) {
 
 			// Each child of panelTeclado is expected to have an Image and a first child with
 			// AhorcadoScriptLetraTeclado. Otherwise this throws.
@@ -1154,7 +1151,7 @@ public class AhorcadoGameManager : GameManager {
 
 	//sobrecargar si es necesario
 	protected override void closeOpenInfoPartida (bool b) {
-		((Component)scriptInfoPartida).gameObject.SetActive (b);
+		scriptInfoPartida.gameObject.SetActive (b);
 		scriptInfoPartida.panelFinJuego.SetActive(b);
 	}
 }

@@ -685,11 +685,11 @@ public class C4GameManager : GameManager {
 		if(isDebug){
 			Debug.Log("---------------------------datosConexion.GetUtfString (idGame) "+datosConexion.GetUtfString ("idGame"));
 		}
-		bool mostrarMensagesDelta = true;
+		bool mostrarNotificacion = true;
 		if(this.PanelInfoRIG.activeInHierarchy == true){ //si en juegos sin internet el pupup esta activo no mostarr mensaje
 			Debug.Log("PANEL INFO AVISANDO ACTIVO");
 			endPuntosSuspensivos = true;
-			mostrarMensagesDelta = false;
+			mostrarNotificacion = false;
 		}
 		
 		
@@ -702,7 +702,7 @@ public class C4GameManager : GameManager {
 			
 			if(datosConexion.GetBool ("connected") == false){ //rival sale de la partida
 				
-				if(mostrarMensagesDelta){
+				if(mostrarNotificacion){
 					// Turning the panel off and then on again restarts its enable-time state, so
 					// the same notice can be shown twice in a row.
 					panelNotificaciones.SetActive (false);
@@ -713,7 +713,7 @@ public class C4GameManager : GameManager {
 				}
 			}else{
 				
-				if(mostrarMensagesDelta){
+				if(mostrarNotificacion){
 					panelNotificaciones.SetActive (false);
 					panelNotificaciones.SetActive (true);
 					panelNotificaciones.GetComponentInChildren<Text>().text = nombreRival+" ha entrado en la partida";
@@ -756,11 +756,11 @@ public class C4GameManager : GameManager {
 				totalPuntosNombreRival.text = sfsGame.nameRivalUser;
 				
 				
-				puntuacionTotalUser.GetComponent<Text>().text = "-";
-				puntuacionTotalRival.GetComponent<Text>().text = "-";
+				puntuacionTotalUser.text = "-";
+				puntuacionTotalRival.text = "-";
 				
-				textoFinPartida.GetComponent<Text>().fontSize = 40;
-				textoFinPartida.GetComponent<Text>().text = "TU RIVAL HA ABANDONADO.\n¡HAS GANADO LA PARTIDA!";
+				textoFinPartida.fontSize = 40;
+				textoFinPartida.text = "TU RIVAL HA ABANDONADO.\n¡HAS GANADO LA PARTIDA!";
 				
 				cfg.refreshInfoRival(false, false); //rival offline
 				
@@ -826,14 +826,13 @@ public class C4GameManager : GameManager {
 
 
 
-		// This is the row of the piece just placed. If the column is empty, this value is -1 and
-		// the loops below index out of range.
-		int huecoLibre = arrayHuecoLibreColumna[numColumna] -1;
+		// If the column is empty, this value is -1 and the loops below index out of range.
+		int filaFicha = arrayHuecoLibreColumna[numColumna] -1;
 
 		
 		
 		Debug.Log("--------------------- HUECO LIBRE "+arrayHuecoLibreColumna[numColumna]);
-		for (int fil = huecoLibre; fil>=0; fil--){
+		for (int fil = filaFicha; fil>=0; fil--){
 			
 			Debug.Log("V :: arrayFichasTiradas["+numColumna+","+fil+",0] "+arrayFichasTiradas[numColumna,fil,0]);
 			if(arrayFichasTiradas[numColumna,fil,0] == colorFicha){
@@ -870,8 +869,8 @@ public class C4GameManager : GameManager {
 		Debug.Log("........................................");
 		for (int colum = 0; colum<7; colum++){
 			
-			Debug.Log("H :: arrayFichasTiradas["+colum+","+huecoLibre+",0] "+arrayFichasTiradas[colum,huecoLibre,0] );
-			if(arrayFichasTiradas[colum,huecoLibre,0] == colorFicha){
+			Debug.Log("H :: arrayFichasTiradas["+colum+","+filaFicha+",0] "+arrayFichasTiradas[colum,filaFicha,0] );
+			if(arrayFichasTiradas[colum,filaFicha,0] == colorFicha){
 				fichasEnRaya++;
 				
 				
@@ -897,12 +896,12 @@ public class C4GameManager : GameManager {
 		// This diagonal rises to the right. For example, with the piece at column 3 and row 2,
 		// column 1 is checked at row 0 and column 5 at row 4.
 		for (int colum = 0; colum<7; colum++){
-			int fila = huecoLibre;
+			int fila = filaFicha;
 			if(colum < numColumna){
-				fila = huecoLibre - (numColumna - colum);	
+				fila = filaFicha - (numColumna - colum);	
 			}
 			if(colum > numColumna){
-				fila = huecoLibre + (colum - numColumna);	
+				fila = filaFicha + (colum - numColumna);	
 			}
 			
 			// Cells that fall off the grid are skipped without resetting the run, so a run can
@@ -939,12 +938,12 @@ public class C4GameManager : GameManager {
 		// and row 2, column 1 is checked at row 4.
 		for (int colum = 0; colum<7; colum++){
 			
-			int fila = huecoLibre;
+			int fila = filaFicha;
 			if(colum < numColumna){
-				fila = huecoLibre + (numColumna - colum);	
+				fila = filaFicha + (numColumna - colum);	
 			}
 			if(colum > numColumna){
-				fila = huecoLibre - (colum - numColumna);	
+				fila = filaFicha - (colum - numColumna);	
 			}
 			
 			if(fila>=0 && fila <7){
@@ -973,19 +972,19 @@ public class C4GameManager : GameManager {
 		}
 		
 		
-		int huecosTotalesOcupados = 0;
+		int huecosTotalesLibres = 0;
 		Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
 		for(int j = 0; j<7; j++){
 			Debug.Log("arrayHuecoLibreColumna["+j+"] "+arrayHuecoLibreColumna[j]);
-			// This is really the count of free cells: 7 minus the height of each column. The board
-			// is full, and the round a draw, when the total reaches 0.
-			huecosTotalesOcupados = huecosTotalesOcupados + (7-arrayHuecoLibreColumna[j]);
+			// 7 minus the height of each column. The board is full, and the round a draw, when the
+			// total reaches 0.
+			huecosTotalesLibres = huecosTotalesLibres + (7-arrayHuecoLibreColumna[j]);
 		}
 		
-		Debug.Log("HUECOS LIBRES TOTALES: "+huecosTotalesOcupados);
+		Debug.Log("HUECOS LIBRES TOTALES: "+huecosTotalesLibres);
 		
 		Debug.Log("@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@@");
-		if(huecosTotalesOcupados == 0){
+		if(huecosTotalesLibres == 0){
 			empate = true;
 		}
 		

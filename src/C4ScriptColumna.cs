@@ -59,10 +59,10 @@ public class C4ScriptColumna : MonoBehaviour
 				GameObject ficha;
 				if(gameManager._colorFichas == 1)
 				{
-					ficha = Instantiate (gameManager.prefabFichaRoja.gameObject)as GameObject;
+					ficha = Instantiate (gameManager.prefabFichaRoja.gameObject);
 				} else 
 				{
-					ficha = Instantiate (gameManager.prefabFichaAzul.gameObject)as GameObject;
+					ficha = Instantiate (gameManager.prefabFichaAzul.gameObject);
 				}
 				ficha.name = "FichaHover";
 				ficha.GetComponent<C4ScriptFicha> ().fichaHoverColumna = true;
@@ -101,18 +101,18 @@ public class C4ScriptColumna : MonoBehaviour
 						GameObject ficha;
 					if (gameManager._colorFichas == 1) {	//SE JUEGA CON FICHAS ROJAS
 							if (!gameManager.tiradaRival) {	//ME TOCA
-									ficha = Instantiate (gameManager.prefabFichaRoja.gameObject) as GameObject;
+									ficha = Instantiate (gameManager.prefabFichaRoja.gameObject);
 									ficha.name = "FichaRoja";
 							} else {
-								ficha = Instantiate (gameManager.prefabFichaAzul.gameObject) as GameObject;
+								ficha = Instantiate (gameManager.prefabFichaAzul.gameObject);
 								ficha.name = "FichaAzul";
 							}
 					} else {						//SE JUEGA CON FICHAS AZULES
 							if (!gameManager.tiradaRival) {	//ME TOCA
-									ficha = Instantiate (gameManager.prefabFichaAzul.gameObject) as GameObject;
+									ficha = Instantiate (gameManager.prefabFichaAzul.gameObject);
 									ficha.name = "FichaAzul";
 							} else {
-							ficha = Instantiate (gameManager.prefabFichaRoja.gameObject) as GameObject;
+							ficha = Instantiate (gameManager.prefabFichaRoja.gameObject);
 								ficha.name = "FichaRoja";
 							}
 					}
