@@ -77,11 +77,11 @@ public class GameLobbyManager : SceneManager {
     public bool bloqueado = false;
     private bool isSearchingRival = false;
     /// <summary>
-    /// Never read in the code shown here.
+    /// Never read.
     /// </summary>
     private int minHeight = 1365;
     /// <summary>
-    /// Becomes true on the first server response and is not set back to false anywhere here. After
+    /// Becomes true on the first server response and is never set back to false. After
     /// that, resetPositions clears the old entries and cargarPartidas leaves rebuilding to the
     /// response handler.
     /// </summary>

@@ -228,10 +228,10 @@ public abstract class GameManager : SceneManager
         sfm.sendSFSMessage("rivalRematchRequest", obj);
         esperandoRevancha.SetActive(true);
         panelRevancha.SetActive(true);
-        Text count = GameObject.Find("CountDownText").GetComponent<Text>();
+        Text textoTimer = GameObject.Find("CountDownText").GetComponent<Text>();
         // The visible countdown and the no-answer timer both last 15 seconds so that they end
         // together.
-        StartCoroutine(countdown(15, count));
+        StartCoroutine(countdown(15, textoTimer));
         setTimer(15f, "showPanelNoRivalRematch");
     }
 

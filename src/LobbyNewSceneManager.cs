@@ -531,26 +531,26 @@ public class LobbyNewSceneManager : SceneManager
 
         Debug.Log("++++++++++++++++++++++++++++++++++++++++++ vaciarListados +++++++++++++++++++++++++++++++++++++++++");
 
-        foreach (ScriptWaitingRival listado in this.searchingRivalList.GetComponentsInChildren<ScriptWaitingRival>()){ 
-            DestroyImmediate(listado.gameObject);
+        foreach (ScriptWaitingRival waitingRival in this.searchingRivalList.GetComponentsInChildren<ScriptWaitingRival>()){ 
+            DestroyImmediate(waitingRival.gameObject);
         }
 
-        foreach (ScriptWaitingRival listado in this.conectedUsersGamesList.GetComponentsInChildren<ScriptWaitingRival>()){ 
-            DestroyImmediate(listado.gameObject);
+        foreach (ScriptWaitingRival waitingRival in this.conectedUsersGamesList.GetComponentsInChildren<ScriptWaitingRival>()){ 
+            DestroyImmediate(waitingRival.gameObject);
         }
 
         if (endedGamesList.transform.Find("sin-partidas") != null){
             DestroyImmediate((endedGamesList.transform.Find("sin-partidas")).gameObject); 
         }
-        foreach (ScriptPartidaLobbyNew listado in this.endedGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
-            DestroyImmediate(listado.gameObject);
+        foreach (ScriptPartidaLobbyNew partida in this.endedGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
+            DestroyImmediate(partida.gameObject);
         }
 
         if (myTurnGamesList.transform.Find("sin-partidas") != null){
             Destroy( (myTurnGamesList.transform.Find("sin-partidas")).gameObject ); 
         }
-        foreach (ScriptPartidaLobbyNew listado in this.myTurnGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
-            DestroyImmediate(listado.gameObject);
+        foreach (ScriptPartidaLobbyNew partida in this.myTurnGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
+            DestroyImmediate(partida.gameObject);
         }
 
 
@@ -558,8 +558,8 @@ public class LobbyNewSceneManager : SceneManager
             DestroyImmediate((hisTurnGamesList.transform.Find("sin-partidas")).gameObject); 
         }
 
-        foreach (ScriptPartidaLobbyNew listado in this.hisTurnGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
-            DestroyImmediate(listado.gameObject);
+        foreach (ScriptPartidaLobbyNew partida in this.hisTurnGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>()){ 
+            DestroyImmediate(partida.gameObject);
         }
         
 
@@ -725,17 +725,17 @@ public class LobbyNewSceneManager : SceneManager
             Debug.Log("--------arrayListadoCmtConSize " + numCmCon);
             Debug.Log("--------arrayListadoCmtNotConSize " + numCmNotCon);
 
-            SFSArray t2 = new SFSArray();
+            SFSArray arrCon = new SFSArray();
             for ( int i = 0; i < numCmCon; i++ ) {
-                t2.AddSFSObject(arrayListadoCmtCon.GetSFSObject(i));
+                arrCon.AddSFSObject(arrayListadoCmtCon.GetSFSObject(i));
             }
 
-             SFSArray t3 = new SFSArray();
+             SFSArray arrNotCon = new SFSArray();
             for ( int i = 0; i < numCmNotCon; i++ ) {
-                t3.AddSFSObject(arrayListadoCmtNotCon.GetSFSObject(i));
+                arrNotCon.AddSFSObject(arrayListadoCmtNotCon.GetSFSObject(i));
             }
 
-            commonLobbyFunctions.createGamesList(endedGamesList, t2, t3, "terminadas");
+            commonLobbyFunctions.createGamesList(endedGamesList, arrCon, arrNotCon, "terminadas");
 
         } else {
             endedGames.SetActive(false);

@@ -294,8 +294,8 @@ public class PartidasTerminadasNewManager : SceneManager
 	/// is kept.
 	/// </summary>
 	public void vaciarListados(){
-		ScriptPartidaLobbyNew[] myTurnPartidas = endedGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>();
-		foreach(ScriptPartidaLobbyNew p in myTurnPartidas){
+		ScriptPartidaLobbyNew[] partidasTerminadas = endedGamesList.GetComponentsInChildren<ScriptPartidaLobbyNew>();
+		foreach(ScriptPartidaLobbyNew p in partidasTerminadas){
 			Debug.Log("------------------------------------------DESTROY "+p.name);
 			Destroy(p.gameObject);
 		}
@@ -355,7 +355,7 @@ public class PartidasTerminadasNewManager : SceneManager
 	/// index is counted before the row is parented, so the first row becomes "p-0".
 	/// </summary>
 	public void createGames () { 
-		GameObject partidaLobby = (GameObject)Instantiate(PartidaLobbyEnded.gameObject);
+		GameObject partidaLobby = Instantiate(PartidaLobbyEnded.gameObject);
 		scriptPartidaLobby = partidaLobby.GetComponent<ScriptPartidaLobbyNew>();
 		
 		numGames = t.GetComponentsInChildren<ScriptPartidaLobbyNew>().Length;

@@ -90,7 +90,7 @@ public class ScriptCommonLobbyFunctions : MonoBehaviour {
 
 
         } else if (nCon == 0 && nNotCon == 0){
-            GameObject boxlobby = (GameObject)Instantiate(BoxLobbySinPartidas.gameObject);
+            GameObject boxlobby = Instantiate(BoxLobbySinPartidas.gameObject);
 			boxlobby.transform.SetParent(t.transform, false);
 			boxlobby.transform.localScale = new Vector3(1f, 1f, 1f);
 			boxlobby.name = "sin-partidas";
@@ -111,7 +111,7 @@ public class ScriptCommonLobbyFunctions : MonoBehaviour {
 	/// createGamesList.
 	/// </summary>
 	public void createSearchingRival(SFSObject obj){
-        GameObject partidaLobby = (GameObject)Instantiate(BoxLobbySearchingRival.gameObject);
+        GameObject partidaLobby = Instantiate(BoxLobbySearchingRival.gameObject);
         partidaLobby.transform.SetParent(conectedUsersGamesList.transform, false);
 
 		partidaLobby.GetComponent<ScriptWaitingRival>().initRetarJugador(obj.GetUtfString("nameUser"), obj.GetUtfString("gameType"), obj.GetUtfString("idUser"));
@@ -128,9 +128,9 @@ public class ScriptCommonLobbyFunctions : MonoBehaviour {
 
 		GameObject partidaLobby;
 		if(t.name != "EndedGamesList"){
-			partidaLobby = (GameObject)Instantiate(PartidaLobby.gameObject);
+			partidaLobby = Instantiate(PartidaLobby.gameObject);
 		}else{
-			partidaLobby = (GameObject)Instantiate(PartidaLobbyEnded.gameObject);
+			partidaLobby = Instantiate(PartidaLobbyEnded.gameObject);
 		}
 		scriptPartidaLobby = partidaLobby.GetComponent<ScriptPartidaLobbyNew>();
 

@@ -95,7 +95,7 @@ public class ScriptWaitingRival : MonoBehaviour {
 		}
 
 		// Resources.Load returns null when no sprite exists at that path, leaving the icon blank.
-		gameIcon.GetComponent<Image>().sprite = Resources.Load<Sprite> ("Textures/"+nombreJuego+"/gameIcoLobby");
+		gameIcon.sprite = Resources.Load<Sprite> ("Textures/"+nombreJuego+"/gameIcoLobby");
 	}
 
 	/*

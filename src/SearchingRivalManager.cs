@@ -263,8 +263,8 @@ public class SearchingRivalManager : SceneManager {
 		string nameRival = resp.GetUtfString("nameRival");
 		
 		// Needs a child named "NameRival" under the searching panel.
-		Text textoNameUser = this.panelSearching.transform.Find ("NameRival").transform.GetComponent<Text>();
-		textoNameUser.text = nameRival;
+		Text textoNameRival = this.panelSearching.transform.Find ("NameRival").transform.GetComponent<Text>();
+		textoNameRival.text = nameRival;
 		
 		newUserGameResponseCommon (resp);
 	}
