@@ -80,8 +80,8 @@ public class ScriptPartidaLobbyNew : MonoBehaviour {
 		bool inGame = datosPartida.GetBool ("inGame");
 
 		DateTime timeNow = DateTime.Now;
-		DateTime son = DateTime.Parse(datosPartida.GetUtfString("lastMoveDate"));
-		TimeSpan timeDiff = timeNow - son;
+		DateTime lastMoveTime = DateTime.Parse(datosPartida.GetUtfString("lastMoveDate"));
+		TimeSpan timeDiff = timeNow - lastMoveTime;
 		// Rounded to whole minutes; a date in the future gives a negative value.
 		double diffMinutes = System.Math.Round(timeDiff.TotalMinutes);
 
